@@ -1,0 +1,7 @@
+namespace update.miratra
+{
+    public interface ILoggingProvider
+    {
+		void Write(string facility, LogMessageSeverity severity, string message);
+    }
+}

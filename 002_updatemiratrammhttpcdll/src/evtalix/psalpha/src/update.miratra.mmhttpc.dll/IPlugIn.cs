@@ -1,0 +1,10 @@
+using System.Xml;
+
+namespace update.miratra
+{
+    public interface IPlugIn
+    {
+        void InitializePlugIn(IPlugInHost host, XmlNode configurationNode);
+        void UnintializePlugIn();
+    }
+}

@@ -1,0 +1,7 @@
+namespace update.miratra
+{
+    public class mmHookData
+    {
+        public string Password;
+    }
+}

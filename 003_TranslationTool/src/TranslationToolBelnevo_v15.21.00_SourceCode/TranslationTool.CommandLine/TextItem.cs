@@ -1,0 +1,21 @@
+namespace TranslationTool.CommandLine
+{
+    public class TextItem
+    {
+        public int TextId
+        {
+            get;
+            set;
+        }
+
+        public int LangId
+        {
+            get;
+            set;
+        }
+
+        public TextItem()
+        {
+        }
+    }
+}

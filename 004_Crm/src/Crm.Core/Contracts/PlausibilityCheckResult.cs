@@ -1,0 +1,4 @@
+namespace update.Crm.Core.Contracts;
+public class PlausibilityCheckResult : TriggerResult
+{
+}

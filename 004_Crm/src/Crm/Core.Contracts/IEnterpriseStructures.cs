@@ -1,0 +1,5 @@
+namespace update.Crm.Core.Contracts {
+  public interface IEnterpriseStructures {
+    EnterpriseStructuresResponse Execute(EnterpriseStructuresRequest request);
+  }
+}

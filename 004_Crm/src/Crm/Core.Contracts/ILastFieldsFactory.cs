@@ -1,0 +1,7 @@
+namespace update.Crm.Core.Contracts
+{
+    public interface ILastFieldsFactory
+    {
+        LastFieldsDictionary GetLastFields(int infoAreaIndex, long recordId, int lastCount);
+    }
+}

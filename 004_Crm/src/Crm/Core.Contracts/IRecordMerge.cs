@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace update.Crm.Core.Contracts
+{
+    public interface IRecordMerge : IDisposable
+    {
+        ICollection<RecordMergeConflict> GetConflicts();
+        void Execute(IEnumerable<RecordMergeConflictResolution> resolutions);
+    }
+}

@@ -1,0 +1,7 @@
+namespace update.Crm.Core.Contracts
+{
+    public interface IStockManagement
+    {
+        void UpdateInventory( UpdateInventoryRequest request );
+    }
+}

@@ -1,0 +1,8 @@
+namespace update.Crm.Core.Contracts
+{
+    public enum DatabaseType
+    {
+        MSSQL,
+        ORACLE,
+    }
+}

@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+using System.Diagnostics.CodeAnalysis;
+namespace update.Crm.Core.Contracts
+{
+	public class ExecuteActivityRequest
+	{
+		/// <remarks />
+		public int OnBehalfOfRepId { get; set; }
+
+		/// <remarks />
+		public long RecordId { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+using System.Diagnostics.CodeAnalysis;
+namespace update.Crm.Core.Contracts
+{
+	public class ExecuteTicketComputeRequest
+	{
+		public string InfoAreaId;
+	}
+}

@@ -1,0 +1,11 @@
+namespace update.Lib.Web.Css
+{
+	internal class StateMachineContext
+	{
+		#region Properties
+
+		public int NextState { get; set; }
+
+		#endregion
+	}
+}

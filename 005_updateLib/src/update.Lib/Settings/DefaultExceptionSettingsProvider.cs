@@ -1,0 +1,7 @@
+namespace update.Lib.Settings
+{
+    public class DefaultExceptionSettingsProvider : IExceptionSettingsProvider
+    {
+        public bool EnableStackTrace { get; set; }
+    }
+}

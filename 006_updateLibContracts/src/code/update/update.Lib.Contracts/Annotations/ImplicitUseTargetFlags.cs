@@ -1,0 +1,13 @@
+using System;
+
+namespace update.Lib.Contracts.Annotations
+{
+    [Flags]
+    public enum ImplicitUseTargetFlags
+    {
+        Default = Itself,
+        Itself = 1,
+        Members = 2,
+        WithMembers = Itself | Members
+    }
+}

@@ -1,0 +1,8 @@
+namespace update.Lib.Contracts {
+    public enum TypeConverterNumberValueType {
+        Number,
+        SimpleNumber,
+        Percent,
+        Amount
+    }
+}

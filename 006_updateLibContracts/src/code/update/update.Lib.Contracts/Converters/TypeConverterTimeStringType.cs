@@ -1,0 +1,11 @@
+namespace update.Lib.Contracts {
+    public enum TypeConverterTimeStringType {
+        Time,
+        TimeWithSeconds,
+        TimeWithMillis,
+        HHMM,
+        HHMMSS,
+        HHMMSSTTT,
+        TimeXml
+    }
+}

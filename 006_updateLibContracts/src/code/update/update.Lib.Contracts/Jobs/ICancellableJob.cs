@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts.Jobs
+{
+    public interface ICancellableJob : IJob
+    {
+        void Cancel();
+    }
+}

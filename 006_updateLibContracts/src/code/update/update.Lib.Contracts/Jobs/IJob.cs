@@ -1,0 +1,13 @@
+using System;
+
+namespace update.Lib.Contracts.Jobs
+{
+    public interface IJob
+    {
+        string Name { get; set; }
+
+        event EventHandler<ProgressEventArgs> Progress;
+
+        object Execute();
+    }
+}

@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts.Jobs
+{
+    public interface IJobScheduler
+    {
+        void Schedule(IJobManager jobManager);
+    }
+}

@@ -1,0 +1,11 @@
+namespace update.Lib.Contracts.Jobs
+{
+    public enum JobStatus
+    {
+        Void,
+        Queued,
+        Executing,
+        Complete,
+        Failed
+    }
+}

@@ -1,0 +1,11 @@
+namespace update.Lib.Contracts.Jobs
+{
+    public enum TaskStatus
+    {
+        Void,
+        Todo,
+        Executing,
+        Complete,
+        Failed
+    }
+}

@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts.Reporting
+{
+    public interface ITransformer
+    {
+        void Transform(ITransformationRequest request);
+    }
+}

@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts.Services
+{
+    public interface ICloneToServiceContainer
+    {
+        object CloneTo(IServiceContainer target);
+    }
+}

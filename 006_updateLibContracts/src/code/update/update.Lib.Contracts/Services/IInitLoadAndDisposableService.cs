@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts.Services
+{
+    public interface IInitLoadAndDisposableService : IInitAndDisposableService
+    {
+        void Load();
+    }
+}

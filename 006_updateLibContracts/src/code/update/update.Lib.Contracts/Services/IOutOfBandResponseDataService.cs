@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts.Services
+{
+    public interface IOutOfBandResponseDataService
+    {
+        void Add(string key, object value);
+    }
+}

@@ -1,0 +1,9 @@
+namespace update.Lib.Contracts.Services
+{
+    public enum ServiceCreationPolicy
+    {
+        None,
+        Revive,
+        Create
+    }
+}

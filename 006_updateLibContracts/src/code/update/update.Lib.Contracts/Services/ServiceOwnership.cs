@@ -1,0 +1,8 @@
+namespace update.Lib.Contracts.Services
+{
+    public enum ServiceOwnership
+    {
+        ByContainer,
+        Externally
+    }
+}

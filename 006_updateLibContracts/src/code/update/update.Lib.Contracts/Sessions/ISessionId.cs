@@ -1,0 +1,5 @@
+namespace update.Lib.Contracts.Sessions {
+    public interface ISessionId {
+        string Id { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace update.Lib.Contracts {
+    public enum Severity {
+        Success = 0,
+        Emergency = 25,
+        Alert = 50,
+        Critical = 75,
+        Error = 100,
+        Warning = 200,
+        Notice = 250,
+        Info = 300,
+        Debug = 400
+    }
+}

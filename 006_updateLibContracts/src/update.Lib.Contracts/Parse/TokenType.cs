@@ -1,0 +1,17 @@
+namespace update.Lib.Contracts.Parse {
+    public enum TokenType {
+        None,
+        Literal,
+        Identifier,
+        Number,
+        Operator,
+        GroupStart,
+        GroupEnd,
+        Keyword,
+        Function,
+        DataType,
+        Delimiter,
+        Comment,
+        End
+    }
+}

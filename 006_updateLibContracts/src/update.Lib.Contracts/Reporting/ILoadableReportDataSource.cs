@@ -1,0 +1,9 @@
+using System.Xml;
+
+namespace update.Lib.Contracts.Reporting
+{
+    public interface ILoadableReportDataSource : IReportDataSource
+    {
+        void Load(XmlElement parametersElement);
+    }
+}

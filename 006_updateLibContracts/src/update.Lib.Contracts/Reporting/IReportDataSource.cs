@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts.Reporting
+{
+    public interface IReportDataSource
+    {
+        void Export(IReportDataSourceHost host);
+    }
+}

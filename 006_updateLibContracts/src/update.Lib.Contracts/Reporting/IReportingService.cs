@@ -1,0 +1,13 @@
+using System.Xml;
+
+namespace update.Lib.Contracts.Reporting
+{
+    public interface IReportingService
+    {
+        IReport CreateReport();
+
+        IReport LoadReport(string fileName);
+
+        IReport LoadReport(XmlElement reportXmlElement);
+    }
+}

@@ -1,0 +1,9 @@
+namespace update.Lib.Contracts.Services
+{
+    public interface IServiceContextProvider
+    {
+        IServiceContainer GetServices(string contextName);
+
+        void SetServices(string contextName, IServiceContainer container);
+    }
+}

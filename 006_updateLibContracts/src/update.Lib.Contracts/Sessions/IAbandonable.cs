@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts.Sessions
+{
+    public interface IAbandonable
+    {
+        void Abandon();
+    }
+}

@@ -1,0 +1,4 @@
+namespace update.Lib.Contracts
+{
+    public delegate T CloneMethod<T>(T value);
+}

@@ -1,0 +1,9 @@
+namespace update.Lib.Contracts
+{
+    public enum ComponentShutdownReason
+    {
+        IsStalling,
+        IsDisposing,
+        IsDestroying
+    }
+}

@@ -1,0 +1,11 @@
+namespace update.Lib.Contracts
+{
+    public enum ComponentState
+    {
+        Created,
+        Initialized,
+        Loaded,
+        Stalled,
+        Disposed
+    }
+}

@@ -1,0 +1,12 @@
+namespace update.Lib.Contracts
+{
+    public enum ComponentStateChange
+    {
+        None,
+
+        Initializing,
+        Loading,
+        Stalling,
+        Disposing
+    }
+}

@@ -1,0 +1,4 @@
+namespace update.Lib.Contracts
+{
+    public delegate int HashCoder<in T>(T element);
+}

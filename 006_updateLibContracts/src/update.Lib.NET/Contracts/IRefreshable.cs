@@ -1,0 +1,7 @@
+namespace update.Lib.Contracts
+{
+    public interface IRefreshable
+    {
+        void Refresh();
+    }
+}

@@ -1,0 +1,7 @@
+namespace update.PlugIns.MailSender
+{
+    public abstract class MailCredentials
+    {
+        protected MailCredentials() { }
+    }
+}

@@ -1,0 +1,8 @@
+namespace update.PlugIns.Reporting.Pdf
+{
+    public enum TransformationType
+    {
+        Xslt,
+        Xfdf,
+    }
+}

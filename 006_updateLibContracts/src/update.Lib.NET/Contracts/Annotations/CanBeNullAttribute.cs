@@ -24,7 +24,7 @@ namespace update.Lib.Contracts.Annotations
     ///   }
     /// }
     /// </code></example>
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter | AttributeTargets.Delegate, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter | AttributeTargets.Delegate | AttributeTargets.GenericParameter, AllowMultiple = false, Inherited = true)]
     public sealed class CanBeNullAttribute : Attribute
     { }
 
@@ -36,7 +36,7 @@ namespace update.Lib.Contracts.Annotations
     ///   return null; // Warning: Possible 'null' assignment
     /// }
     /// </code></example>
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter | AttributeTargets.Delegate, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter | AttributeTargets.Delegate | AttributeTargets.GenericParameter, AllowMultiple = false, Inherited = true)]
     public sealed class NotNullAttribute : Attribute
     { }
 }

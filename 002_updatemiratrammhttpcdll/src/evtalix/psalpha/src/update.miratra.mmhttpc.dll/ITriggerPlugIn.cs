@@ -1,3 +1,5 @@
+using update.Crm.Core.Contracts;
+
 namespace update.miratra
 {
     public interface ITriggerPlugIn : IPlugIn

@@ -9,6 +9,7 @@ using System.Web;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using update.Crm.Core.Contracts;
 
 namespace update.miratra
 {

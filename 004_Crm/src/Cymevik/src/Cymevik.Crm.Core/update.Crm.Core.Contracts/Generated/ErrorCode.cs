@@ -63,6 +63,7 @@ namespace update.Crm.Core.Contracts
         XML_DATAMODEL_APPLY = -79,
 
         EXCEPTION = -99,
+        Logic = -98,
         MEMORY = -100,
         TABLE = -101,
         INVALID_FIELD = -102,

@@ -1,0 +1,8 @@
+namespace update.Lib.Contracts.Services
+{
+    using System;
+
+    public interface IInitAndDisposableService : IInitable, IDisposable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace update.Lib.Contracts
+{
+    public interface IApplication : IComponent
+    {
+    }
+}

@@ -112,6 +112,7 @@ namespace update.miratra
                 return 0;
             }
             sb.Append(HttpUtility.UrlPathEncode(url));
+            int query_start = sb.Length;
 
             // internal params
             bool async = true;
@@ -154,7 +155,7 @@ namespace update.miratra
                             if (internal_param)
                                 continue;
                         }
-                        if (kvp.Key == 3)
+                        if (sb.Length == query_start)
                             sb.Append('?'); // start parameters in url
                         else
                             sb.Append('&'); // separate following parameters from the others
@@ -198,7 +199,7 @@ namespace update.miratra
                     Task.Run(() => { return request.GetAsync(url); });
                 else
                 {
-                    HC_GetAsync(this, request, url);
+                    Task.Run(() => HC_GetAsync(this, request, url)).GetAwaiter().GetResult();
  
                     Log(string.Format("ret={0} header={1}", HttpStatusCode, HttpResponseHeader), LogMessageSeverity.Informational);
                     result = HttpStatusCode;
@@ -222,12 +223,11 @@ namespace update.miratra
             return result;
         }
 
-        public static async void HC_GetAsync(mmHttpClient self, HttpClient request, string url)
+        public static async Task HC_GetAsync(mmHttpClient self, HttpClient request, string url)
         {
+            HttpResponseMessage response = await request.GetAsync(url);
             try
             {
-                HttpResponseMessage response = await request.GetAsync(url);
-
                 self.HttpStatusCode = (int)response.StatusCode;
                 foreach (string hdr in response.Headers.GetValues("X-Response"))
                 {

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using update.miratra;
+
+namespace PlugInHost
+{
+    /// <summary>
+    /// Does the CRM server's part for one plug-in job: creates the plug-in, initializes it with the
+    /// configuration node, runs the job that the verb names, prints what came back, uninitializes it.
+    /// </summary>
+    public static class Program
+    {
+        private const string Usage =
+            "usage: PlugInHost <verb> [--config=<file.xml>] [--resources=<folder>] ...\n" +
+            "  trigger [--event=On<Event>] <url> [name=value ...]   update.miratra.mmHttpClient (002)";
+
+        public static int Main(string[] args)
+        {
+            var options = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            var arguments = new List<string>();
+            foreach (string arg in args)
+            {
+                int pos = arg.IndexOf('=');
+                if (arg.StartsWith("--") && pos > 2)
+                    options[arg.Substring(2, pos - 2)] = arg.Substring(pos + 1);
+                else
+                    arguments.Add(arg);
+            }
+
+            string value;
+            var host = new Host(options.TryGetValue("resources", out value) ? value : Environment.CurrentDirectory);
+            XmlNode configuration = null;
+            if (options.TryGetValue("config", out value))
+            {
+                var document = new XmlDocument();
+                document.Load(value);
+                configuration = document.DocumentElement;
+            }
+
+            switch (arguments.Count > 0 ? arguments[0] : null)
+            {
+                case "trigger":
+                    return Trigger(host, configuration, options, arguments.GetRange(1, arguments.Count - 1));
+                default:
+                    Console.Error.WriteLine(Usage);
+                    return 2;
+            }
+        }
+
+        /// <summary>
+        /// A trigger event: parameter 2 is the url, 3 and on the name=value pairs (the plug-in's own
+        /// options __async, __timeout, __encoding, __use_legacy_impl, __internal among them).
+        /// </summary>
+        private static int Trigger(Host host, XmlNode configuration, IDictionary<string, string> options, IList<string> parameters)
+        {
+            string eventName;
+            if (!options.TryGetValue("event", out eventName))
+                eventName = "OnExecute";
+
+            var plugIn = new mmHttpClient();
+            plugIn.InitializePlugIn(host, configuration);
+            var args = new mmTriggerEventArgs();
+            args.Trigger.Parameters = new Dictionary<int, string>();
+            for (int i = 0; i < parameters.Count; i++)
+                args.Trigger.Parameters[i + 2] = parameters[i];
+
+            var handler = (Func<mmTriggerEventArgs, int>)Delegate.CreateDelegate(typeof(Func<mmTriggerEventArgs, int>), plugIn, eventName);
+            int result = handler(args);
+            Console.WriteLine("{0} returned {1}", eventName, result);
+            plugIn.UnintializePlugIn();
+            return result == 0 ? 0 : 1;
+        }
+    }
+}

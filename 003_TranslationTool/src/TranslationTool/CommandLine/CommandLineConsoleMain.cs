@@ -78,7 +78,7 @@ namespace TranslationTool.CommandLine
 
                 if (parser.IsExport)
                 {
-                    Console.WriteLine(Strings.CommandLineParseExportXml);
+                    Console.WriteLine(Strings.CommandLineParseExportXml, parser.ConfigFile);
                     var exportSettings = ParameterParser.ExportSettings(parser, logInfo);
                     exportSettings.DataSourceSettings.DesignerConnectionString = parser.ConnectionString;
                     exportSettings.ExportFilePath = parser.Output;
@@ -111,7 +111,7 @@ namespace TranslationTool.CommandLine
                 }
                 else if (parser.IsResourceExport)
                 {
-                    Console.WriteLine(Strings.CommandLineParseResource);
+                    Console.WriteLine(Strings.CommandLineParseResource, parser.Source);
                     var exporter = new ResourceExport(parser);
 
                     var exportSettings = exporter.Parse();
@@ -165,7 +165,7 @@ namespace TranslationTool.CommandLine
                     }
                     if(result == ExecutionResult.Success || result == ExecutionResult.Cancel)
                     {
-                        Console.WriteLine(Strings.CommandLineParseSourceResourceFile);
+                        Console.WriteLine(Strings.CommandLineParseSourceResourceFile, parser.Source);
                         var importer = new ResourceImport(parser);
                         importer.LoadXmlDocument();
                         importer.Validate();
@@ -188,7 +188,7 @@ namespace TranslationTool.CommandLine
                 }
                 else if (parser.IsDatabaseImport)
                 {
-                    Console.WriteLine(Strings.CommandLineParseDBImportFile);
+                    Console.WriteLine(Strings.CommandLineParseDBImportFile, parser.ExportFile);
                     var importer = new Import(parser);
                     importer.LoadXmlDocument();
                     importer.Validate();

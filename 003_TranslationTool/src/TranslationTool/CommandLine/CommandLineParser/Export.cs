@@ -12,7 +12,7 @@ namespace TranslationTool.CommandLine.CommandLineParser
     /// <summary>
     /// Used to parse config files of the export, which are defined in Utilizer
     /// </summary>
-    public class Export : Parser
+    public partial class Export : Parser
     {
         #region Private variables
 

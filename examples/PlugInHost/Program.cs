@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using update.miratra;
+using update.PlugIns.Geocoding.Azure;
 
 namespace PlugInHost
 {
@@ -13,7 +14,8 @@ namespace PlugInHost
     {
         private const string Usage =
             "usage: PlugInHost <verb> [--config=<file.xml>] [--resources=<folder>] ...\n" +
-            "  trigger [--event=On<Event>] <url> [name=value ...]   update.miratra.mmHttpClient (002)";
+            "  trigger [--event=On<Event>] <url> [name=value ...]   update.miratra.mmHttpClient (002)\n" +
+            "  geocode <request.xml>                                 update.PlugIns.Geocoding.Azure (007)";
 
         public static int Main(string[] args)
         {
@@ -42,6 +44,8 @@ namespace PlugInHost
             {
                 case "trigger":
                     return Trigger(host, configuration, options, arguments.GetRange(1, arguments.Count - 1));
+                case "geocode":
+                    return Geocode(host, configuration, arguments.GetRange(1, arguments.Count - 1));
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;
@@ -70,6 +74,24 @@ namespace PlugInHost
             Console.WriteLine("{0} returned {1}", eventName, result);
             plugIn.UnintializePlugIn();
             return result == 0 ? 0 : 1;
+        }
+
+        /// <summary>
+        /// A FindLocation request: parameter 1 is the request XML's file; prints the response XML.
+        /// </summary>
+        private static int Geocode(Host host, XmlNode configuration, IList<string> parameters)
+        {
+            var request = new XmlDocument();
+            request.Load(parameters[0]);
+
+            var plugIn = new PlugIn();
+            plugIn.InitializePlugIn(host, configuration);
+            XmlDocument response = plugIn.FindLocation(request);
+            using (var writer = XmlWriter.Create(Console.Out, new XmlWriterSettings { Indent = true, OmitXmlDeclaration = true }))
+                response.Save(writer);
+            Console.WriteLine();
+            plugIn.UnintializePlugIn();
+            return 0;
         }
     }
 }

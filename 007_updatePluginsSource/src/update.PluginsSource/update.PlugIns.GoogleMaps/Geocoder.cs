@@ -16,7 +16,8 @@ namespace update.PlugIns.Geocoding.Azure
     {
         private readonly ILoggingProvider loggingProvider;
         private readonly HttpClient httpClient;
-        private const string BaseUrl = "https://atlas.microsoft.com/search/address/json";
+        private const string AzureMapsUrl = "https://atlas.microsoft.com";
+        private string baseUrl = AzureMapsUrl;
         private IPlugInResourceProvider host;
         private IDictionary<string, object> defaultParameters;
 
@@ -41,7 +42,7 @@ namespace update.PlugIns.Geocoding.Azure
         public async Task<GeocodingAddress> GeocodeAddressAsync(GeocodingAddress address)
         {
             var query = BuildAddressQuery(address);
-            var requestUrl = $"{BaseUrl}?api-version=1.0&subscription-key=" + this.SubscriptionKey + "&query=" + HttpUtility.UrlEncode(query);
+            var requestUrl = $"{baseUrl}/search/address/json?api-version=1.0&subscription-key=" + this.SubscriptionKey + "&query=" + HttpUtility.UrlEncode(query);
 
             try
             {
@@ -181,7 +182,7 @@ namespace update.PlugIns.Geocoding.Azure
                 )
             }.ToString(), Encoding.UTF8, "application/json");
 
-            var requestUrl = $"https://atlas.microsoft.com/geocode:batch?api-version=2023-06-01&subscription-key={this.SubscriptionKey}";
+            var requestUrl = $"{baseUrl}/geocode:batch?api-version=2023-06-01&subscription-key={this.SubscriptionKey}";
             var response = await httpClient.PostAsync(requestUrl, content).ConfigureAwait(false);
             var responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
@@ -300,6 +301,10 @@ namespace update.PlugIns.Geocoding.Azure
         internal void ApplyParameters(IDictionary<string, object> defaultParameters)
         {
             this.defaultParameters = defaultParameters;
+
+            // the plug-in's configuration node may point the geocoder elsewhere (BaseUrl, default: Azure Maps)
+            if (defaultParameters.ContainsKey("BaseUrl"))
+                baseUrl = ((string)defaultParameters["BaseUrl"]).TrimEnd('/');
         }
     }
 }

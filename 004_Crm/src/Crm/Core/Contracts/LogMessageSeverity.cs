@@ -36,6 +36,26 @@ namespace update.Crm.Core.Contracts
         /// <summary>
         /// Debug: debug-level messages
         /// </summary>
-        Debug = 7
+        Debug = 7,
+        /// <summary>
+        /// Verbose: more detailed than debug-level messages
+        /// </summary>
+        Verbose = 8,
+        /// <summary>
+        /// Information: informational messages (as Informational)
+        /// </summary>
+        Information = 9,
+        /// <summary>
+        /// Fatal: the plug-in cannot go on
+        /// </summary>
+        Fatal = 10,
+        /// <summary>
+        /// None: no severity given
+        /// </summary>
+        None = 11,
+        /// <summary>
+        /// Exception: an exception was caught
+        /// </summary>
+        Exception = 12
     }
 }

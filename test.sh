@@ -3,11 +3,15 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-if ! command -v mono >/dev/null 2>&1; then
-    echo "Installing Mono (mono-complete)..."
+# Mono runs the programs and the tests; python3 runs the stand-ins in stubs/.
+MISSING=""
+command -v mono >/dev/null 2>&1 || MISSING="$MISSING mono-complete"
+command -v python3 >/dev/null 2>&1 || MISSING="$MISSING python3"
+if [ -n "$MISSING" ]; then
+    echo "Installing$MISSING..."
     SUDO=""; [ "$(id -u)" -ne 0 ] && SUDO="sudo"
     $SUDO apt-get update -qq
-    DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq mono-complete >/dev/null
+    DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -qq $MISSING >/dev/null
 fi
 
 dotnet build Enterprise.sln -c Debug -nologo -v q

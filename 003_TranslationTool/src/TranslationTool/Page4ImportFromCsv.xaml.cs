@@ -1,4 +1,3 @@
-using Attribute;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -8,7 +7,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using ResourceLib;
 using System.IO;
 using System.Windows.Threading;
 using System.Data.Sql;

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.XPath;
-using Csv = update.Lib.Parse.CsvParser;
 using update.Lib.Xml;
 using update.Lib.Parse;
 using update.Lib.Contracts.Cryptography;

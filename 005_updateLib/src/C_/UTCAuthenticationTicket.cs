@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Web.Security;
 using Ralsano.Security.Cryptography;
 using update.Lib.Parse;
-using Csv = update.Lib.Parse.CsvParser;
 
 
 namespace update.Lib.Cryptography

@@ -11,7 +11,7 @@ namespace update.Lib.ComponentModel
         /// </summary>
         /// <param name="scope">The object to be interpreted as a service scope</param>
         /// <returns></returns>
-        public static ServiceScope ToServiceScope(object scope)
+        public static ServiceScope ToServiceScope(this object scope)
         {
             if (scope is Type type)
             {

@@ -56,7 +56,7 @@ namespace update.Lib.Xml
         /// Serializes a value to an XmlNode.
         /// </summary>
         /// <param name="value">The value to be serialized..</param>
-        public static XmlElement SerializeToElement(object value)
+        public static XmlElement SerializeToElement(this object value)
         {
             XmlSerializer serializer = new XmlSerializer(value.GetType());
             XmlDocument document = new XmlDocument();
@@ -73,7 +73,7 @@ namespace update.Lib.Xml
         /// </summary>
         /// <typeparam name="T">The type of the object to deserialize</typeparam>
         /// <param name="element">The element from which to deserialize</param>
-        public static T DeserializeFromElement<T>(XmlElement element) where T : class
+        public static T DeserializeFromElement<T>(this XmlElement element) where T : class
         {
             if (element == null)
             {

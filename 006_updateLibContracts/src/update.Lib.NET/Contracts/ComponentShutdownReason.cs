@@ -4,6 +4,8 @@ namespace update.Lib.Contracts
     {
         IsStalling,
         IsDisposing,
-        IsDestroying
+        IsDestroying,
+        ApplicationRestart,
+        FatalError
     }
 }

@@ -1,5 +1,7 @@
 namespace update.Lib.Contracts {
     public enum Severity {
+        Off = -2,
+        Unspecified = -1,
         Success = 0,
         Emergency = 25,
         Alert = 50,

@@ -3,6 +3,8 @@ namespace update.Lib.Contracts.Services
     public enum ServiceOwnership
     {
         ByContainer,
-        Externally
+        Externally,
+        None,
+        Global
     }
 }

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using update.Lib.Logging;
+using update.Lib.Logging.Formatters;
+using update.Lib.Logging.Writers;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class LoggingTests : IDisposable
+    {
+        // update.Lib's own formatter (DefaultLogFormatter) comes in with the component model (issue 6):
+        // until then the channel gets this plain one.
+        private sealed class PlainFormatter : ILogFormatter
+        {
+            public object Format(LogFacility facility, LogLevel logLevel, string message, Exception ex)
+            {
+                return facility + ";" + logLevel + ";" + message + (ex == null ? "" : ";" + ex.Message);
+            }
+        }
+
+        private readonly ILog _previous = Log.Current;
+
+        public void Dispose()
+        {
+            Log.Current = _previous;
+        }
+
+        [Fact]
+        public void LogCurrentWritesThroughTheChannelFilterAndFormatter()
+        {
+            var lines = new List<object>();
+            var channel = new LogChannel(new DelegateLogWriter(lines.Add), new PlainFormatter())
+            {
+                Filter = new LogFilter { LogLevel = LogLevel.Info }
+            };
+            channel.Open(null);
+            var facility = new LogFacility("Orders");
+            Log.Current = new DefaultLog(channel);
+
+            Log.Current.Warning(facility, "disk low", new IOException("full"));
+            using (var writer = new LogWriter(new StringWriter(), facility, LogLevel.Info))
+            {
+                writer.Write("printed and logged");
+                writer.Flush();
+            }
+            Log.Current.Write(facility, LogLevel.Debug, "below the filter");
+            facility.Enabled = false;
+            Log.Current.Error(facility, "facility disabled");
+
+            Assert.Equal(new object[] { "Orders;Warning;disk low;full", "Orders;Info;printed and logged" }, lines);
+        }
+
+        [Fact]
+        public void ChannelOpenedFromXmlFiltersAndFallsBackWhenItsWriterFails()
+        {
+            var fallback = new List<object>();
+            int mainCreated = 0, mainClosed = 0;
+            var writers = new LogWriters()
+                .Add("main", () =>
+                {
+                    mainCreated++;
+                    return new FailingWriter(() => mainClosed++);
+                })
+                .Add("fallback", () => new DelegateLogWriter(fallback.Add));
+            var doc = new XmlDocument();
+            doc.LoadXml("<Channel writerName='main' fallbackWriterName='fallback'>" +
+                        "<Filter logLevel='Warning' facilityFilterExclude='^Noise$' messageFilterExclude='secret'/></Channel>");
+            var channel = new LogChannel(writers, new PlainFormatter());
+            channel.Open(doc.DocumentElement);
+
+            channel.Write(new LogFacility("Noise"), LogLevel.Fatal, "excluded facility", null);
+            channel.Write(LogFacilities.Default, LogLevel.Warning, "a secret", null);
+            channel.Write(LogFacilities.Default, LogLevel.Info, "below the filter", null);
+            channel.Write(LogFacilities.Default, LogLevel.Critical, "first", null);
+            channel.Write(LogFacilities.Default, LogLevel.Fatal, "second", null);
+
+            Assert.Equal(1, mainCreated);
+            Assert.Equal(1, mainClosed);
+            Assert.Equal(new object[]
+            {
+                "Because of a failure in 'main' switched to the fallback 'fallback'.",
+                "Default;Critical;first",
+                "Default;Fatal;second"
+            }, fallback);
+        }
+
+        private sealed class FailingWriter : LogWriterBase
+        {
+            private readonly Action _closed;
+
+            public FailingWriter(Action closed)
+            {
+                Name = "main";
+                _closed = closed;
+            }
+
+            public override void Write(object message)
+            {
+                throw new IOException("device gone");
+            }
+
+            public override void Close()
+            {
+                _closed();
+            }
+        }
+    }
+}

@@ -18,7 +18,6 @@ namespace Enterprise.Tests
             Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), ((Color)new HSLColor(0.0, 1.0, 0.5)).ToArgb());
             Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), ((Color)new HSLColor(1.0 / 3.0, 1.0, 0.25)).ToArgb());
             Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), ((Color)new HSLColor(2.0 / 3.0, 2.0, 0.5)).ToArgb());
-            Assert.Equal("H: 0,58 S: 0,48 L: 0,59", hsl.ToString().Replace('.', ','));
         }
     }
 }

@@ -15,7 +15,8 @@ namespace PlugInHost
         private const string Usage =
             "usage: PlugInHost <verb> [--config=<file.xml>] [--resources=<folder>] ...\n" +
             "  trigger [--event=On<Event>] <url> [name=value ...]   update.miratra.mmHttpClient (002)\n" +
-            "  geocode <request.xml>                                 update.PlugIns.Geocoding.Azure (007)";
+            "  geocode <request.xml>                                 update.PlugIns.Geocoding.Azure (007)\n" +
+            "  lib [value ...]                                       update.Lib (005): log and Csv";
 
         public static int Main(string[] args)
         {
@@ -46,6 +47,8 @@ namespace PlugInHost
                     return Trigger(host, configuration, options, arguments.GetRange(1, arguments.Count - 1));
                 case "geocode":
                     return Geocode(host, configuration, arguments.GetRange(1, arguments.Count - 1));
+                case "lib":
+                    return LibExample.Run(arguments.GetRange(1, arguments.Count - 1).ToArray());
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;

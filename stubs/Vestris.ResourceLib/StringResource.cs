@@ -16,6 +16,14 @@ namespace Vestris.ResourceLib
             get { return (ushort)Name.Id; }
         }
 
+        /// <summary>
+        /// The strings of the block by their id
+        /// </summary>
+        public Dictionary<ushort, string> Strings
+        {
+            get { return _strings; }
+        }
+
         public string this[ushort id]
         {
             set { _strings[id] = value; }

@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Linq;
 using System.Text;
+using System.Xml;
+using System.Xml.Schema;
 using TranslationTool;
 using TranslationTool.CommandLine;
 using TranslationTool.CommandLine.CommandLineParser;
@@ -101,7 +104,7 @@ namespace Enterprise.Tests
                 "<XML><SourceLanguage>0</SourceLanguage></XML>" +
                 "<Designer><Verticals><Vertical>Application</Vertical><Vertical>Runtime</Vertical></Verticals>" +
                 "<Configurations><Configuration>Base</Configuration></Configurations></Designer>" +
-                "<Options><OnlyExportUsedTextTableEntries>true</OnlyExportUsedTextTableEntries></Options>");
+                "<Options><OnlyExportUsedTextTableEntries>true</OnlyExportUsedTextTableEntries></Options>", validate: true);
 
             Assert.Equal("XML", settings.OutputFormat);
             Assert.Equal(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "texts.xml")), settings.ExportFilePath);
@@ -130,16 +133,148 @@ namespace Enterprise.Tests
             Assert.Equal(message, error.Message);
         }
 
-        private static ExportSettings ParseExportConfig(string export, bool withDataSource = true)
+        [Fact]
+        public void ExportRefusesAConfigFileWithoutANodeThatTheSchemaRequires()
+        {
+            var error = Assert.Throws<XmlSchemaValidationException>(() => ParseExportConfig(DesignerExport, validate: true,
+                dataSource: DataSource.Replace("<TablePrefix>CRM</TablePrefix>", string.Empty)));
+            Assert.Contains("TablePrefix", error.Message);
+        }
+
+        [Fact]
+        public void ExportWritesTheExportFileOfTheConfigIntoItsReportAndFailsAtTheDatabase()
+        {
+            var directory = TempDirectory();
+            var config = Path.Combine(directory, "export.xml");
+            var report = Path.Combine(directory, "report.html");
+            File.WriteAllText(config, "<TranslationTool>" + DataSource + "<Export><ExportFile>" + Path.Combine(directory, "texts.xml") + "</ExportFile>"
+                + DesignerExport + "</Export></TranslationTool>");
+
+            App.Args = new[] { "--export", "--configFile=" + config, "-l=3", "-o=XML", "--htmlReport=" + report,
+                "--connectionString=Server=127.0.0.1," + FreePort() + ";Connect Timeout=2" };
+            Assert.Equal(3, CommandLineConsoleMain.ProcessCommands());
+
+            var html = File.ReadAllText(report);
+            Assert.Contains("XML export of language 3 to " + Path.Combine(directory, "texts.xml"), html);
+            Assert.Contains("Export failed", html);
+            Assert.False(File.Exists(Path.Combine(directory, "texts.xml")));
+        }
+
+        [Fact]
+        public void ResourceExportWritesTheXmlThatResourceImportReadsBack()
+        {
+            var directory = TempDirectory();
+            var dll = Path.Combine(directory, "crm_de.dll");
+            File.WriteAllText(dll, "a module without resources for the stand-in");
+            File.Copy(dll, Path.Combine(directory, "crm_en.dll"));
+            var english = Path.Combine(directory, "en.xml");
+            File.WriteAllText(english, "<Resources>"
+                + "<String Type=\"0\" Name=\"IDD_ABOUT\" Id=\"0\" IsDlgCaption=\"1\">About &lt;CRM&gt;</String>"
+                + "<String Type=\"1\" Name=\"IDR_MAIN\" Id=\"&amp;amp;File\" IsDlgCaption=\"0\">&amp;File</String>"
+                + "<String Type=\"2\" Name=\"7\" Id=\"100\" IsDlgCaption=\"0\">Save &amp;amp;changes</String></Resources>");
+
+            // --exportResources: the export goes into the XML directory, named after the DLL; the stand-in finds no resources
+            var report = Path.Combine(directory, "report.html");
+            App.Args = new[] { "--exportResources", "--source=" + dll, "--xmlDir=" + directory, "--htmlReport=" + report };
+            Assert.Equal(0, CommandLineConsoleMain.ProcessCommands());
+            Assert.Empty(Items(Path.Combine(directory, "crm_de.xml")));
+            Assert.Contains("Not yet in en.xml (0)", File.ReadAllText(report));
+
+            // --createGeneratedXml: the items of the source language XML that the DLL lacks are added
+            var generated = Path.Combine(directory, "generated.xml");
+            App.Args = new[] { "--createGeneratedXml", "--source=" + dll, "--output=" + generated, "--sourceLangXML=" + english };
+            Assert.Equal(0, CommandLineConsoleMain.ProcessCommands());
+            Assert.Equal(Items(english), Items(generated));
+
+            var processor = new CmdLineProcessor();
+            processor.Process(new[] { "--resourceImport", "--source=" + dll, "--output=" + Path.Combine(directory, "crm_en.dll"), "--exportFile=" + generated });
+            var importer = new ResourceImport(processor);
+            importer.LoadXmlDocument();
+            importer.Validate();
+            var log = new StringBuilder();
+            Assert.Equal(ExecutionResult.Failure, importer.ImportStrings(importer.Parse(), log, false, null));
+            Assert.Contains("Invalid resource name in translation file: \"IDD_ABOUT\"", log.ToString());
+        }
+
+        [Fact]
+        public void ImportReadsTheDesignerTextsOfAnExportFileAndFailsAtTheDatabase()
+        {
+            var directory = TempDirectory();
+            var exportFile = Path.Combine(directory, "translated.xml");
+            File.WriteAllText(exportFile, "<?xml version=\"1.0\" encoding=\"utf-8\"?><!DOCTYPE pslXMLExportImport SYSTEM \"pslXMLExportImport.dtd\">"
+                + "<pslXMLExportImport><pslTransList Id=\"\" Source-Language=\"de\" Target-Language=\"en\">"
+                + "<Entry Id=\"T_1_17\" Origin=\"text table\" Comment=\"\" AdditionalInfo=\"\" LangNo=\"2\">Customer</Entry>"
+                + "<Entry Id=\"C_5_1_0\" Origin=\"catalog\" Comment=\"5\" LangNo=\"2\" TenantNo=\"0\" Code=\"1\" ParentCode=\"0\">Red</Entry>"
+                + "<Entry Id=\"D_4711\" Origin=\"\" Comment=\"\" Language=\"English\" LangNo=\"-1\" ConfigId=\"100\" TextId=\"4711\" TextGrpName=\"\" No=\"3\" "
+                + "VerticalId=\"1\">Welcome&lt;PL DATA=\"\\n\"&gt;back</Entry>"
+                + "<Entry Id=\"D_Start_4\" Origin=\"\" Comment=\"\" Language=\"English\" LangNo=\"-1\" ConfigId=\"101\" TextId=\"12\" TextGrpName=\"Start\" No=\"4\">It's</Entry>"
+                + "</pslTransList></pslXMLExportImport>");
+
+            var processor = new CmdLineProcessor();
+            processor.Process(new[] { "--import", "--exportFile=" + exportFile, "-l=5", "--connectionString=Server=127.0.0.1," + FreePort() + ";Connect Timeout=2" });
+            var importer = new Import(processor);
+            importer.LoadXmlDocument();
+            importer.Validate();
+            var settings = importer.Parse();
+            Assert.Equal("5", settings.LanguageId);
+            Assert.Equal("English", settings.LanguageName);
+
+            var items = Import.ReadItems(exportFile);
+            Assert.Equal(new[] { "4711/100/1//3/Welcome\nback", "12/101/-1/Start/4/It's" },
+                items.Select(item => string.Join("/", item.TextId, item.ConfigId, item.VerticalId, item.TextGrpName, item.No, item.Text)));
+
+            var log = new StringBuilder();
+            Assert.Equal(ExecutionResult.Failure, importer.ImportStrings(settings, log));
+            Assert.Contains("SqlException", log.ToString());
+
+            File.WriteAllText(exportFile, "<Resources/>");
+            importer.LoadXmlDocument();
+            Assert.Throws<XmlSchemaException>(() => importer.Validate());
+        }
+
+        private const string DesignerExport =
+            "<ItemsToExport><Designer>true</Designer></ItemsToExport><XML><SourceLanguage>1</SourceLanguage></XML>" +
+            "<Designer><Verticals><Vertical>Type</Vertical></Verticals><Configurations><Configuration>Base</Configuration></Configurations></Designer>";
+
+        private static string[] Items(string resourceXml)
+        {
+            var document = new XmlDocument();
+            document.Load(resourceXml);
+            Assert.Equal("Resources", document.DocumentElement.Name);
+            return document.DocumentElement.ChildNodes.OfType<XmlElement>().Select(node => string.Join("|", node.Name,
+                node.GetAttribute("Type"), node.GetAttribute("Name"), node.GetAttribute("Id"), node.GetAttribute("IsDlgCaption"), node.InnerText)).ToArray();
+        }
+
+        private static string TempDirectory()
+        {
+            var directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(directory);
+            return directory;
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static ExportSettings ParseExportConfig(string export, bool withDataSource = true, bool validate = false, string dataSource = DataSource)
         {
             var config = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            File.WriteAllText(config, "<TranslationTool>" + (withDataSource ? DataSource : "") + "<Export>" + export + "</Export></TranslationTool>");
+            File.WriteAllText(config, "<TranslationTool>" + (withDataSource ? dataSource : "") + "<Export>" + export + "</Export></TranslationTool>");
             try
             {
                 var processor = new CmdLineProcessor();
                 processor.Process(new[] { "--export", "--configFile=" + config, "-l=3", "--connectionString=x", "-o=XML" });
                 var parser = new Export(processor);
                 parser.LoadXmlDocument();
+                if (validate)
+                {
+                    parser.Validate();
+                }
                 return parser.Parse(new StringBuilder());
             }
             finally

@@ -81,7 +81,6 @@ namespace TranslationTool.CommandLine
                     Console.WriteLine(Strings.CommandLineParseExportXml, parser.ConfigFile);
                     var exportSettings = ParameterParser.ExportSettings(parser, logInfo);
                     exportSettings.DataSourceSettings.DesignerConnectionString = parser.ConnectionString;
-                    exportSettings.ExportFilePath = parser.Output;
                     exportSettings.Lang = Convert.ToInt32(parser.TargetLanguage);
 
                     var result = Export.ExportTexts(exportSettings, logInfo);

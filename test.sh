@@ -7,6 +7,10 @@ cd "$(dirname "$0")"
 MISSING=""
 command -v mono >/dev/null 2>&1 || MISSING="$MISSING mono-complete"
 command -v python3 >/dev/null 2>&1 || MISSING="$MISSING python3"
+# The mail stand-ins (stubs/mail): Debian's python3-aiosmtpd, openssl for their certificates, ip for unshare -n.
+/usr/bin/python3 -c "import aiosmtpd" >/dev/null 2>&1 || MISSING="$MISSING python3-aiosmtpd"
+command -v openssl >/dev/null 2>&1 || MISSING="$MISSING openssl"
+command -v ip >/dev/null 2>&1 || MISSING="$MISSING iproute2"
 if [ -n "$MISSING" ]; then
     echo "Installing$MISSING..."
     SUDO=""; [ "$(id -u)" -ne 0 ] && SUDO="sudo"

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Xml;
 using update.miratra;
 using update.PlugIns.Geocoding.Azure;
+using update.PlugIns.MailSender;
 
 namespace PlugInHost
 {
@@ -16,7 +19,9 @@ namespace PlugInHost
             "usage: PlugInHost <verb> [--config=<file.xml>] [--resources=<folder>] ...\n" +
             "  trigger [--event=On<Event>] <url> [name=value ...]   update.miratra.mmHttpClient (002)\n" +
             "  geocode <request.xml>                                 update.PlugIns.Geocoding.Azure (007)\n" +
-            "  lib [value ...]                                       update.Lib (005): log and Csv";
+            "  lib [value ...]                                       update.Lib (005): log and Csv\n" +
+            "  mail --host= --port= --authority= --tenant= --client= --secret= --from= [--charset=] [--headers=]\n" +
+            "       <to> <subject> <body> [file ...]                 update.PlugIns.MailSender (008)";
 
         public static int Main(string[] args)
         {
@@ -49,6 +54,8 @@ namespace PlugInHost
                     return Geocode(host, configuration, arguments.GetRange(1, arguments.Count - 1));
                 case "lib":
                     return LibExample.Run(arguments.GetRange(1, arguments.Count - 1).ToArray());
+                case "mail":
+                    return Mail(options, arguments.GetRange(1, arguments.Count - 1));
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;
@@ -95,6 +102,50 @@ namespace PlugInHost
             Console.WriteLine();
             plugIn.UnintializePlugIn();
             return 0;
+        }
+
+        /// <summary>
+        /// One mail through the mail sender (008): parameters to, subject, body and the files to attach; the
+        /// options name the SMTP server, the OAuth2 authority and the client. Checks the client's credentials
+        /// (the token request alone), sends, and prints each SendResult.
+        /// </summary>
+        private static int Mail(IDictionary<string, string> options, IList<string> parameters)
+        {
+            string value;
+            var credentials = new OAuthCredentials
+            {
+                Authority = options["authority"],
+                TenantId = options["tenant"],
+                ClientId = options["client"],
+                ClientSecret = options["secret"],
+                Scope = "https://outlook.office365.com/.default"
+            };
+            var request = new MailSendRequest
+            {
+                Host = options["host"],
+                Port = int.Parse(options["port"]),
+                Credentials = credentials,
+                SenderAddress = options["from"],
+                To = new List<EmailRecipient> { new EmailRecipient { Address = parameters[0] } },
+                Subject = parameters[1],
+                Body = parameters[2],
+                Charset = options.TryGetValue("charset", out value) ? value : "utf-8",
+                CustomHeadersRaw = options.TryGetValue("headers", out value) ? value : null,
+                Attachments = parameters.Skip(3).Select(file => new AttachmentInfo { FilePath = file, ContentType = MimeKit.MimeTypes.GetMimeType(file) }).ToList()
+            };
+
+            var sender = (ExchangeMailSender)MailSenderFactory.CreateMailSender();
+            Console.WriteLine("ValidateOAuthCredentialsAsync: {0}", sender.ValidateOAuthCredentialsAsync(credentials).Result);
+            Print("ValidateCredentials", sender.ValidateCredentials(credentials).Result);
+            SendResult result = sender.Send(request);
+            Print("Send", result);
+            return result.Success ? 0 : 1;
+        }
+
+        private static void Print(string job, SendResult result)
+        {
+            Console.WriteLine("{0}: Success={1} ErrorCode={2} ServerResponse={3} ErrorMessage={4}",
+                job, result.Success, result.ErrorCode, result.ServerResponse, result.ErrorMessage);
         }
     }
 }

@@ -106,7 +106,7 @@ namespace update.PlugIns.MailSender
                 try
                 {
                     var encoding = System.Text.Encoding.GetEncoding(request.Charset ?? "utf-8");
-                    bodyPart.Text = request.Body;
+                    bodyPart.SetText(encoding, request.Body);
                     bodyPart.ContentType.Charset = encoding.WebName;
                 }
                 catch (ArgumentException)
@@ -137,10 +137,10 @@ namespace update.PlugIns.MailSender
                         {
                             var mimeAttachment = new MimePart(attachment.ContentType)
                             {
-                                Content = new MimeContent(new System.IO.MemoryStream(Convert.FromBase64String(attachment.Base64Content)), ContentEncoding.Default),
+                                Content = new MimeContent(attachment.Base64Content != null ? new System.IO.MemoryStream(Convert.FromBase64String(attachment.Base64Content)) : (System.IO.Stream)System.IO.File.OpenRead(attachment.FilePath), ContentEncoding.Default),
                                 ContentDisposition = new ContentDisposition(ContentDisposition.Attachment),
                                 ContentTransferEncoding = ContentEncoding.Base64,
-                                FileName = attachment.DisplayName ?? attachment.FilePath
+                                FileName = attachment.DisplayName ?? System.IO.Path.GetFileName(attachment.FilePath)
                             };
                             multipart.Add(mimeAttachment);
 
@@ -254,7 +254,7 @@ namespace update.PlugIns.MailSender
                 {
                     Success = false,
                     ErrorMessage = ex.Message,
-                    ErrorCode = (int)ex.ErrorCode,
+                    ErrorCode = (int)ex.StatusCode,
                     ServerResponse = ex.StatusCode.ToString(),
                     StackTrace = ex.StackTrace
                 };

@@ -3,10 +3,11 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-# Mono runs the programs and the tests; python3 runs the stand-ins in stubs/.
+# Mono runs the programs and the tests; python3 runs the stand-ins in stubs/; libgdiplus is GDI+ (System.Drawing) under Mono.
 MISSING=""
 command -v mono >/dev/null 2>&1 || MISSING="$MISSING mono-complete"
 command -v python3 >/dev/null 2>&1 || MISSING="$MISSING python3"
+[ -e /usr/lib/libgdiplus.so.0 ] || MISSING="$MISSING libgdiplus"
 if [ -n "$MISSING" ]; then
     echo "Installing$MISSING..."
     SUDO=""; [ "$(id -u)" -ne 0 ] && SUDO="sudo"

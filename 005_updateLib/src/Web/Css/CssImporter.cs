@@ -11,6 +11,7 @@ namespace update.Lib.Web.Css
     {
         private readonly StyleSheet _styleSheet;
         private StyleSheet _temporaryStylesheet;
+        private int _keptImports;
 
         public Func<CssUrlResolverContext, string> UrlResolver { get; set; }
 
@@ -24,7 +25,7 @@ namespace update.Lib.Web.Css
             if (_styleSheet.Rules == null)
                 return;
 
-            _temporaryStylesheet = new StyleSheet();
+            _temporaryStylesheet = new StyleSheet { Rules = new List<Rule>() };
             foreach (var rule in (IEnumerable<Rule>)_styleSheet.Rules)
             {
                 if (!(rule is ImportRule import))
@@ -33,7 +34,7 @@ namespace update.Lib.Web.Css
                 if (Import(new CssUrlResolverContext{ ParentUrl = null, Url = import.Url.Value })) 
                     continue;
                     
-                _temporaryStylesheet.Rules.Add(import);
+                _temporaryStylesheet.Rules.Insert(_keptImports++, import); // @import rules stand before all others
             }
 
             Add(_styleSheet);
@@ -63,7 +64,7 @@ namespace update.Lib.Web.Css
                     if (Import(new CssUrlResolverContext { ParentUrl = url, Url = import.Url.Value })) 
                         continue;
                     
-                    _temporaryStylesheet.Rules.Add(import);
+                    _temporaryStylesheet.Rules.Insert(_keptImports++, import); // @import rules stand before all others
                 }
             }
             Add(styleSheet);

@@ -338,16 +338,19 @@ namespace update.Lib.Web.Css
                     var list = identifier as IdentifierList;
                     if (list != null)
                     {
-                        for (int i = 0; i < list.Items.Count; i++)
-                            list.Items[i] = ToIdendifier(Compile(list.Items[i]));
+                        var items = list.Items;
+                        list = new IdentifierList();
+                        for (int i = 0; i < items.Count; i++)
+                            list.Items.Add(ToIdendifier(Compile(items[i])));
 
                         yield return list;
+                        yield break;
                     }
 
                     var function = identifier as FunctionIdentifier;
                     if (function != null)
                     {
-                        function.Arguments = function.Arguments.Select(argument => Compile(argument).First()).ToList();
+                        function = new FunctionIdentifier { Value = function.Value, Arguments = function.Arguments.Select(argument => Compile(argument).First()).ToList() };
                     }
 
                     if (function != null)
@@ -401,7 +404,17 @@ namespace update.Lib.Web.Css
             }
             else
             {
+                // the arguments are variables while a copy of the mix in is compiled: the next use binds its own
+                var variables = _styleSheet.Variables;
+                if (found.Arguments != null && declaration.Values != null)
+                {
+                    _styleSheet.Variables = new List<VariableRule>(variables ?? new List<VariableRule>());
+                    for (var i = 0; i < found.Arguments.Count && i < declaration.Values.Count; i++)
+                        _styleSheet.Variables.Add(new VariableRule { Name = found.Arguments[i].Value, Value = ToIdendifier(Compile(declaration.Values[i])) });
+                }
+                found = new MixInRule { Declarations = found.Declarations };
                 Compile((RuleBase)found);
+                _styleSheet.Variables = variables;
 
                 if (found.Declarations != null)
                 {
@@ -470,8 +483,7 @@ namespace update.Lib.Web.Css
 
             var right = Compile(expression.RightValue).ToList();
 
-            expression.LeftValue = left.First();
-            expression.RightValue = right.First();
+            expression = new ExpressionIdentifier { LeftValue = left.First(), Operator = @operator, RightValue = right.First(), EncloseInParenthesis = expression.EncloseInParenthesis };
 
             var result = Evaluate(expression.LeftValue, @operator, expression.RightValue);
             return result == null ? new ExpressionIdentifier[] { expression } : new[] { result };

@@ -148,7 +148,7 @@ namespace update.Lib.Web.Css
 			if (value != null)
 			{
 				// replace only '
-				value = value.Replace("\'", "\\\'");
+				value = value.Replace("\\\'", "\'").Replace("\'", "\\\'");
 
 				StringBuilder sb = null;
 				int numChars = 0;

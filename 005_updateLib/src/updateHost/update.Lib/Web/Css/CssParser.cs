@@ -467,7 +467,7 @@ namespace update.Lib.Web.Css {
                     } else {
                         lexer.Assert(
                             LexerTokenType.Identifier, LexerTokenType.String, LexerTokenType.Number, LexerTokenType.Operator,
-                            LexerTokenType.Hash, LexerTokenType.Variable, LexerTokenType.Uri
+                            LexerTokenType.Hash, LexerTokenType.Variable, LexerTokenType.Uri, LexerTokenType.Color
                         );
                         value = ReadExpression(lexer)!;
                     }
@@ -580,10 +580,10 @@ namespace update.Lib.Web.Css {
         public Selector ReadSelector(CssLexer lexer) {
             var selector = new Selector();
             if(lexer.Is(LexerTokenType.Hash)) {
-                selector.Id = lexer.Expect(LexerTokenType.Identifier).Value!;
+                selector.Id = lexer.Expect(LexerTokenType.Identifier, LexerTokenType.Color).Value!;
                 lexer.NextToken();
             } else if(lexer.Is(LexerTokenType.Dot)) {
-                selector.Class = lexer.Expect(LexerTokenType.Identifier).Value;
+                selector.Class = lexer.Expect(LexerTokenType.Identifier, LexerTokenType.Color).Value;
                 lexer.NextToken();
             } else if(lexer.Is(LexerTokenType.ParentSelector)) {
                 selector.ParentLinkType = ParentSelectorLinkType.Parent;

@@ -6,7 +6,6 @@ using update.Lib.Setup;
 using update.Lib.Contracts;
 using update.Lib.Contracts.Hosting;
 using update.Lib.Contracts.Services;
-using update.Lib.Debugging;
 using update.Lib.Extensions;
 
 namespace update.Lib.ComponentModel

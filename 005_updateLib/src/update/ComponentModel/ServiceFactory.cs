@@ -6,10 +6,7 @@ using System.Reflection;
 using update.Lib.Contracts;
 using update.Lib.Contracts.Annotations;
 using update.Lib.Contracts.Services;
-using update.Lib.Debugging;
 using update.Lib.Logging;
-using update.Lib.Resources;
-using update.Lib.Services;
 using update.Lib.Extensions;
 
 namespace update.Lib.ComponentModel

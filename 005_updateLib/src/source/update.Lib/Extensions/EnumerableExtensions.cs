@@ -190,6 +190,14 @@ public static class EnumerableExtensions
     return sb.ToString();
   }
 
+  public static string Join<T>([NotNull] this IEnumerable<T> joinMe, string separator)
+  {
+    if (joinMe == null)
+      throw new ArgumentNullException(nameof(joinMe));
+
+    return string.Join(separator, joinMe);
+  }
+
 
   [NotNull]
   public static IEnumerable<T> SelectRecursive<T>([NotNull] this IEnumerable<T> source, [CanBeNull] Func<T, IEnumerable<T>> getChildren)

@@ -6,11 +6,8 @@ using System.Xml;
 
 using update.Lib.ComponentModel;
 using update.Lib.Contracts;
-using update.Lib.Contracts.ComponentModel;
-using update.Lib.Contracts.Logging;
 using update.Lib.Contracts.Sessions;
 using update.Lib.Extensions;
-using update.Lib.Logging.Contracts;
 using update.Lib.Logging.Formatters;
 
 namespace update.Lib.Logging.Formatters

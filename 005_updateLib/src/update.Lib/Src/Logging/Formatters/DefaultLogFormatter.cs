@@ -10,15 +10,9 @@ using System.Xml;
 
 using update.Lib.ComponentModel;
 using update.Lib.Contracts;
-using update.Lib.Contracts.ComponentModel;
 using update.Lib.Contracts.Exceptions;
-using update.Lib.Contracts.Logging;
-using update.Lib.Contracts.Security;
 using update.Lib.Contracts.Sessions;
 using update.Lib.Extensions;
-using update.Lib.Logging.Contracts;
-using update.Lib.Modularity;
-using update.Lib.Security;
 using update.Lib.Contracts.Services;
 using System;
 

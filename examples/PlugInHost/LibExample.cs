@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using update.Lib;
+using update.Lib.ComponentModel;
+using update.Lib.Contracts.Hosting;
+using update.Lib.Contracts.Sessions;
+using update.Lib.Extensions;
 using update.Lib.Logging;
 using update.Lib.Logging.Formatters;
 using update.Lib.Logging.Writers;
@@ -10,29 +14,17 @@ namespace PlugInHost
 {
     /// <summary>
     /// The verb "lib": a short use of update.Lib (005) as a library. Sets up the log (a channel with a
-    /// filter, a formatter and a writer to the console), writes through Log.Current, and splits and
-    /// joins separated values with Csv.
+    /// filter, a formatter and a writer to the console), writes through Log.Current, splits and
+    /// joins separated values with Csv, and starts a hosting environment with a session scope.
     /// </summary>
     public static class LibExample
     {
-        /// <summary>
-        /// Formats a log message as "facility;level;message". update.Lib's DefaultLogFormatter takes its
-        /// place once the component model that it reads the user from is in the build (issue 6).
-        /// </summary>
-        private sealed class LineFormatter : ILogFormatter
-        {
-            public object Format(LogFacility facility, LogLevel logLevel, string message, Exception ex)
-            {
-                return string.Format("{0};{1};{2}{3}", facility, logLevel, message, ex == null ? "" : ";" + ex.Message);
-            }
-        }
-
         /// <summary>
         /// args: the values to join (default: a few with separators, escapes and '=' in them).
         /// </summary>
         public static int Run(string[] args)
         {
-            var channel = new LogChannel(new DelegateLogWriter(m => Console.WriteLine("log: {0}", m)), new LineFormatter())
+            var channel = new LogChannel(new DelegateLogWriter(m => Console.WriteLine("log: {0}", m)), DefaultLogFormatter.Default)
             {
                 Filter = new LogFilter { LogLevel = LogLevel.Info }
             };
@@ -52,6 +44,13 @@ namespace PlugInHost
             bool same = split.SequenceEqual(values);
             Log.Current.Info(LogFacilities.Default, string.Format("Csv round trip of {0} values: {1}", values.Length, same ? "same values back" : "values differ"));
             Log.Current.Write(LogFacilities.Default, LogLevel.Debug, "not written: below the filter's level");
+
+            using (IHostingEnvironment environment = HostingEnvironment.Create("lib"))
+            using (Session.CreateScope("lib-session"))
+            {
+                Log.Current.Info(LogFacilities.Services, string.Format("Hosting environment '{0}' started, session '{1}'.",
+                                                                       environment.Name, Session.Current.Get<ISessionId>().Id));
+            }
             return same ? 0 : 1;
         }
     }

@@ -11,14 +11,9 @@ namespace Enterprise.Tests
 {
     public class LoggingTests : IDisposable
     {
-        // update.Lib's own formatter (DefaultLogFormatter) comes in with the component model (issue 6):
-        // until then the channel gets this plain one.
-        private sealed class PlainFormatter : ILogFormatter
+        private static DefaultLogFormatter PlainFormatter()
         {
-            public object Format(LogFacility facility, LogLevel logLevel, string message, Exception ex)
-            {
-                return facility + ";" + logLevel + ";" + message + (ex == null ? "" : ";" + ex.Message);
-            }
+            return new DefaultLogFormatter { LogDate = false, LogTicks = false, LogProcessId = false };
         }
 
         private readonly ILog _previous = Log.Current;
@@ -32,7 +27,7 @@ namespace Enterprise.Tests
         public void LogCurrentWritesThroughTheChannelFilterAndFormatter()
         {
             var lines = new List<object>();
-            var channel = new LogChannel(new DelegateLogWriter(lines.Add), new PlainFormatter())
+            var channel = new LogChannel(new DelegateLogWriter(lines.Add), PlainFormatter())
             {
                 Filter = new LogFilter { LogLevel = LogLevel.Info }
             };
@@ -50,7 +45,11 @@ namespace Enterprise.Tests
             facility.Enabled = false;
             Log.Current.Error(facility, "facility disabled");
 
-            Assert.Equal(new object[] { "Orders;Warning;disk low;full", "Orders;Info;printed and logged" }, lines);
+            Assert.Equal(new object[]
+            {
+                "Orders              ;Warning;disk low;" + Environment.NewLine + "System.IO.IOException: full",
+                "Orders              ;Info   ;printed and logged"
+            }, lines);
         }
 
         [Fact]
@@ -68,7 +67,7 @@ namespace Enterprise.Tests
             var doc = new XmlDocument();
             doc.LoadXml("<Channel writerName='main' fallbackWriterName='fallback'>" +
                         "<Filter logLevel='Warning' facilityFilterExclude='^Noise$' messageFilterExclude='secret'/></Channel>");
-            var channel = new LogChannel(writers, new PlainFormatter());
+            var channel = new LogChannel(writers, PlainFormatter());
             channel.Open(doc.DocumentElement);
 
             channel.Write(new LogFacility("Noise"), LogLevel.Fatal, "excluded facility", null);
@@ -82,8 +81,8 @@ namespace Enterprise.Tests
             Assert.Equal(new object[]
             {
                 "Because of a failure in 'main' switched to the fallback 'fallback'.",
-                "Default;Critical;first",
-                "Default;Fatal;second"
+                "Default             ;Critical;first",
+                "Default             ;Fatal  ;second"
             }, fallback);
         }
 

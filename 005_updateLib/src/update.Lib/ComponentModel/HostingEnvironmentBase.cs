@@ -48,7 +48,6 @@ namespace update.Lib.ComponentModel
             var factory = new ServiceFactory();
             factory.Register(typeof(ServiceFactory).Assembly);
             container.Add(new Service { Id = typeof(IServiceFactory), Instance = factory });
-            container.Add(new Service { Id = typeof(IHostingEnvironment), Instance = this, OwnedBy = ServiceOwnership.Externally });
             XmlSettings settings = XmlFileSettingsManager.TryGetSettings();
             if (settings != null)
                 container.Add(new Service { Id = typeof(IXmlSettingsProvider), Instance = settings });

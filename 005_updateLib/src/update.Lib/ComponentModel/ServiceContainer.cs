@@ -259,14 +259,6 @@ namespace update.Lib.ComponentModel
             }
         }
 
-        public override string ToString()
-        {
-            lock (_services)
-            {
-                return string.Join(", ", _scopes) + ": " + string.Join(", ", _services);
-            }
-        }
-
         #region Helpers
 
         private Service Find(ServiceId serviceId)

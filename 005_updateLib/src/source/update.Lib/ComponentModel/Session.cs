@@ -135,7 +135,7 @@ namespace update.Lib.ComponentModel
                 var activeSessionId = currentScope.TryGet<ISessionId>();
                 if (activeSessionId != null && String.CompareOrdinal(activeSessionId.Id, sessionId) == 0)
                 {
-                    return currentScope;
+                    return new DelegateDisposable(null);
                 }
             }
 

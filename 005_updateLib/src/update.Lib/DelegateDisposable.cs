@@ -3,11 +3,11 @@ using System;
 namespace update.Lib
 {
     /// <summary>
-    /// Runs an action when it is disposed, once.
+    /// Runs an action each time it is disposed (AsyncLock hands out the same one for every lock that it grants).
     /// </summary>
     public sealed class DelegateDisposable : IDisposable
     {
-        private Action _dispose;
+        private readonly Action _dispose;
 
         public DelegateDisposable(Action dispose)
         {
@@ -16,9 +16,7 @@ namespace update.Lib
 
         public void Dispose()
         {
-            var dispose = _dispose;
-            _dispose = null;
-            dispose?.Invoke();
+            _dispose?.Invoke();
         }
     }
 }

@@ -59,6 +59,20 @@ namespace update.Lib.Extensions
 		}
 
 		/// <summary>
+		/// Gets the index of the first string that equals <paramref name="value"/>, compared as <paramref name="comparisonType"/> says; or -1.
+		/// </summary>
+		public static int IndexOf(this IList<string> list, string value, StringComparison comparisonType)
+		{
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (string.Equals(list[i], value, comparisonType))
+					return i;
+			}
+
+			return -1;
+		}
+
+		/// <summary>
 		/// Performs a search for an item in this sorted list using the binary search method. Requires the predicate to return 0 if the item is found, -1 if the item can be found
 		/// higher up in the list, or 1 if the item can be found lower in the list. Returns -1 if no item is found.
 		/// </summary>

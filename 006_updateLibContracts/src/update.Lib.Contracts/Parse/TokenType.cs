@@ -12,6 +12,9 @@ namespace update.Lib.Contracts.Parse {
         DataType,
         Delimiter,
         Comment,
-        End
+        End,
+        Unknown,
+        Symbol,
+        Whitespace
     }
 }

@@ -640,6 +640,8 @@ namespace update.Lib.Parse
                         peek = _reader.Peek();
                         if (peek < 0)
                         {
+                            // End of the text: there is no character to keep.
+                            keepCharacter = false;
                             break;
                         }
 

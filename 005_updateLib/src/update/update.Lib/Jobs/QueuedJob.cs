@@ -11,7 +11,7 @@ namespace update.Lib.Jobs
     {
         private int _percentComplete;
         private IJob _job;
-        private AutoResetEvent _finishedEvent;
+        private ManualResetEvent _finishedEvent;
 
         private DateTime _due;
 
@@ -148,11 +148,11 @@ namespace update.Lib.Jobs
         }
 
         [NotNull]
-        private AutoResetEvent FinishedEvent
+        private ManualResetEvent FinishedEvent
         {
             get
             {
-                AutoResetEvent result = _finishedEvent;
+                ManualResetEvent result = _finishedEvent;
                 if (result == null)
                 {
                     lock (this)
@@ -160,7 +160,7 @@ namespace update.Lib.Jobs
                         result = _finishedEvent;
                         if (result == null)
                         {
-                            result = new AutoResetEvent(false);
+                            result = new ManualResetEvent(false);
                             _finishedEvent = result;
                         }
                     }
@@ -203,7 +203,6 @@ namespace update.Lib.Jobs
             }
             FinishedEvent.Set();
             (job as IDisposable)?.Dispose();            
-            FinishedEvent?.Dispose();
             // NOTE: jobdescription is NOT!!!! disposed here...this may lead to issues!!!
         }
 

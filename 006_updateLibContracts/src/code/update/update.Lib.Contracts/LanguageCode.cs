@@ -63,6 +63,24 @@ namespace update.Lib.Contracts {
         [SuppressMessage("update.FxCop.NamingRules", "NC1010:ConstantsNaming")] tha = 27,
         // ReSharper disable once InconsistentNaming
         [SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", MessageId = "alb"),
-         SuppressMessage("update.FxCop.NamingRules", "NC1010:ConstantsNaming")] alb = 28
+         SuppressMessage("update.FxCop.NamingRules", "NC1010:ConstantsNaming")] alb = 28,
+        // The names that update.Lib's LanguageTools uses; the last three have no code above.
+        CroAtian = cro,
+        Czech = cze,
+        Polish = pol,
+        Romanian = ron,
+        Slovakian = slk,
+        Slovenian = sln,
+        GreekDatabase = gre,
+        Bulgarian = bul,
+        Russian = rus,
+        Turkish = tur,
+        ChineseTrad = chn,
+        Japanese = jpn,
+        Korean = kor,
+        Thai = tha,
+        Lithuanian = 29,
+        Latvian = 30,
+        Byelorussian = 31
     }
 }

@@ -9,11 +9,9 @@ using update.Lib.Contracts.IO;
 using update.Lib.Contracts.IO.IsolatedStorage;
 using update.Lib.Contracts.Jobs;
 using update.Lib.Contracts.Schedule;
-using update.Lib.Contracts.Security;
 using update.Lib.Contracts.Services;
 using update.Lib.Extensions;
 using update.Lib.Logging;
-using update.Lib.Services;
 using update.Lib.Settings;
 using update.Lib.Jobs;
 

@@ -10,6 +10,15 @@ namespace update.Lib.Contracts {
         YYYYMMDD, // Date string with special format "YYYYMMDD"
         DateXml,
         DateTimeXml,
-        TimeXml
+        TimeXml,
+        // The names that update.Lib's TypeConverter uses.
+        TimeWithMinutes = Time,
+        TimeWithMilliseconds = TimeWithMillis,
+        DateTimeWithMinutes = DateTime,
+        DateTimeWithMilliseconds = DateTimeWithMillis,
+        DateWithLeadingZerosAndLongYear = YYYYMMDD,
+        DateWithLongYear = DateXml,
+        StandardProbabilisticDate = DateTimeXml,
+        StandardProbabilisticTime = TimeXml
     }
 }

@@ -3,6 +3,8 @@ namespace update.Lib.Contracts {
         Number,
         SimpleNumber,
         Percent,
-        Amount
+        Amount,
+        // The name that update.Lib's TypeConverter uses: a number without group separators.
+        NumberWithoutSeperators = SimpleNumber
     }
 }

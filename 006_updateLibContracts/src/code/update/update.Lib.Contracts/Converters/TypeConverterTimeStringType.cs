@@ -6,6 +6,13 @@ namespace update.Lib.Contracts {
         HHMM,
         HHMMSS,
         HHMMSSTTT,
-        TimeXml
+        TimeXml,
+        // The names that update.Lib's TypeConverter uses.
+        TimeWithMinutes = Time,
+        TimeWithMilliseconds = TimeWithMillis,
+        TimeFullWithoutSeperators = HHMM,
+        TimeFullWithoutSeperatorsButSeconds = HHMMSS,
+        TimeFullWithoutSeperatorsButSecondsAndMilliseconds = HHMMSSTTT,
+        StandardProbabilisticTime = TimeXml
     }
 }

@@ -150,6 +150,7 @@ namespace Enterprise.Tests
             Assert.True(_manager.ExecuteNow());
             Assert.True(first.Wait(Timeout));
             Assert.Equal("stamped", first.Result);
+            Assert.Equal("stamp", first.Name);
 
             _manager.Schedule.Schedule(_manager);
             Assert.Equal(firstDue.AddMinutes(5), _manager.QueuedJobs.Single().Due);

@@ -276,11 +276,20 @@ namespace update.Lib.Jobs
                 ExecuteNow();
         }
 
-        /// <summary>Executes the job, which is first created from its description if it has not been given.</summary>
+        /// <summary>
+        /// Executes the job. A job that has not been given is first created from its description (a service or a type),
+        /// and named by it if it names one.
+        /// </summary>
         protected virtual void ExecuteJob(QueuedJob queuedJob)
         {
             if (queuedJob.Job == null)
-                queuedJob.Job = CreateJob(queuedJob.JobDescription);
+            {
+                IJob job = CreateJob(queuedJob.JobDescription);
+                if (!string.IsNullOrEmpty(queuedJob.JobDescription.JobName))
+                    job.Name = queuedJob.JobDescription.JobName;
+
+                queuedJob.Job = job;
+            }
 
             queuedJob.Execute();
         }
@@ -288,16 +297,16 @@ namespace update.Lib.Jobs
         private IJob CreateJob(JobDescription jobDescription)
         {
             var scheduledJobDescription = jobDescription as ScheduledJobDescription;
-            if (scheduledJobDescription != null)
-            {
-                if (scheduledJobDescription.ServiceId != null)
-                    return (IJob)_services.TryGet(scheduledJobDescription.ServiceId, ServiceCreationPolicy.Create);
+            IJob job = null;
+            if (scheduledJobDescription?.ServiceId != null)
+                job = _services.TryGet(scheduledJobDescription.ServiceId, ServiceCreationPolicy.Create) as IJob;
+            else if (scheduledJobDescription?.JobType != null)
+                job = (IJob)ActivatorTools.CreateInstance(scheduledJobDescription.JobType);
 
-                if (scheduledJobDescription.JobType != null)
-                    return (IJob)ActivatorTools.CreateInstance(scheduledJobDescription.JobType);
-            }
+            if (job == null)
+                throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "The description of job '{0}' names no job to run.", jobDescription.JobName));
 
-            throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "The description of job '{0}' names no job to run.", jobDescription.JobName));
+            return job;
         }
 
         private void OnHeartbeat(object state)

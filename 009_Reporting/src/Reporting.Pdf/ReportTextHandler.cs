@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.util;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
@@ -11,7 +12,7 @@ using ITextImage = iTextSharp.text.Image;
 
 namespace update.PlugIns.Reporting.Pdf {
 
-    public class ReportTextHandler : ITextHandler {
+    public class ReportTextHandler : TextHandler {
         #region attributes
 
         // flags for parsing
@@ -25,8 +26,8 @@ namespace update.PlugIns.Reporting.Pdf {
 
         BarcodeType _barcodeType;
         BaseFont _font;
-        Color _barColor;
-        Color _barText;
+        BaseColor _barColor;
+        BaseColor _barText;
         bool _isHeaderTag;
         bool _isFooterTag;
         bool _isFooterHeaderTextTag;
@@ -51,7 +52,7 @@ namespace update.PlugIns.Reporting.Pdf {
 
         readonly PdfPageEvent _pageEventHandler = new PdfPageEvent();
 
-        Hashtable _footerHeaderTextAttr = new Hashtable();
+        INullValueDictionary<string, string> _footerHeaderTextAttr = new NullValueDictionary<string, string>();
 
         public ReportTextHandler(IDocListener document, PdfWriter writer) : base(document) {
             _writer = writer;
@@ -70,12 +71,12 @@ namespace update.PlugIns.Reporting.Pdf {
 
         static int ParseBarcodeType(string type) {
             return
-                type.Equals("ean13", StringComparison.OrdinalIgnoreCase) ? BarcodeEAN.EAN13 :
-                type.Equals("ean8", StringComparison.OrdinalIgnoreCase) ? BarcodeEAN.EAN8 :
-                type.Equals("upca", StringComparison.OrdinalIgnoreCase) ? BarcodeEAN.UPCA :
-                type.Equals("upce", StringComparison.OrdinalIgnoreCase) ? BarcodeEAN.UPCE :
-                type.Equals("supp5", StringComparison.OrdinalIgnoreCase) ? BarcodeEAN.SUPP5 :
-                type.Equals("supp2", StringComparison.OrdinalIgnoreCase) ? BarcodeEAN.SUPP2 : 0;
+                type.Equals("ean13", StringComparison.OrdinalIgnoreCase) ? BarcodeEan.EAN13 :
+                type.Equals("ean8", StringComparison.OrdinalIgnoreCase) ? BarcodeEan.EAN8 :
+                type.Equals("upca", StringComparison.OrdinalIgnoreCase) ? BarcodeEan.UPCA :
+                type.Equals("upce", StringComparison.OrdinalIgnoreCase) ? BarcodeEan.UPCE :
+                type.Equals("supp5", StringComparison.OrdinalIgnoreCase) ? BarcodeEan.SUPP5 :
+                type.Equals("supp2", StringComparison.OrdinalIgnoreCase) ? BarcodeEan.SUPP2 : 0;
         }
 
         public override void Characters(string content, int start, int length) {
@@ -139,7 +140,7 @@ namespace update.PlugIns.Reporting.Pdf {
                     img = code128.CreateImageWithBarcode(cb, _barColor, _barText);
                     break;
                 case BarcodeType.BarcodeEan:
-                    var barcodeEan = new BarcodeEAN {
+                    var barcodeEan = new BarcodeEan {
                         Code = content,
                         CodeType = ParseBarcodeType(_codeType),
                         Font = _font
@@ -172,9 +173,9 @@ namespace update.PlugIns.Reporting.Pdf {
                     img = postnet.CreateImageWithBarcode(cb, _barColor, _barText);
                     break;
                 case BarcodeType.BarcodePdf417:
-                    var pdf417 = new BarcodePDF417();
+                    var pdf417 = new BarcodePdf417();
                     pdf417.SetText(content);
-                    img = ITextImage.GetInstance(pdf417.CreateDrawingImage(System.Drawing.Color.FromArgb(_barColor.ToArgb()), System.Drawing.Color.FromArgb(_barText.ToArgb())), System.Drawing.Imaging.ImageFormat.Jpeg);
+                    img = ITextImage.GetInstance(pdf417.CreateDrawingImage(System.Drawing.Color.FromArgb(_barColor.ToArgb()), System.Drawing.Color.FromArgb(_barText.ToArgb())), SkiaSharp.SKEncodedImageFormat.Jpeg, 100);
                     break;
                 case BarcodeType.BarcodeDatamatrix:
                     var matrix = new BarcodeDatamatrix();
@@ -205,7 +206,7 @@ namespace update.PlugIns.Reporting.Pdf {
             AddImage(img);
         }
 
-        static Font CreateFont(Hashtable attributes) {
+        static Font CreateFont(INullValueDictionary<string, string> attributes) {
             if (attributes["font"] == null) {
                 return null;
             }
@@ -219,13 +220,13 @@ namespace update.PlugIns.Reporting.Pdf {
             string style = ((string)attributes[FontStyleAttribute]);
 
             string colorName = ((string)attributes["color"]);
-            var baseColor = Color.BLACK;
+            var baseColor = BaseColor.Black;
             if (!string.IsNullOrEmpty(colorName)) {
                 if (colorName.IndexOf('#') != -1) {
                     colorName = colorName.Replace("#", string.Empty);
                 }
                 if (colorName.Length == 6) {
-                    baseColor = new Color(int.Parse(colorName, NumberStyles.AllowHexSpecifier));
+                    baseColor = new BaseColor(int.Parse(colorName, NumberStyles.AllowHexSpecifier));
                 }
             }
             var fontStyle = ParseFontStyle(style ?? string.Empty);
@@ -274,8 +275,8 @@ namespace update.PlugIns.Reporting.Pdf {
             if (_barcodes.Count != 2) {
                 throw new ArgumentException("Maximum two child BarcodeEAN are allowed for BarcodeEANSUPP");
             }
-            var be1 = (BarcodeEAN) _barcodes[0];
-            var be2 = (BarcodeEAN) _barcodes[1];
+            var be1 = (BarcodeEan) _barcodes[0];
+            var be2 = (BarcodeEan) _barcodes[1];
             if (_supportedBarcodeTypes.Contains(be1.CodeType)) {
                 if (!_supportedSupplementTypes.Contains(be2.CodeType)) {
                     throw new ArgumentException("Wrong type of BarcodeEAN");
@@ -283,15 +284,15 @@ namespace update.PlugIns.Reporting.Pdf {
             }
             else if (_supportedSupplementTypes.Contains(be1.CodeType)) {
                 if (_supportedBarcodeTypes.Contains(be2.CodeType)) {
-                    be1 = (BarcodeEAN) _barcodes[1];
-                    be2 = (BarcodeEAN) _barcodes[0];
+                    be1 = (BarcodeEan) _barcodes[1];
+                    be2 = (BarcodeEan) _barcodes[0];
                 }
                 else {
                     throw new ArgumentException("Wrong type of BarcodeEAN");
                 }
             }
 
-            var img = new BarcodeEANSUPP(be1, be2).CreateImageWithBarcode(cb, _barColor, _barText);
+            var img = new BarcodeEansupp(be1, be2).CreateImageWithBarcode(cb, _barColor, _barText);
             if (_widthEs > 0) {
                 img.ScaleAbsoluteWidth(_widthEs);
             }
@@ -303,7 +304,7 @@ namespace update.PlugIns.Reporting.Pdf {
                 img.Width = _width;
             }
 
-            document.Add(new Phrase(new Chunk(img, 0, 0)));
+            Document.Add(new Phrase(new Chunk(img, 0, 0)));
         }
 
         public override void EndElement(string uri, string lname, string name) {
@@ -340,13 +341,13 @@ namespace update.PlugIns.Reporting.Pdf {
             _height = -1;
             _width = -1;
 
-            _barColor = Color.BLACK;
-            _barText = Color.BLACK;
+            _barColor = BaseColor.Black;
+            _barText = BaseColor.Black;
         }
 
-        void ProcessStartElementBarcode(Hashtable attributes) {
+        void ProcessStartElementBarcode(INullValueDictionary<string, string> attributes) {
             ResetDefault();
-            if (attributes.Contains("type")) {
+            if (attributes.ContainsKey("type")) {
                 string typeValue = attributes["type"].ToString().ToLower(CultureInfo.CurrentCulture);
                 if (BarcodeType.Barcode39.ToString().Equals(typeValue, StringComparison.OrdinalIgnoreCase)) {
                     _barcodeType = BarcodeType.Barcode39;
@@ -399,9 +400,9 @@ namespace update.PlugIns.Reporting.Pdf {
         }
 
         [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Ean")]
-        void ProcessStartElementBarcodeEan(Hashtable attributes) {
+        void ProcessStartElementBarcodeEan(INullValueDictionary<string, string> attributes) {
             ResetDefault();
-            if (attributes.Contains("type")) {
+            if (attributes.ContainsKey("type")) {
                 string typeValue = attributes["type"].ToString().ToLower(CultureInfo.CurrentCulture);
                 if (BarcodeType.BarcodeEan.ToString().Equals(typeValue, StringComparison.OrdinalIgnoreCase)) {
                     if (!attributes.ContainsKey("codetype")) {
@@ -423,9 +424,9 @@ namespace update.PlugIns.Reporting.Pdf {
             _startWithBarcode = true;
         }
 
-        void ProcessStartElementBarcodeSupp(Hashtable attributes) {
+        void ProcessStartElementBarcodeSupp(INullValueDictionary<string, string> attributes) {
             ResetDefault();
-            if (attributes.Contains("type")) {
+            if (attributes.ContainsKey("type")) {
                 string typeValue = attributes["type"].ToString().ToLower(CultureInfo.CurrentCulture);
                 if (BarcodeType.BarcodeEan.ToString().Equals(typeValue, StringComparison.OrdinalIgnoreCase)) {
                     if (!attributes.ContainsKey("codetype")) {
@@ -447,7 +448,7 @@ namespace update.PlugIns.Reporting.Pdf {
             _startWithBarcode = true;
         }
 
-        void ProcessStartElementPageCount(Hashtable attributes, string node) {
+        void ProcessStartElementPageCount(INullValueDictionary<string, string> attributes, string node) {
             var baseFontAndSize = this.GetBaseFontAndSize(attributes);
 
             int xPos = attributes["x"] == null ? 0 : Convert.ToInt32(attributes["x"]);
@@ -470,7 +471,7 @@ namespace update.PlugIns.Reporting.Pdf {
                     }
                     else {
                         var img = ITextImage.GetInstance(templatePageCount);
-                        currentChunk = new Chunk(img, 0, 0);
+                        CurrentChunk = new Chunk(img, 0, 0);
                     }
                     return;
                 }
@@ -501,11 +502,11 @@ namespace update.PlugIns.Reporting.Pdf {
                 _pageEventHandler.FooterPageNumberRotation = rotation;
             }
             else {
-                currentChunk = fnt != null ? new Chunk(_writer.CurrentPageNumber.ToString(CultureInfo.InvariantCulture), fnt) : new Chunk(_writer.CurrentPageNumber.ToString(CultureInfo.InvariantCulture));
+                CurrentChunk = fnt != null ? new Chunk(_writer.CurrentPageNumber.ToString(CultureInfo.InvariantCulture), fnt) : new Chunk(_writer.CurrentPageNumber.ToString(CultureInfo.InvariantCulture));
             }
         }
 
-        void WriteTextToFooter(IDictionary attributes, string text) {
+        void WriteTextToFooter(INullValueDictionary<string, string> attributes, string text) {
             var baseFontAndSize = this.GetBaseFontAndSize(attributes);
             var pdfDocument = _writer.DirectContent.PdfDocument;
             if (_pageEventHandler.Footer == null) {
@@ -543,7 +544,7 @@ namespace update.PlugIns.Reporting.Pdf {
             }
         }
 
-        void WriteTextToHeader(IDictionary attributes, string text) {
+        void WriteTextToHeader(INullValueDictionary<string, string> attributes, string text) {
             var baseFontAndSize = this.GetBaseFontAndSize(attributes);
             var pdfDocument = _writer.DirectContent.PdfDocument;
             if (_pageEventHandler.Header == null) {
@@ -567,7 +568,7 @@ namespace update.PlugIns.Reporting.Pdf {
             ColumnText.ShowTextAligned(_pageEventHandler.Header, alignment, new Phrase(text, textFont), positionX, positionY, rotation);
         }
 
-        private static Font GetFontWithStyle(BaseFontAndSize baseFontAndSize, IDictionary attributes) {
+        private static Font GetFontWithStyle(BaseFontAndSize baseFontAndSize, INullValueDictionary<string, string> attributes) {
             var style = attributes[FontStyleAttribute] as string;
             int fontStyle = ParseFontStyle(string.IsNullOrWhiteSpace(style) ? string.Empty : style);
             var font = new Font(baseFontAndSize.Font, baseFontAndSize.Size, fontStyle);
@@ -575,7 +576,7 @@ namespace update.PlugIns.Reporting.Pdf {
             return font;
         }
 
-        private BaseFontAndSize GetBaseFontAndSize(IDictionary attributes) {
+        private BaseFontAndSize GetBaseFontAndSize(INullValueDictionary<string, string> attributes) {
             var baseFont = DefaultFont;
             var fontFamily = attributes["font"] == null ? null : attributes["font"].ToString();
             int size = Convert.ToInt32(attributes["size"]);
@@ -598,7 +599,7 @@ namespace update.PlugIns.Reporting.Pdf {
             };
         }
 
-        void ProcessStartElementDateTime(Hashtable attributes) {
+        void ProcessStartElementDateTime(INullValueDictionary<string, string> attributes) {
             var fnt = CreateFont(attributes);
             var format = attributes["format"] == null ? null : attributes["format"].ToString();
             string dateTimeNow = DateTime.Now.ToString(!string.IsNullOrEmpty(format) ? format : "d/M/yyyy HH:mm");
@@ -613,10 +614,10 @@ namespace update.PlugIns.Reporting.Pdf {
                 WriteTextToFooter(attributes, dateTimeNow);
                 return;
             }
-            currentChunk = chunk;
+            CurrentChunk = chunk;
         }
 
-        public override void StartElement(string uri, string lname, string name, Hashtable attrs) {
+        public override void StartElement(string uri, string lname, string name, INullValueDictionary<string, string> attrs) {
             var node = name.ToLower(CultureInfo.CurrentCulture);
             if (_isHeaderTag || _isFooterTag) {
                 ProcessHeaderFooterContent(node, attrs);
@@ -651,7 +652,7 @@ namespace update.PlugIns.Reporting.Pdf {
             }
         }
 
-        void ProcessHeaderFooterContent(string node, Hashtable attributes) {
+        void ProcessHeaderFooterContent(string node, INullValueDictionary<string, string> attributes) {
             switch (node) {
                 case NodeFooterHeaderText:
                     ProcessStartElementFooterHeaderText(attributes);
@@ -671,7 +672,7 @@ namespace update.PlugIns.Reporting.Pdf {
             }
         }
 
-        void ProcessStartElementHeaderFooterImage(IDictionary attributes) {
+        void ProcessStartElementHeaderFooterImage(INullValueDictionary<string, string> attributes) {
             var imageUrl = ((string)attributes["url"]);
             if (string.IsNullOrEmpty(imageUrl)) {
                 return;
@@ -701,13 +702,13 @@ namespace update.PlugIns.Reporting.Pdf {
             }
         }
 
-        void ProcessStartElementFooterHeaderText(Hashtable attributes) {
+        void ProcessStartElementFooterHeaderText(INullValueDictionary<string, string> attributes) {
             _footerHeaderTextAttr.Clear();
             _footerHeaderTextAttr = attributes;
             _isFooterHeaderTextTag = true;
         }
 
-        private void ProcessStartElementHeaderFooter(string node, Hashtable attributes) {
+        private void ProcessStartElementHeaderFooter(string node, INullValueDictionary<string, string> attributes) {
             string show = attributes["show"] == null ? String.Empty : attributes["show"].ToString();
             if (node == NodeHeader) {
                 _pageEventHandler.HeaderDisplayArt = ParseHeaderFooterDisplayArt(show);
@@ -733,7 +734,7 @@ namespace update.PlugIns.Reporting.Pdf {
                 art.ToLower(CultureInfo.CurrentCulture) == "odd" ? HeaderFooterDisplayArt.Odd : HeaderFooterDisplayArt.Undefined;
         }
 
-        private void PrepareAttribute(Hashtable attributes) {
+        private void PrepareAttribute(INullValueDictionary<string, string> attributes) {
             if (attributes.ContainsKey("codetype")) {
                 _codeType = attributes["codetype"].ToString();
             }
@@ -779,7 +780,7 @@ namespace update.PlugIns.Reporting.Pdf {
                 }
                 if (hexNumber.Length == 6) {
                     intValue = Int32.Parse(hexNumber, System.Globalization.NumberStyles.AllowHexSpecifier);
-                    _barColor = new Color(intValue);
+                    _barColor = new BaseColor(intValue);
                 }
             }
 
@@ -790,7 +791,7 @@ namespace update.PlugIns.Reporting.Pdf {
                 }
                 if (hexNumber.Length == 6) {
                     intValue = Int32.Parse(hexNumber, System.Globalization.NumberStyles.AllowHexSpecifier);
-                    _barText = new Color(intValue);
+                    _barText = new BaseColor(intValue);
                 }
             }
         }
@@ -829,12 +830,12 @@ namespace update.PlugIns.Reporting.Pdf {
         private const string NodeImage = "image";
 
         private static readonly IList<int> _supportedBarcodeTypes = new List<int> {
-            BarcodeEAN.EAN8, BarcodeEAN.EAN13,
-            BarcodeEAN.UPCA, BarcodeEAN.UPCE
+            BarcodeEan.EAN8, BarcodeEan.EAN13,
+            BarcodeEan.UPCA, BarcodeEan.UPCE
         };
 
         private static readonly IList<int> _supportedSupplementTypes = new List<int> {
-            BarcodeEAN.SUPP2, BarcodeEAN.SUPP5
+            BarcodeEan.SUPP2, BarcodeEan.SUPP5
         };
     }
 }

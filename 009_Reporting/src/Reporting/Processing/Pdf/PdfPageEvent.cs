@@ -3,6 +3,7 @@ namespace update.PlugIns.Reporting.Pdf
     using System;
     using System.Collections;
     using System.Globalization;
+    using System.util;
     using iTextSharp.text;
     using iTextSharp.text.pdf;
 
@@ -38,9 +39,9 @@ namespace update.PlugIns.Reporting.Pdf
 
         public PdfTemplate Footer { get; set; }
 
-        public Hashtable HeaderAttr { get; set; }
+        public INullValueDictionary<string, string> HeaderAttr { get; set; }
 
-        public Hashtable FooterAttr { get; set; }
+        public INullValueDictionary<string, string> FooterAttr { get; set; }
 
         public override void OnOpenDocument(PdfWriter writer, Document document)
         {

@@ -83,7 +83,7 @@ namespace update.PlugIns.Reporting.Pdf
         /// </summary>
         public ILoggingProvider LoggingProvider { get; set; }
 
-        private PdfName _pdfSignatureAppearance = PdfSignatureAppearance.WINCER_SIGNED;
+        private PdfName _pdfSignatureAppearance = PdfSignatureAppearance.WincerSigned;
 
         /// <summary>
         /// The report options.
@@ -473,7 +473,8 @@ namespace update.PlugIns.Reporting.Pdf
             Pkcs12Store pk12;
             using (MemoryStream stream = new MemoryStream(_certificateBytes))
             {
-                pk12 = new Pkcs12Store(stream, _certificatePassword.ToCharArray());
+                pk12 = new Pkcs12StoreBuilder().Build();
+                pk12.Load(stream, _certificatePassword.ToCharArray());
             }
 
             Log(LogMessageSeverity.Debug, "Signing PDF.");

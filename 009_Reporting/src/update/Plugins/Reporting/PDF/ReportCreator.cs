@@ -441,6 +441,7 @@ namespace update.PlugIns.Reporting.Pdf
                 stream.Position = 0;             
 
                 PdfReader pdfReader = new PdfReader(stream);
+                stream.SetLength(0); // the stamped PDF replaces the one just read
                 stamper = _sign ?
                     PdfStamper.CreateSignature(pdfReader, stream, '\0') :
                     new PdfStamper(pdfReader, stream);

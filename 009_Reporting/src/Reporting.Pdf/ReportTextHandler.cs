@@ -175,7 +175,7 @@ namespace update.PlugIns.Reporting.Pdf {
                 case BarcodeType.BarcodePdf417:
                     var pdf417 = new BarcodePdf417();
                     pdf417.SetText(content);
-                    img = ITextImage.GetInstance(pdf417.CreateDrawingImage(System.Drawing.Color.FromArgb(_barColor.ToArgb()), System.Drawing.Color.FromArgb(_barText.ToArgb())), SkiaSharp.SKEncodedImageFormat.Jpeg, 100);
+                    img = ITextImage.GetInstance(pdf417.CreateDrawingImage(System.Drawing.Color.FromArgb(_barColor.ToArgb()), System.Drawing.Color.White), SkiaSharp.SKEncodedImageFormat.Jpeg, 100);
                     break;
                 case BarcodeType.BarcodeDatamatrix:
                     var matrix = new BarcodeDatamatrix();

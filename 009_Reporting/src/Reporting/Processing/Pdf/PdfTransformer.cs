@@ -57,9 +57,10 @@ namespace update.PlugIns.Reporting.Pdf
             }
 
             var isAsianFontEnabled = false;
-            if (request.Command != null)
+            string isAsianFontEnabledValue;
+            if (request.Command != null && request.Command.TryGetArgumentValue("$IsAsianFontEnabled", out isAsianFontEnabledValue))
             {
-                bool.TryParse((string)request.Command.GetArgumentValue("$IsAsianFontEnabled"), out isAsianFontEnabled);
+                bool.TryParse(isAsianFontEnabledValue, out isAsianFontEnabled);
             }
 
             var reportCreatorOptions = new CreateReportOptions

@@ -150,6 +150,7 @@ namespace update.Lib.Web.Rest
             return new RestRequest {
                 Data = data,
                 Headers = Headers,
+                Encoding = Encoding,
             };
         }
 

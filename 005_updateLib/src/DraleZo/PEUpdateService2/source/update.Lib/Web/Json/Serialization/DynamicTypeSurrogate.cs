@@ -13,7 +13,7 @@ using update.Lib.Contracts;
 using update.Lib.Contracts.Annotations;
 using update.Lib.Extensions;
 using update.Lib.Reflection;
-using update.Lib.Web.Json.Client;
+// using update.Lib.Web.Json.Client; (not in the repository, and nothing of it is used here)
 
 namespace update.Lib.Web.Json.Serialization
 {

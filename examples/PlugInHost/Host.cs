@@ -6,7 +6,7 @@ namespace PlugInHost
 {
     /// <summary>
     /// The CRM server's part towards a plug-in: writes the plug-in's log to the console and opens its
-    /// resources from a folder.
+    /// resources from a folder, else from beside the program (where the plug-ins' own resources are copied).
     /// </summary>
     public sealed class Host : IPlugInHost, ILoggingProvider, IPlugInResourceProvider
     {
@@ -29,7 +29,10 @@ namespace PlugInHost
 
         public Stream OpenResource(string resourceName)
         {
-            return File.OpenRead(Path.Combine(_resourceFolder, resourceName));
+            string path = Path.Combine(_resourceFolder, resourceName);
+            if (!File.Exists(path))
+                path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, resourceName); // a plug-in's own, installed beside it
+            return File.OpenRead(path);
         }
     }
 }

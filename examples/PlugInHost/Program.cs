@@ -3,9 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using update.Crm.Core.Contracts;
+using update.Lib.ComponentModel;
+using update.Lib.Contracts.Reporting;
+using update.Lib.Contracts.Services;
+using update.Lib.Extensions;
 using update.miratra;
 using update.PlugIns.Geocoding.Azure;
 using update.PlugIns.MailSender;
+using update.PlugIns.Reporting.Pdf;
 
 namespace PlugInHost
 {
@@ -21,7 +27,10 @@ namespace PlugInHost
             "  geocode <request.xml>                                 update.PlugIns.Geocoding.Azure (007)\n" +
             "  lib [value ...]                                       update.Lib (005): log and Csv\n" +
             "  mail --host= --port= --authority= --tenant= --client= --secret= --from= [--charset=] [--headers=]\n" +
-            "       <to> <subject> <body> [file ...]                 update.PlugIns.MailSender (008)";
+            "       <to> <subject> <body> [file ...]                 update.PlugIns.MailSender (008)\n" +
+            "  report [--report=<name>] <input.xml> <output.pdf> [name=value ...]\n" +
+            "                                                        update.PlugIns.Reporting.Pdf (009), CorePlugIn\n" +
+            "  transform <input.xml> <output.pdf> [name=value ...]   the same through update.Lib: PdfTransformer";
 
         public static int Main(string[] args)
         {
@@ -56,6 +65,10 @@ namespace PlugInHost
                     return LibExample.Run(arguments.GetRange(1, arguments.Count - 1).ToArray());
                 case "mail":
                     return Mail(options, arguments.GetRange(1, arguments.Count - 1));
+                case "report":
+                    return Report(host, configuration, options, arguments.GetRange(1, arguments.Count - 1));
+                case "transform":
+                    return Transform(configuration, arguments.GetRange(1, arguments.Count - 1));
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;
@@ -140,6 +153,59 @@ namespace PlugInHost
             SendResult result = sender.Send(request);
             Print("Send", result);
             return result.Success ? 0 : 1;
+        }
+
+        /// <summary>
+        /// A report through the PDF reporting plug-in's CRM entry, CorePlugIn (009): parameter 1 is the input XML,
+        /// 2 the PDF to write, 3 and on the report's name=value parameters; --report= names the XSLT among the
+        /// resources (for TransformationType=Xfdf: the PDF form), which the plug-in opens through the host.
+        /// </summary>
+        private static int Report(Host host, XmlNode configuration, IDictionary<string, string> options, IList<string> parameters)
+        {
+            string reportName;
+            options.TryGetValue("report", out reportName);
+            var reportOptions = new CreateReportOptions { ReportName = reportName, ResourceProvider = host, TargetMimeType = CorePlugIn.PdfMimeType };
+            foreach (string pair in parameters.Skip(2))
+                reportOptions.Parameters[pair.Substring(0, pair.IndexOf('='))] = pair.Substring(pair.IndexOf('=') + 1);
+
+            var plugIn = new CorePlugIn();
+            plugIn.InitializePlugIn(host, configuration);
+            using (XmlReader input = XmlReader.Create(parameters[0]))
+            using (Stream output = File.Create(parameters[1]))
+                plugIn.CreateReport(input, output, reportOptions);
+            plugIn.UnintializePlugIn();
+            Console.WriteLine("{0}: {1} bytes", parameters[1], new FileInfo(parameters[1]).Length);
+            return 0;
+        }
+
+        /// <summary>
+        /// The same report through update.Lib (005): a hosting environment's PlugInsCollection loads the PDF plug-in
+        /// (its settings: the configuration node's children) and registers its exports with the service factory,
+        /// which creates the transformer "Transformers/Pdf". Parameter 1 is the iText XML, 2 the PDF to write,
+        /// 3 and on the transformation's name=value parameters.
+        /// </summary>
+        private static int Transform(XmlNode configuration, IList<string> parameters)
+        {
+            var section = new XmlDocument();
+            section.LoadXml("<PlugIns><PlugIn type='update.PlugIns.Reporting.Pdf.PlugIn, update.PlugIns.Reporting.Pdf'/></PlugIns>");
+            foreach (XmlNode setting in configuration?.ChildNodes.Cast<XmlNode>() ?? Enumerable.Empty<XmlNode>())
+                section.DocumentElement.FirstChild.AppendChild(section.ImportNode(setting, true));
+            XmlElement parametersElement = section.CreateElement("Parameters");
+            foreach (string pair in parameters.Skip(2))
+                parametersElement.AppendChild(section.CreateElement(pair.Substring(0, pair.IndexOf('=')))).InnerText = pair.Substring(pair.IndexOf('=') + 1);
+
+            var environment = new DefaultHostingEnvironment { Name = "transform" };
+            ((PlugInsCollection)environment.PlugIns).Add(section.DocumentElement.CreateNavigator());
+            environment.Init(null);
+            var transformer = (ITransformer)environment.Services.Get<IServiceFactory>().CreateInstance("Transformers/Pdf");
+            using (var input = new StreamInput("application/xml", File.OpenRead(parameters[0])))
+            using (var output = new StreamOutput(File.Create(parameters[1])))
+            {
+                transformer.Transform(new TransformationRequest { Input = input, Output = output, ParametersElement = parametersElement });
+                Console.WriteLine("{0}: {1}", parameters[1], output.ContentType);
+            }
+            environment.Dispose();
+            return 0;
         }
 
         private static void Print(string job, SendResult result)

@@ -147,9 +147,9 @@ namespace update.PlugIns.Reporting.Pdf
                     Options = CreateDefaultOptions();
                 }
 
-                Log(LogMessageSeverity.Information, string.Format("Creating PDF report {0}.", _transformationType));
-
                 AddAndCheckParameters(outputStream);
+
+                Log(LogMessageSeverity.Information, string.Format("Creating PDF report {0}.", _transformationType));
 
                 var internalOutput =
                     _tempStreamRequired

@@ -396,6 +396,9 @@ namespace update.Lib.Xml
             if (destinationType == typeof(Guid))
                 return XmlConvert.ToGuid(value);
 
+            if (destinationType == typeof(TimeSpan))
+                return XmlConvert.ToTimeSpan(value);
+
             if (destinationType == typeof(byte[]))
                 return Convert.FromBase64String(value);
 

@@ -83,7 +83,7 @@ namespace update.PlugIns.Reporting.Pdf
         /// </summary>
         public ILoggingProvider LoggingProvider { get; set; }
 
-        private PdfName _pdfSignatureAppearance = PdfSignatureAppearance.WINCER_SIGNED;
+        private PdfName _pdfSignatureAppearance = PdfSignatureAppearance.WincerSigned;
 
         /// <summary>
         /// The report options.
@@ -147,9 +147,9 @@ namespace update.PlugIns.Reporting.Pdf
                     Options = CreateDefaultOptions();
                 }
 
-                Log(LogMessageSeverity.Information, string.Format("Creating PDF report {0}.", _transformationType));
-
                 AddAndCheckParameters(outputStream);
+
+                Log(LogMessageSeverity.Information, string.Format("Creating PDF report {0}.", _transformationType));
 
                 var internalOutput =
                     _tempStreamRequired
@@ -441,6 +441,7 @@ namespace update.PlugIns.Reporting.Pdf
                 stream.Position = 0;             
 
                 PdfReader pdfReader = new PdfReader(stream);
+                stream.SetLength(0); // the stamped PDF replaces the one just read
                 stamper = _sign ?
                     PdfStamper.CreateSignature(pdfReader, stream, '\0') :
                     new PdfStamper(pdfReader, stream);
@@ -473,7 +474,8 @@ namespace update.PlugIns.Reporting.Pdf
             Pkcs12Store pk12;
             using (MemoryStream stream = new MemoryStream(_certificateBytes))
             {
-                pk12 = new Pkcs12Store(stream, _certificatePassword.ToCharArray());
+                pk12 = new Pkcs12StoreBuilder().Build();
+                pk12.Load(stream, _certificatePassword.ToCharArray());
             }
 
             Log(LogMessageSeverity.Debug, "Signing PDF.");

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
-using System.Security.Cryptography.Xml;
 using System.Xml;
 using update.Lib.Contracts;
 using update.Lib.Cryptography;
@@ -29,32 +28,16 @@ namespace Enterprise.Tests
         [Fact]
         public void CredentialsAreReadFromAUsersFileEncryptedForTheNamedKeyContainer()
         {
-            // .NET Framework's CryptoConfig knows the XML Encryption algorithm names, Mono's does not
-            CryptoConfig.AddAlgorithm(typeof(RijndaelManaged), EncryptedXml.XmlEncAES256Url);
             string container = "enterprise-tests-" + Guid.NewGuid().ToString("N");
             string path = Path.Combine(Path.GetTempPath(), container + ".xml");
             var doc = new XmlDocument();
             doc.LoadXml("<Users><User type='service'><Name>crm</Name><Password>s3cret</Password></User><User type='admin'><Name>root</Name></User></Users>");
             var element = (XmlElement)doc.SelectSingleNode("//User[@type='service']");
             using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
-            using (var sessionKey = new RijndaelManaged { KeySize = 256 })
             {
                 try
                 {
-                    var encryptedKey = new EncryptedKey
-                    {
-                        CipherData = new CipherData(EncryptedXml.EncryptKey(sessionKey.Key, rsa, false)),
-                        EncryptionMethod = new EncryptionMethod(EncryptedXml.XmlEncRSA15Url)
-                    };
-                    encryptedKey.KeyInfo.AddClause(new KeyInfoName("users"));
-                    var encryptedData = new EncryptedData
-                    {
-                        Type = EncryptedXml.XmlEncElementUrl,
-                        EncryptionMethod = new EncryptionMethod(EncryptedXml.XmlEncAES256Url),
-                        CipherData = new CipherData(new EncryptedXml().EncryptData(element, sessionKey, false))
-                    };
-                    encryptedData.KeyInfo.AddClause(new KeyInfoEncryptedKey(encryptedKey));
-                    EncryptedXml.ReplaceElement(element, encryptedData, false);
+                    XmlEncryption.EncryptElement(element, rsa, "users");
                     doc.Save(path);
                     Assert.DoesNotContain("s3cret", File.ReadAllText(path));
 

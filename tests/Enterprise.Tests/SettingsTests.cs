@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
-using System.Security.Cryptography.Xml;
 using System.Xml;
 using update.Lib.ComponentModel;
 using update.Lib.Contracts;
@@ -81,28 +80,12 @@ namespace Enterprise.Tests
         [Fact]
         public void DecryptXmlCommandDecryptsTheElementsEncryptedForItsKey()
         {
-            // .NET Framework's CryptoConfig knows the XML Encryption algorithm names, Mono's does not
-            CryptoConfig.AddAlgorithm(typeof(RijndaelManaged), EncryptedXml.XmlEncAES256Url);
             var doc = new XmlDocument();
             doc.LoadXml("<settings><Database><Password>s3cret</Password></Database></settings>");
             var element = (XmlElement)doc.SelectSingleNode("//Password");
             using (var rsa = new RSACryptoServiceProvider(2048))
-            using (var sessionKey = new RijndaelManaged { KeySize = 256 })
             {
-                var encryptedKey = new EncryptedKey
-                {
-                    CipherData = new CipherData(EncryptedXml.EncryptKey(sessionKey.Key, rsa, false)),
-                    EncryptionMethod = new EncryptionMethod(EncryptedXml.XmlEncRSA15Url)
-                };
-                encryptedKey.KeyInfo.AddClause(new KeyInfoName("settings"));
-                var encryptedData = new EncryptedData
-                {
-                    Type = EncryptedXml.XmlEncElementUrl,
-                    EncryptionMethod = new EncryptionMethod(EncryptedXml.XmlEncAES256Url),
-                    CipherData = new CipherData(new EncryptedXml().EncryptData(element, sessionKey, false))
-                };
-                encryptedData.KeyInfo.AddClause(new KeyInfoEncryptedKey(encryptedKey));
-                EncryptedXml.ReplaceElement(element, encryptedData, false);
+                XmlEncryption.EncryptElement(element, rsa, "settings");
                 Assert.DoesNotContain("s3cret", doc.OuterXml);
 
                 new DecryptXmlCommand { Document = doc, Algorithm = rsa }.Execute();

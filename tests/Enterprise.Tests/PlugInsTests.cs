@@ -38,6 +38,11 @@ namespace Enterprise.Tests
             }
         }
 
+        /// <summary>A plug-in added as an instance: its assembly (this one) exports <see cref="AppClock"/>.</summary>
+        public sealed class InstancePlugIn : PlugInBase
+        {
+        }
+
         private static PlugInsCollection Parse(string xml)
         {
             var doc = new XmlDocument();
@@ -77,6 +82,24 @@ namespace Enterprise.Tests
                 plugIns.Dispose();
                 Assert.Equal(PlugInState.Disposed, plugIn.State);
                 Assert.Empty(plugIns);
+            }
+        }
+
+        [Fact]
+        public void PlugInAddedAsAnInstanceRegistersTheExportsOfItsAssembly()
+        {
+            var plugIn = new InstancePlugIn();
+            var environment = new DefaultHostingEnvironment();
+            environment.PlugIns.Add(plugIn);
+            environment.Init(null);
+            try
+            {
+                Assert.Equal(PlugInState.Loaded, plugIn.State);
+                Assert.IsType<AppClock>(environment.Services.Get<IServiceFactory>().CreateInstance(typeof(IClock)));
+            }
+            finally
+            {
+                environment.Dispose();
             }
         }
 

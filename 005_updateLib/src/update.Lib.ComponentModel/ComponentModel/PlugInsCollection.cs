@@ -246,7 +246,7 @@ namespace update.Lib.ComponentModel
         {
             if (item == null) throw new ArgumentNullException("item");
 
-            Add(new PlugInType {Instance = item});
+            Add(new PlugInType {Assembly = item.GetType().Assembly, Instance = item});
         }
 
         public void Clear()

@@ -32,7 +32,7 @@ namespace update.Lib.Web
 
             var dictionary = parameters as IDictionary;
             IEnumerable<KeyValuePair<string, object>> pairs = dictionary != null
-                ? dictionary.Cast<DictionaryEntry>().Select(e => new KeyValuePair<string, object>(Convert.ToString(e.Key, CultureInfo.InvariantCulture), e.Value))
+                ? dictionary.Keys.Cast<object>().Select(k => new KeyValuePair<string, object>(Convert.ToString(k, CultureInfo.InvariantCulture), dictionary[k]))
                 : parameters.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0)
                     .Select(p => new KeyValuePair<string, object>(p.Name, p.GetValue(parameters, null)));
 

@@ -136,9 +136,19 @@ namespace Enterprise.Tests
         [Fact]
         public void ExportRefusesAConfigFileWithoutANodeThatTheSchemaRequires()
         {
-            var error = Assert.Throws<XmlSchemaValidationException>(() => ParseExportConfig(DesignerExport, validate: true,
-                dataSource: DataSource.Replace("<TablePrefix>CRM</TablePrefix>", string.Empty)));
-            Assert.Contains("TablePrefix", error.Message);
+            var error = Assert.Throws<XmlSchemaValidationException>(() => ParseExportConfig(
+                DesignerExport.Replace("<Verticals><Vertical>Type</Vertical></Verticals>", string.Empty), validate: true));
+            Assert.Contains("Verticals", error.Message);
+        }
+
+        [Fact]
+        public void ExportWithoutTheDataSourceNodeExitsWithTwo()
+        {
+            var config = Path.Combine(TempDirectory(), "export.xml");
+            File.WriteAllText(config, "<TranslationTool><Export><ExportFile>t.xml</ExportFile>" + DesignerExport + "</Export></TranslationTool>");
+
+            App.Args = new[] { "--export", "--configFile=" + config, "-l=3", "-o=XML", "--connectionString=x" };
+            Assert.Equal(2, CommandLineConsoleMain.ProcessCommands());
         }
 
         [Fact]
@@ -261,10 +271,10 @@ namespace Enterprise.Tests
             return port;
         }
 
-        private static ExportSettings ParseExportConfig(string export, bool withDataSource = true, bool validate = false, string dataSource = DataSource)
+        private static ExportSettings ParseExportConfig(string export, bool withDataSource = true, bool validate = false)
         {
             var config = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            File.WriteAllText(config, "<TranslationTool>" + (withDataSource ? dataSource : "") + "<Export>" + export + "</Export></TranslationTool>");
+            File.WriteAllText(config, "<TranslationTool>" + (withDataSource ? DataSource : "") + "<Export>" + export + "</Export></TranslationTool>");
             try
             {
                 var processor = new CmdLineProcessor();

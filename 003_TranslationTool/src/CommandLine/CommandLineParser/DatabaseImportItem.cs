@@ -19,6 +19,14 @@ namespace TranslationTool.CommandLine.CommandLineParser
         /// </summary>
         public int ConfigId { get; set; }
         /// <summary>
+        /// Gets/sets config name.
+        /// </summary>
+        public string ConfigName { get; set; }
+        /// <summary>
+        /// Gets/sets custom config name.
+        /// </summary>
+        public string CustomConfigName { get; set; }
+        /// <summary>
         /// Gets / sets vertical Id.
         /// </summary>
         public int VerticalId { get; set; }

@@ -29,7 +29,7 @@ namespace TranslationTool
         }
 
         private const int MaxTextLength = 2000; // longer texts go to LongText, as the field help import does
-        private string _fileRead = string.Empty;
+        private string _fileRead = string.Empty; // the file read, with the options that it was read with
         private List<LanguageTable> _designerLanguages = new List<LanguageTable>();
 
         public Page3Import()
@@ -58,12 +58,13 @@ namespace TranslationTool
             _updateDefaultTexts.IsEnabled = page1.DesignerTexts;
             _targetLanguages.IsEnabled = page1.DesignerTexts;
 
-            if (page1.PathToImportFile != _fileRead)
+            var fileRead = string.Join("|", page1.PathToImportFile, page1.DatabaseIndependent, GetPage<StartPage>().Mss);
+            if (fileRead != _fileRead)
             {
                 try
                 {
                     AllTexts = ReadTexts(page1.PathToImportFile, page1.DatabaseIndependent, GetPage<StartPage>().Mss);
-                    _fileRead = page1.PathToImportFile;
+                    _fileRead = fileRead;
                 }
                 catch (Exception ex)
                 {
@@ -76,7 +77,15 @@ namespace TranslationTool
                     AllTexts.Count, AllTexts.AllTexts?.Count ?? 0, AllTexts.AllCatalogs?.Count ?? 0, AllTexts.SkippedCatalogs?.Count ?? 0, AllTexts.AllDesignerTexts?.Count ?? 0);
             }
 
-            _designerLanguages = page1.DesignerTexts && page2.StringConnectionToDesigner != string.Empty ? GetLanguagesDesigner() : new List<LanguageTable>();
+            try
+            {
+                _designerLanguages = page1.DesignerTexts && page2.StringConnectionToDesigner != string.Empty ? GetLanguagesDesigner() : new List<LanguageTable>();
+            }
+            catch (Exception ex)
+            {
+                _designerLanguages = new List<LanguageTable>();
+                MessageBox.Show(ex.Message, "Error Connecting to Database", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
             var fileLanguage = _designerLanguages.FirstOrDefault(language => AllTexts.TextLangName != string.Empty
                 ? language.LanguageName == AllTexts.TextLangName
                 : language.LanguageNr == AllTexts.TextLangNr);

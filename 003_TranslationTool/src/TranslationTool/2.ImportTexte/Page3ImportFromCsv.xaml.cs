@@ -15,7 +15,7 @@ namespace TranslationTool
     public partial class Page3ImportFromCsv : DependantPage
     {
         private const int MaxTextLength = 2000; // longer texts go to LongText, as the field help import does
-        private string _fileRead = string.Empty;
+        private string _fileRead = string.Empty; // the file read, with the options that it was read with
         private List<LanguageTable> _fileLanguages = new List<LanguageTable>();
 
         public Page3ImportFromCsv()
@@ -37,12 +37,13 @@ namespace TranslationTool
 
             var page1 = GetPage<Page1Import>();
             _stationNr.IsEnabled = page1.TextTable || page1.CatalogsTable;
-            if (page1.PathToImportFile != _fileRead)
+            var fileRead = string.Join("|", page1.PathToImportFile, page1.DatabaseIndependent, GetPage<StartPage>().Mss);
+            if (fileRead != _fileRead)
             {
                 try
                 {
                     TranslatedTexts = ReadTranslation(page1.PathToImportFile, page1.DatabaseIndependent, GetPage<StartPage>().Mss);
-                    _fileRead = page1.PathToImportFile;
+                    _fileRead = fileRead;
                     _fileLanguages = GetFileLanguages();
                 }
                 catch (Exception ex)

@@ -73,9 +73,10 @@ namespace TranslationTool.CommandLine
         }
 
         /// <summary>
-        /// Writes the designer texts of the file into PORTAL_TEXT_LANG: a text found by its id (or, in a
-        /// database-independent file, by its text group and number) is updated, else inserted; sealed texts
-        /// stay as they are; texts that the database does not hold are skipped and logged
+        /// Writes the designer texts of the file into PORTAL_TEXT_LANG (those of a custom configuration into
+        /// PORTAL_TEXT_CUSTOM): a text found by its id (or, in a database-independent file, by its text group and
+        /// number) is updated, else inserted; sealed texts stay as they are; texts that the database does not hold
+        /// are skipped and logged
         /// </summary>
         public ExecutionResult ImportStrings(DatabaseImportSettings settings, StringBuilder logInfo)
         {
@@ -114,14 +115,32 @@ namespace TranslationTool.CommandLine
         {
             var text = new Designer { LangText = item.Text, TextGroupName = item.TextGrpName, Nr = item.No, TextId = item.TextId, ConfigId = item.ConfigId };
             var databaseIndependent = !String.IsNullOrEmpty(item.TextGrpName);
+            var custom = !String.IsNullOrEmpty(item.CustomConfigName);
             int textId = item.TextId;
+            int configId = item.ConfigId;
+            if (databaseIndependent || custom)
+            {
+                // as the wizard: the configuration by its name, a custom configuration's texts under the custom configuration
+                var configName = custom ? item.CustomConfigName : item.ConfigName;
+                command.CommandText = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = N'{0}'", Escape(configName));
+                var foundConfigId = command.ExecuteScalar();
+                if (foundConfigId == null)
+                {
+                    logInfo.AppendLine(string.Format("Configuration {0} is not present in the target database", configName));
+                    skipped.Add(text);
+                    return;
+                }
+                configId = (int)foundConfigId;
+            }
+            // a custom configuration's text groups are found by name alone, as the wizard finds them
+            var configFilter = custom ? string.Empty : " AND configid = " + configId;
             if (databaseIndependent)
             {
                 command.CommandText = item.VerticalId > -1
-                    ? string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = N'{0}' AND configid = {1} AND verticalid = {2}", Escape(item.TextGrpName), item.ConfigId, item.VerticalId)
-                    : string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = N'{0}' AND configid = {1}", Escape(item.TextGrpName), item.ConfigId);
+                    ? string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = N'{0}'{1} AND verticalid = {2}", Escape(item.TextGrpName), configFilter, item.VerticalId)
+                    : string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = N'{0}'{1}", Escape(item.TextGrpName), configFilter);
                 var textGroupId = command.ExecuteScalar();
-                command.CommandText = string.Format("SELECT textid FROM PORTAL_TEXTGROUP_ENTRY WHERE textgroupid = {0} AND nr = {1} AND configid = {2}", textGroupId, item.No, item.ConfigId);
+                command.CommandText = string.Format("SELECT textid FROM PORTAL_TEXTGROUP_ENTRY WHERE textgroupid = {0} AND nr = {1}{2}", textGroupId, item.No, configFilter);
                 var foundTextId = textGroupId == null ? null : command.ExecuteScalar();
                 if (foundTextId == null)
                 {
@@ -132,35 +151,39 @@ namespace TranslationTool.CommandLine
                 textId = (int)foundTextId;
             }
 
-            if (Database.IsSealedText(command, textId, item.ConfigId))
+            if (custom ? Database.IsSealedTextCustom(command, textId, configId) : Database.IsSealedText(command, textId, configId))
             {
                 return;
             }
 
-            command.CommandText = string.Format("SELECT textid, langid FROM PORTAL_TEXT_LANG WHERE textid = {0} AND langid = {1}", textId, languageId);
+            var table = custom ? "PORTAL_TEXT_CUSTOM" : "PORTAL_TEXT_LANG";
+            var customFilter = custom ? " AND configid = " + configId : string.Empty;
+            command.CommandText = string.Format("SELECT textid, langid FROM {0} WHERE textid = {1} AND langid = {2}{3}", table, textId, languageId, customFilter);
             if (command.ExecuteScalar() != null)
             {
-                Database.ExecuteQuery(command, string.Format("UPDATE PORTAL_TEXT_LANG SET text = N'{0}' WHERE textid = {1} AND langid = {2}",
-                    Escape(item.Text), textId, languageId), text, logInfo, skipped, textId);
+                Database.ExecuteQuery(command, string.Format("UPDATE {0} SET text = N'{1}' WHERE textid = {2} AND langid = {3}{4}",
+                    table, Escape(item.Text), textId, languageId, customFilter), text, logInfo, skipped, textId);
                 return;
             }
 
-            command.CommandText = string.Format("SELECT textid FROM PORTAL_TEXTGROUP_ENTRY WHERE textid = {0}", textId);
-            if (!databaseIndependent && command.ExecuteScalar() == null)
+            command.CommandText = custom
+                ? string.Format("SELECT textid FROM PORTAL_TEXT_CUSTOM WHERE textid = {0} AND langid = -1 AND configid = {1}", textId, configId)
+                : string.Format("SELECT textid FROM PORTAL_TEXTGROUP_ENTRY WHERE textid = {0}", textId);
+            if ((custom || !databaseIndependent) && command.ExecuteScalar() == null)
             {
-                logInfo.AppendLine(string.Format("TextId {0} is not present in the target database", textId));
+                logInfo.AppendLine(string.Format("TextId {0} is not present in the target database{1}", textId, custom ? " (PORTAL_TEXT_CUSTOM)" : string.Empty));
                 skipped.Add(text);
                 return;
             }
-            Database.ExecuteQuery(command, string.Format("INSERT INTO PORTAL_TEXT_LANG (textid, configid, langid, text) VALUES ({0}, {1}, {2}, N'{3}')",
-                textId, item.ConfigId, languageId, Escape(item.Text)), text, logInfo, skipped, textId);
+            Database.ExecuteQuery(command, string.Format("INSERT INTO {0} (textid, configid, langid, text) VALUES ({1}, {2}, {3}, N'{4}')",
+                table, textId, configId, languageId, Escape(item.Text)), text, logInfo, skipped, textId);
         }
 
         /// <summary>
         /// Converts an XML export into its database-independent form: each designer text gets its text group
-        /// and number (and vertical) from the designer database, by its text id, and the id D_group_number,
-        /// so that it can be imported into a database whose text ids differ. Texts the database does not hold
-        /// stay as they are and are logged.
+        /// and number (and vertical) from the designer database, by its text id, number and configuration id, and
+        /// the id D_group_number, so that it can be imported into a database whose text ids differ. Texts the
+        /// database does not hold stay as they are and are logged.
         /// </summary>
         public ExecutionResult updateXml(string exportFile, string output, string connectionString, StringBuilder logInfo)
         {
@@ -177,7 +200,8 @@ namespace TranslationTool.CommandLine
                     {
                         command.CommandText = "SELECT PORTAL_TEXTGROUP.name, PORTAL_TEXTGROUP_ENTRY.nr, PORTAL_TEXTGROUP.verticalid FROM PORTAL_TEXTGROUP_ENTRY "
                             + "INNER JOIN PORTAL_TEXTGROUP ON PORTAL_TEXTGROUP.textgroupid = PORTAL_TEXTGROUP_ENTRY.textgroupid WHERE PORTAL_TEXTGROUP_ENTRY.textid = "
-                            + Convert.ToInt32(entry.GetAttribute("TextId"));
+                            + Convert.ToInt32(entry.GetAttribute("TextId")) + " AND PORTAL_TEXTGROUP_ENTRY.nr = " + Convert.ToInt32(entry.GetAttribute("No"))
+                            + " AND PORTAL_TEXTGROUP.configid = " + Convert.ToInt32(entry.GetAttribute("ConfigId"));
                         using (var reader = command.ExecuteReader())
                         {
                             if (!reader.Read())
@@ -213,6 +237,8 @@ namespace TranslationTool.CommandLine
             {
                 TextId = Convert.ToInt32(entry.GetAttribute("TextId")),
                 ConfigId = Convert.ToInt32(entry.GetAttribute("ConfigId")),
+                ConfigName = entry.GetAttribute("ConfigName"),
+                CustomConfigName = entry.GetAttribute("CustomConfigName"),
                 VerticalId = entry.HasAttribute("VerticalId") ? Convert.ToInt32(entry.GetAttribute("VerticalId")) : -1,
                 TextGrpName = entry.GetAttribute("TextGrpName"),
                 No = Convert.ToInt32(entry.GetAttribute("No")),

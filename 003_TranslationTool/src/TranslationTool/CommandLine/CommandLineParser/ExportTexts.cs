@@ -778,7 +778,8 @@ namespace TranslationTool.CommandLine.CommandLineParser
                 var designerSettings = _settings.DesignerSettings;
                 var addLangIds = designerSettings.AdditionalLanguages.Select(language => language.LangId).ToList();
                 var configIds = string.Join(",", designerSettings.Configurations.Keys);
-                var verticals = designerSettings.Verticals;
+                // as the wizard chooses them: vertical 0 (Type) always with those chosen
+                var verticals = designerSettings.Verticals.Count == 0 ? designerSettings.Verticals : designerSettings.Verticals.Union(new[] { 0 }).ToList();
                 var verticalFilter = verticals.Count == 0 || verticals.Count == 4 ? string.Empty : "portal_textgroup.verticalid IN (" + string.Join(",", verticals) + ")";
                 var select = "SELECT PORTAL_TEXTGROUP.textgroupid, PORTAL_TEXTGROUP.name, PORTAL_TEXTGROUP_ENTRY.nr, PORTAL_TEXT.textid, {0}, {1}, "
                     + "PORTAL_TEXTGROUP.configid, PORTAL_CONFIG.name, {2}, {3}, PORTAL_TEXTGROUP.verticalid, PORTAL_TEXT.meaning, "

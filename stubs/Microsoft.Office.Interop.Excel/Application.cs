@@ -1,7 +1,8 @@
 // Stand-in for Microsoft.Office.Interop.Excel: the Excel application as the TranslationTool drives it.
-// These are Excel's COM interfaces, and only Excel implements them: the TranslationTool creates
-// Excel.Application from its CLSID (00024500-0000-0000-C000-000000000046). Where Excel is not
-// installed that creation fails (class not registered) and the field-help pages say that Excel is needed.
+// These are Excel's interfaces without their COM identity: the TranslationTool creates
+// Excel.Application from its CLSID (00024500-0000-0000-C000-000000000046), and on any machine that
+// object can't be used through them, so the field-help pages stop where Excel is needed. They need the
+// real interop assembly and Excel.
 namespace Microsoft.Office.Interop.Excel
 {
     public interface Application

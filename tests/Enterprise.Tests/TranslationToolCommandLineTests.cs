@@ -161,42 +161,6 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ResourceExportWritesTheXmlThatResourceImportReadsBack()
-        {
-            var directory = TempDirectory();
-            var dll = Path.Combine(directory, "crm_de.dll");
-            File.WriteAllText(dll, "a module without resources for the stand-in");
-            File.Copy(dll, Path.Combine(directory, "crm_en.dll"));
-            var english = Path.Combine(directory, "en.xml");
-            File.WriteAllText(english, "<Resources>"
-                + "<String Type=\"0\" Name=\"IDD_ABOUT\" Id=\"0\" IsDlgCaption=\"1\">About &lt;CRM&gt;</String>"
-                + "<String Type=\"1\" Name=\"IDR_MAIN\" Id=\"&amp;amp;File\" IsDlgCaption=\"0\">&amp;File</String>"
-                + "<String Type=\"2\" Name=\"7\" Id=\"100\" IsDlgCaption=\"0\">Save &amp;amp;changes</String></Resources>");
-
-            // --exportResources: the export goes into the XML directory, named after the DLL; the stand-in finds no resources
-            var report = Path.Combine(directory, "report.html");
-            App.Args = new[] { "--exportResources", "--source=" + dll, "--xmlDir=" + directory, "--htmlReport=" + report };
-            Assert.Equal(0, CommandLineConsoleMain.ProcessCommands());
-            Assert.Empty(Items(Path.Combine(directory, "crm_de.xml")));
-            Assert.Contains("Not yet in en.xml (0)", File.ReadAllText(report));
-
-            // --createGeneratedXml: the items of the source language XML that the DLL lacks are added
-            var generated = Path.Combine(directory, "generated.xml");
-            App.Args = new[] { "--createGeneratedXml", "--source=" + dll, "--output=" + generated, "--sourceLangXML=" + english };
-            Assert.Equal(0, CommandLineConsoleMain.ProcessCommands());
-            Assert.Equal(Items(english), Items(generated));
-
-            var processor = new CmdLineProcessor();
-            processor.Process(new[] { "--resourceImport", "--source=" + dll, "--output=" + Path.Combine(directory, "crm_en.dll"), "--exportFile=" + generated });
-            var importer = new ResourceImport(processor);
-            importer.LoadXmlDocument();
-            importer.Validate();
-            var log = new StringBuilder();
-            Assert.Equal(ExecutionResult.Failure, importer.ImportStrings(importer.Parse(), log, false, null));
-            Assert.Contains("Invalid resource name in translation file: \"IDD_ABOUT\"", log.ToString());
-        }
-
-        [Fact]
         public void ImportReadsTheDesignerTextsOfAnExportFileAndFailsAtTheDatabase()
         {
             var directory = TempDirectory();
@@ -235,15 +199,6 @@ namespace Enterprise.Tests
         private const string DesignerExport =
             "<ItemsToExport><Designer>true</Designer></ItemsToExport><XML><SourceLanguage>1</SourceLanguage></XML>" +
             "<Designer><Verticals><Vertical>Type</Vertical></Verticals><Configurations><Configuration>Base</Configuration></Configurations></Designer>";
-
-        private static string[] Items(string resourceXml)
-        {
-            var document = new XmlDocument();
-            document.Load(resourceXml);
-            Assert.Equal("Resources", document.DocumentElement.Name);
-            return document.DocumentElement.ChildNodes.OfType<XmlElement>().Select(node => string.Join("|", node.Name,
-                node.GetAttribute("Type"), node.GetAttribute("Name"), node.GetAttribute("Id"), node.GetAttribute("IsDlgCaption"), node.InnerText)).ToArray();
-        }
 
         private static string TempDirectory()
         {

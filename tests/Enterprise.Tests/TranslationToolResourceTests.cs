@@ -64,8 +64,8 @@ namespace Enterprise.Tests
 
             Assert.Equal(0, Run("--fixResourceDll", "--source=" + dll, "--output=" + target));
             Assert.Equal(0, Run("--exportResources", "--source=" + target, "--xmlDir=" + Path.GetDirectoryName(target)));
-            // ResourceFix counts on from 35000 and casts the id to short: 35001 is -30535
-            Assert.Equal(Exported.Take(3).Select(item => item.Replace("|-1|", "|-30535|")),
+            // ResourceFix counts on from 35000
+            Assert.Equal(Exported.Take(3).Select(item => item.Replace("|-1|", "|35001|")),
                 Items(Path.ChangeExtension(target, ".xml")).Take(3));
         }
 

@@ -37,7 +37,7 @@ namespace TranslationTool.CommandLine {
 							if(ls is DialogExTemplateControl) {
 								DialogExTemplateControl c = ls as DialogExTemplateControl;
 								if((ls as DialogExTemplateControl).Id.ToString()== "-1") {
-									c.Id = (short)++id;
+									c.Id = ++id;
 									hit = true;
 								}
 							} else {

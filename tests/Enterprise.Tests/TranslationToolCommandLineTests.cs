@@ -210,7 +210,7 @@ namespace Enterprise.Tests
             "<ItemsToExport><Designer>true</Designer></ItemsToExport><XML><SourceLanguage>1</SourceLanguage></XML>" +
             "<Designer><Verticals><Vertical>Type</Vertical></Verticals><Configurations><Configuration>Base</Configuration></Configurations></Designer>";
 
-        private static string TempDirectory()
+        internal static string TempDirectory()
         {
             var directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(directory);

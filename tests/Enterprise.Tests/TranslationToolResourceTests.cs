@@ -77,9 +77,7 @@ namespace Enterprise.Tests
 
         private static string CopyOfTheDll()
         {
-            var directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-            Directory.CreateDirectory(directory);
-            var dll = Path.Combine(directory, "crmres.dll");
+            var dll = Path.Combine(TranslationToolCommandLineTests.TempDirectory(), "crmres.dll");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "crmres.dll"), dll);
             return dll;
         }

@@ -292,7 +292,7 @@ namespace DalviNia
                     }
                 case 8:
                     {
-                        return ComponentArt.Charting.LabelPositionKind.Left;
+                        return ComponentArt.Charting.LabelPositionKind.BelowRight;
                     }
                 case 9:
                     {
@@ -329,6 +329,9 @@ namespace DalviNia
             switch (which)
             {
                 case enReverseDirectionStyle.ReverseDirectionStyle.REVERSEDIRECTIONSTYLE_TOPTOBOTTOM:
+                    {
+                        return ComponentArt.Charting.ReverseDirectionStyle.TopToBottom;
+                    }
                 case enReverseDirectionStyle.ReverseDirectionStyle.REVERSEDIRECTIONSTYLE_BOTTOMTOTOP:
                     {
                         return ComponentArt.Charting.ReverseDirectionStyle.BottomToTop;

@@ -1201,7 +1201,7 @@ internal unsafe partial class Module1
 	internal unsafe static void AttachChartControl(CDalviNia* self, Control pControl)
 	{
 		ComponentArt.Charting.WinChart chart = (ComponentArt.Charting.WinChart)pControl;
-		GCRootChartControl* control = (GCRootChartControl*)((byte*)self + 94);
+		GCRootChartControl* control = (GCRootChartControl*)((byte*)self + 36);
 		SetChartControlTarget(control, new CDalviNiaControl(chart));
 		IDalviNiaEvents* events = null;
 		if (self != null)
@@ -1561,7 +1561,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool SetChartSeriesLabelStyle(CDalviNia* self, ChartSeriesID* series, ChartElementID* element, int labelIndex)
 	{
-		GCRootChartControl* control = (GCRootChartControl*)((byte*)self + 94);
+		GCRootChartControl* control = (GCRootChartControl*)((byte*)self + 36);
 		if (GetChartControlTarget(control) == null)
 		{
 			return false;

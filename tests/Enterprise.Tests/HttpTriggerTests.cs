@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using PlugInHost;
 using update.miratra;
@@ -12,7 +13,7 @@ namespace Enterprise.Tests
 {
     /// <summary>
     /// The HTTP trigger plug-in (002) as the CRM host calls it, against a listener on 127.0.0.1 that
-    /// answers 404 for /missing and 200 for anything else.
+    /// answers 404 for /missing, 200 with a chunked XML body for /xml and 200 for anything else.
     /// </summary>
     public class HttpTriggerTests : IDisposable
     {
@@ -34,6 +35,13 @@ namespace Enterprise.Tests
                         HttpListenerContext context = _listener.GetContext();
                         _received.Add(context.Request.RawUrl);
                         context.Response.StatusCode = context.Request.Url.AbsolutePath == "/missing" ? 404 : 200;
+                        if (context.Request.Url.AbsolutePath == "/xml")
+                        {
+                            byte[] body = Encoding.UTF8.GetBytes("<ok/>");
+                            context.Response.ContentType = "text/xml";
+                            context.Response.SendChunked = true; // no Content-Length
+                            context.Response.OutputStream.Write(body, 0, body.Length);
+                        }
                         context.Response.Close();
                     }
                 }
@@ -88,6 +96,12 @@ namespace Enterprise.Tests
             Assert.Equal(404, OnExecute(_url + "missing", "__async=0", "__use_legacy_impl=" + legacy));
             Assert.Equal(0, OnExecute(_url + "hook", "__async=0", "__use_legacy_impl=" + legacy));
             Assert.Equal(3, OnExecute(string.Format("http://127.0.0.1:{0}/hook", FreePort()), "__async=0", "__use_legacy_impl=" + legacy));
+        }
+
+        [Fact]
+        public void LegacySyncModeReadsAnXmlAnswerWithoutContentLength()
+        {
+            Assert.Equal(0, OnExecute(_url + "xml", "__async=0", "__use_legacy_impl=1"));
         }
 
         [Fact]

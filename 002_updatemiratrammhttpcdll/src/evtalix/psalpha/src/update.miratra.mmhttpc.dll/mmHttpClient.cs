@@ -352,6 +352,15 @@ namespace update.miratra
             {
                 int nCount = (int)response.ContentLength;
                 Stream streamResponse = response.GetResponseStream();
+                if (nCount < 0)
+                {
+                    MemoryStream buffered = new MemoryStream();
+                    streamResponse.CopyTo(buffered);
+                    streamResponse.Close();
+                    buffered.Position = 0;
+                    streamResponse = buffered;
+                    nCount = (int)buffered.Length;
+                }
                 byte[] bytes = new byte[nCount];
                 int pos = 0;
                 int left = nCount;

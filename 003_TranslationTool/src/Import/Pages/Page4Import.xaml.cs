@@ -57,6 +57,9 @@ namespace TranslationTool
 				if (!foundCatalogFile)
 				{
 					_cancelImport.IsEnabled = false;
+					_buttonImport.IsEnabled = true;
+					if (_grayButtonDeleg != null)
+						_grayButtonDeleg(true);
 					return;
 				}
 			}
@@ -367,6 +370,8 @@ namespace TranslationTool
 			{
 				logInfo.AppendLine("Error: " + exc.Message);
 				logInfo.AppendLine(exc.StackTrace);
+				System.Windows.MessageBox.Show(string.Format("Import failed: {0}\nPlease check the log file for more information.\n{1}", exc.Message, logFile),
+					"Error", System.Windows.MessageBoxButton.OK, MessageBoxImage.Error);
 				_cancelImport.IsEnabled = false;
 				_buttonImport.IsEnabled = false;
 				_progressBar.Value = 0;
@@ -848,6 +853,7 @@ namespace TranslationTool
 										    logMessage = string.Format(logMessage, text.LongText, text.TextStNo, text.TextINo);
 										}
 										Database.WriteToLogFile(logInfo, exc, logMessage);
+										transaction.Rollback();
 									}
 									command.Parameters.Clear();
 								}
@@ -1691,6 +1697,7 @@ namespace TranslationTool
 					logMessage = string.Format(logMessage, text.LongText, text.TextStNo, text.TextINo);			
 				}
 				Database.WriteToLogFile(logInfo, exc, logMessage);
+				transaction.Rollback();
 			}
 			command.Parameters.Clear();
 		}

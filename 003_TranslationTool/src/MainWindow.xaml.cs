@@ -225,7 +225,8 @@ namespace TranslationTool
 
         private void ExitClick(object sender, RoutedEventArgs e)
         {
-            if (_pageIdx == 4)
+            if (((_startPage.Export || _startPage.Import) && _pageIdx == 4) ||
+                ((_startPage.ExportFieldHelp || _startPage.ImportFieldHelp) && _pageIdx == 2))
             {
                 if (_startPage.Export) _settings = _page2Export.GetSettings();
                 if (_startPage.Import) _settings = _page2Import.GetSettings();

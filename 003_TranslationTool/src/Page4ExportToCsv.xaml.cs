@@ -189,6 +189,12 @@ namespace TranslationTool {
                 return;
             }
             if (!this.CheckUsedText()) {
+                if (this.Log != null) {
+                    this.Log.Close();
+                }
+                if (this._grayButtonDeleg != null) {
+                    this._grayButtonDeleg(true);
+                }
                 return;
             }
 
@@ -233,9 +239,14 @@ namespace TranslationTool {
             } catch (Exception ex) {
                 this.LogInfo.AppendLine("Error: " + ex.Message);
                 this.LogInfo.AppendLine(ex.StackTrace);
+                MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 this._progressBar.Value = 0d;
                 this.DisableExportAndCancelButtons();
+                this._buttonExport.IsEnabled = true;
                 this._textBlock.Text = string.Empty;
+                if (this._grayButtonDeleg != null) {
+                    this._grayButtonDeleg(true);
+                }
             } finally {
                 if (this.Log != null) {
                     this.Log.Write(this.LogInfo.ToString());
@@ -1370,7 +1381,7 @@ namespace TranslationTool {
                         baseText,
                         catalog.LanguageNr.ToString(),
                         translation,
-                        catalog.Description,
+                        EscapeCell(catalog.Description ?? string.Empty),
                         string.Empty, string.Empty, string.Empty, string.Empty,
                         string.Empty, string.Empty, string.Empty, string.Empty,
                         this.ExportSettings.CatalogBaseLanguageNr.ToString(),
@@ -1512,7 +1523,7 @@ namespace TranslationTool {
         #region LOG
 
         public static string GetLogFromConnectionString(string connectionString, bool isOracle) {
-            string[] secretKeys = isOracle ? new[] { "user id", "password" } : new[] { "uid", "pwd" };
+            string[] secretKeys = new[] { "user id", "password", "uid", "pwd" };
             string[] parts = connectionString.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts == null || parts.Length == 0) {
                 return string.Empty;

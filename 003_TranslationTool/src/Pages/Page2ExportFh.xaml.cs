@@ -481,6 +481,30 @@ namespace TranslationTool
                 SetControlsForException(ex.Message);
                 logInfo.AppendLine(ex.Message);
                 logInfo.AppendLine(ex.StackTrace);
+
+                _buttonExport.IsEnabled = true;
+                _languages.IsEnabled = true;
+                _itemsChangedAfter.IsEnabled = true;
+
+                if (ItemsChangedAfter)
+                {
+                    _selectedDate.IsEnabled = true;
+                    _hour.IsEnabled = true;
+                    _minute.IsEnabled = true;
+                    _up.IsEnabled = true;
+                    _down.IsEnabled = true;
+                    _checkUpdatesForLanguage.IsEnabled = true;
+                    _updatesForLanguage.IsEnabled = CheckUpdatesForLanguage;
+                    _textsChangedAfter.IsEnabled = TextsChangedAfter;
+                }
+
+                _replacePlaceholder.IsEnabled = true;
+                _exportXmlNames.IsEnabled = true;
+
+                if (_grayButtonDeleg != null)
+                {
+                    _grayButtonDeleg(true);
+                }
             }
             finally
             {

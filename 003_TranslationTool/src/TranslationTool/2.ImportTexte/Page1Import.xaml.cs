@@ -190,6 +190,12 @@ namespace TranslationTool
 					return false;
 				}
 
+				if (!File.Exists(path))
+				{
+					errorDescription = $"File: {path} does not exist";
+					return false;
+				}
+
 				var directoryName = Path.GetDirectoryName(path);
 
 				try

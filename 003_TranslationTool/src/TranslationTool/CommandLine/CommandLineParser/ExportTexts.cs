@@ -1040,7 +1040,7 @@ namespace TranslationTool.CommandLine.CommandLineParser
                     {
                         catalog.ExtKey = string.Empty;
                     }
-                    var cells = new List<string> { "Catalog", CsvCell(catalog.TextInBaseLanguage), catalog.LanguageNr.ToString(), CsvCell(catalog.Text), catalog.Description };
+                    var cells = new List<string> { "Catalog", CsvCell(catalog.TextInBaseLanguage), catalog.LanguageNr.ToString(), CsvCell(catalog.Text), CsvCell(catalog.Description) };
                     cells.AddRange(Enumerable.Repeat(empty, 8));
                     cells.AddRange(new[] { _catalogBaseLanguageNr.ToString(), catalog.CatNo.ToString(), catalog.Code.ToString(), catalog.ParentCode.ToString(),
                         catalog.ExtKeyBaseLang, catalog.ExtKey.Trim(), catalog.TenantNr.ToString(), empty, empty });

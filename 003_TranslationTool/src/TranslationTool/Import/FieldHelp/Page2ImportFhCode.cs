@@ -336,6 +336,11 @@ namespace TranslationTool
                 catch (Exception ex)
                 {
                     SetControlsForException(ex.Message);
+                    _buttonImport.IsEnabled = true;
+                    _languages.IsEnabled = true;
+                    _stationNr.IsEnabled = true;
+                    _doNotUpdate.IsEnabled = true;
+                    if (_grayButtonDeleg != null) _grayButtonDeleg.Invoke(true);
                     sb.AppendLine("Error: " + ex.Message);
                     sb.AppendLine(ex.StackTrace);
                 }
@@ -350,6 +355,7 @@ namespace TranslationTool
             }
             else
             {
+                if (sw != null) sw.Close();
                 _cancelImport.IsEnabled = false;
                 if (SelectedLanguage < 0)
                 {
@@ -484,6 +490,7 @@ namespace TranslationTool
                     catch (Page4Export.CancelException ce)
                     {
                         SetControlsForException(ce.Message);
+                        errorMessage = ce.Message;
                         logInfo.AppendLine(ce.Message);
                         logInfo.AppendLine(ce.StackTrace);
                         return;
@@ -491,6 +498,7 @@ namespace TranslationTool
                     catch (Exception ex)
                     {
                         SetControlsForException(ex.Message);
+                        errorMessage = ex.Message;
                         logInfo.AppendLine(ex.Message);
                         logInfo.AppendLine(ex.StackTrace);
                         return;
@@ -1257,6 +1265,7 @@ namespace TranslationTool
                     catch (Page4Export.CancelException ce)
                     {
                         SetControlsForException(ce.Message);
+                        errorMessage = ce.Message;
                         logInfo.AppendLine(ce.Message);
                         logInfo.AppendLine(ce.StackTrace);
                         return;
@@ -1264,6 +1273,7 @@ namespace TranslationTool
                     catch (Exception ex)
                     {
                         SetControlsForException(ex.Message);
+                        errorMessage = ex.Message;
                         logInfo.AppendLine(ex.Message);
                         logInfo.AppendLine(ex.StackTrace);
                         return;
@@ -1366,9 +1376,10 @@ namespace TranslationTool
                     }
                     //update comment
                     sqlCommand = String.Format("UPDATE {0}_FH SET Text =: text, Core = ('0{1}'), Upd = {2} WHERE TableCode = N'{3}' and Field = {4} and LosKz = ('00')", TablePrefix, doNotUpdateNr, timeNr, data.Ib, data.FieldNr);
+                    OracleTransaction transaction = null;
                     try
                     {
-                        OracleTransaction transaction = connection.BeginTransaction();
+                        transaction = connection.BeginTransaction();
                         command.Transaction = transaction;
                         OracleLob lob0 = Database.CreateTempLob(command, data.Comment);
 
@@ -1394,6 +1405,7 @@ namespace TranslationTool
                     }
                     catch (Exception ex)
                     {
+                        if (transaction != null && transaction.Connection != null) transaction.Rollback();
                         logInfo.AppendLine(String.Format("Error: {0}", ex.Message));
                         logInfo.AppendLine(ex.StackTrace);
                     }
@@ -1731,6 +1743,7 @@ namespace TranslationTool
             }
             catch(Exception ex)
             {
+                if (transaction.Connection != null) transaction.Rollback();
                 logInfo.AppendLine(String.Format("Error: {0}", ex.Message));
                 logInfo.AppendLine(ex.StackTrace);
             }
@@ -1804,6 +1817,7 @@ namespace TranslationTool
             }
             catch(Exception ex)
             {
+                if (transaction.Connection != null) transaction.Rollback();
                 logInfo.AppendLine(String.Format("Error: {0} InfoAreaId: {1} fieldNr {2}", ex.Message, data.Ib, data.FieldNr));
                 logInfo.AppendLine(ex.StackTrace);
             }
@@ -1871,6 +1885,7 @@ namespace TranslationTool
             }
             catch(Exception ex)
             {
+                if (transaction.Connection != null) transaction.Rollback();
                 logInfo.AppendLine(String.Format("Error: {0} InfoAreaId: {1} fieldNr {2}", ex.Message, data.Ib, data.FieldNr));
                 logInfo.AppendLine(ex.StackTrace);
             }
@@ -1933,9 +1948,10 @@ namespace TranslationTool
             short doNotUpdateNr = Convert.ToInt16(data.DoNotUpdate);
             long timeNr = Page4Import.GetDateTime();
             string fieldIdCommand = String.Format("INSERT INTO {0}_FH (ID, TableCode, Field, AstNr, Text, Core, Neu) VALUES ({1}, N'{2}', {3}, {4}, : text, ('0{5}'), {6})", TablePrefix, data.Id, data.Ib, data.FieldNr, data.AstNo, doNotUpdateNr, timeNr);
+            OracleTransaction transaction = null;
             try
             {
-                OracleTransaction transaction = connection.BeginTransaction();
+                transaction = connection.BeginTransaction();
                 command.Transaction = transaction;
                 OracleLob lob0 = Database.CreateTempLob(command, data.Comment);
 
@@ -1959,6 +1975,7 @@ namespace TranslationTool
             }
             catch (Exception ex)
             {
+                if (transaction != null && transaction.Connection != null) transaction.Rollback();
                 logInfo.AppendLine(String.Format("InfoArea: {0}, Field: {1}", data.Ib, data.FieldNr) );
                 logInfo.AppendLine(String.Format("Error: {0}", ex.Message) );
                 logInfo.AppendLine(ex.StackTrace);

@@ -139,6 +139,10 @@ namespace TranslationTool
 						MessageBoxButton.OK,MessageBoxImage.Warning);
 				}
 			}
+			else
+			{	this._addLanguages.Items.Clear();
+				this.SelectedLanguage=new List<LanguageTable>();
+			}
             CallStateChangedMethod();
         }
         private void LanguagesLoaded(object sender, RoutedEventArgs e)
@@ -247,18 +251,15 @@ namespace TranslationTool
 				Dictionary<int,string> configurations=pg2.Configurations;
                 if (Configurations != null)
                 {
-                    bool found = false;
+                    bool found = this._configurations.Items.Count != configurations.Count;
                     foreach (KeyValuePair<int,string> item1 in configurations)
                     {
-                        foreach (KeyValuePair<int, string> item2 in Configurations)
+                        if (!this._configurations.Items.Contains(item1.Value + " (" + item1.Key.ToString() + ")"))
                         {
-                            if ( item2.Key == item1.Key)
-                            {
-                                found = true;
-                            }
+                            found = true;
                         }
                     }
-                    if (!found)
+                    if (found)
                     {
                         this._configurations.Items.Clear();
                         foreach (KeyValuePair<int, string> item in configurations)

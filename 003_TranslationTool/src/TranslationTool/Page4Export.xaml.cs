@@ -353,9 +353,10 @@ namespace TranslationTool
             {
                 MessageBox.Show(ex.Message, "Info", MessageBoxButton.OK, MessageBoxImage.Information);
                 _progressBar.Value = 0;
-                _buttonExport.IsEnabled = false;//the user may not click on Export or press the back-Button
+                _buttonExport.IsEnabled = true;//the user may click on Export again
                 _cancelExport.IsEnabled = false;
                 _textBlock.Text = string.Empty;
+                if (_grayButtonDeleg != null) { _grayButtonDeleg(true); }
             }
             catch (SubLanguageDesignerException ex)
             {
@@ -371,9 +372,11 @@ namespace TranslationTool
             {
                 stringBuilder.AppendLine("Error: " + ex.Message);
                 stringBuilder.AppendLine(ex.StackTrace);
+                MessageBox.Show(ex.Message, "Export error", MessageBoxButton.OK, MessageBoxImage.Error);
                 _progressBar.Value = 0;
-                _buttonExport.IsEnabled = false;//the user may not click on Export or press the back-Button
+                _buttonExport.IsEnabled = true;//the user may click on Export again
                 _cancelExport.IsEnabled = false;
+                if (_grayButtonDeleg != null) { _grayButtonDeleg(true); }
                 _textBlock.Text = string.Empty; 
             }
             finally
@@ -3358,7 +3361,7 @@ namespace TranslationTool
                     {
                         catalog.ExtKey = string.Empty;
                     }
-                    var resultLine = "Catalog" + "\t" + textInBaseLanguage + "\t" + catalog.LanguageNr + "\t" + textInDb + "\t" + catalog.Description +
+                    var resultLine = "Catalog" + "\t" + textInBaseLanguage + "\t" + catalog.LanguageNr + "\t" + textInDb + "\t" + catalog.Description.Replace("\t", "#tab#").Replace("\r", "#cr#").Replace("\n", "#ln#") +
                                      "\t" + string.Empty + "\t" + string.Empty + "\t" + string.Empty + "\t" + string.Empty +
                                      "\t" + string.Empty + "\t" + string.Empty + "\t" + string.Empty + "\t" + string.Empty + "\t" + page2.BaseLang.ToString() +
                                      "\t" + catalog.CatNo.ToString() + "\t" + catalog.Code.ToString() + "\t" + catalog.ParentCode.ToString() +

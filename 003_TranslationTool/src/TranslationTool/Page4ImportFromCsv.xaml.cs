@@ -111,6 +111,11 @@ namespace TranslationTool
                 isCatalogFile = CatalogTable.FoundCatalogFile();
                 if (!isCatalogFile)
                 {
+                    _buttonImport.IsEnabled = true;
+                    if (_grayButtonDeleg != null)
+                    {
+                        _grayButtonDeleg(true);
+                    }
                     _cancelImport.IsEnabled = false;                    
                     return;
                 }
@@ -223,13 +228,13 @@ namespace TranslationTool
                         _progressBar.Value = 0;
                     }
                 }
-                catch (Page4Export.CancelException ex)
+                catch (Page4Export.CancelException)
                 {
                     connection.Close();
                     DisableImportAndCancelButtons(false);
-                    MessageBox.Show(ex.Message, "Info", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     _progressBar.Value = 0;
                     _textBlock.Text = String.Empty;                    
+                    throw;
                 }
             }
         }
@@ -255,13 +260,13 @@ namespace TranslationTool
                         _progressBar.Value = 0;
                     }
                 }
-                catch (Page4Export.CancelException ex)
+                catch (Page4Export.CancelException)
                 {
                     connection.Close();
                     DisableImportAndCancelButtons(false);
-                    MessageBox.Show(ex.Message, "Info", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     _progressBar.Value = 0;
                     _textBlock.Text = String.Empty;                    
+                    throw;
                 }
             }
         }
@@ -498,6 +503,7 @@ namespace TranslationTool
                                 }
                                 catch (Exception ex)
                                 {
+                                    transaction.Rollback();
                                     var message = "Error importing text '{0}' (stNo: {1}, no: {2})";
 
                                     if (text.Text != null)
@@ -597,7 +603,7 @@ namespace TranslationTool
                                     if (catalog.ExtKey != String.Empty)
                                     {
                                         updateQuery = string.Format("UPDATE {0}_KA SET Text=N'{1}' WHERE KatNr = {2} AND SpracheNr = {3} AND MandNr = {4} AND ExtKey = '{5}'",
-                                                               TablePrefix, catalog.Text, catalog.CatNo, catalog.LanguageNr, catalog.TenantNr, catalog.ExtKey);
+                                                               TablePrefix, catalog.Text, catalog.CatNo, catalog.LanguageNr, catalog.TenantNr, EscapeSql(catalog.ExtKey));
                                         Database.ExecuteQuery(command, updateQuery, catalog, skippedCatalogs, LogInfo);
                                         catalog.Type = "U";
                                     }
@@ -1007,7 +1013,7 @@ namespace TranslationTool
 
         private void ImportDesignerTextsIndependent(SqlCommand command, Designer text, long langId, ref List<Designer> skippedDesignerTexts, ref bool messageTextGroupName)
         {
-            var query = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", text.ConfigName);
+            var query = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", EscapeSql(text.ConfigName));
             command.CommandText = query;
             var reader = command.ExecuteReader();
             if (reader.Read())
@@ -1017,12 +1023,12 @@ namespace TranslationTool
                 if (text.VerticalId > -1)
                 {
                     query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND configid = {1} AND verticalid = {2}",
-                                          text.TextGroupName, customConfigId, text.VerticalId);
+                                          EscapeSql(text.TextGroupName), customConfigId, text.VerticalId);
                 }
                 else
                 {
                     query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND configid = {1}", 
-                                          text.TextGroupName, customConfigId);
+                                          EscapeSql(text.TextGroupName), customConfigId);
                 }
                 command.CommandText = query;
                 reader = command.ExecuteReader();
@@ -1126,7 +1132,7 @@ namespace TranslationTool
         private void ImportDesignerCustomTexts(SqlCommand command, Designer text, long langId, ref List<Designer> skippedDesignerTexts, 
                                                ref bool messageTextGroupName, ref bool messagePortalCustom)
         {
-            var query = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", text.CustomConfigName);
+            var query = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", EscapeSql(text.CustomConfigName));
             command.CommandText = query;
             var reader = command.ExecuteReader();
             if (reader.Read())
@@ -1155,11 +1161,11 @@ namespace TranslationTool
             if (text.VerticalId > -1)
             {
                 query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND verticalid = {1}",
-                                      text.TextGroupName, text.VerticalId);
+                                      EscapeSql(text.TextGroupName), text.VerticalId);
             }
             else
             {
-                query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}'", text.TextGroupName);
+                query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}'", EscapeSql(text.TextGroupName));
             }
 
             command.CommandText = query;
@@ -1272,6 +1278,11 @@ namespace TranslationTool
                 }
             }
             return langId;
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
 
         #region Events
@@ -1414,6 +1425,7 @@ namespace TranslationTool
             }
             catch (Exception ex)
             {
+                transaction.Rollback();
                 var message = "Error importing text '{0}' (stNo: {1}, no: {2})";
                 
                 if (text.Text != null)

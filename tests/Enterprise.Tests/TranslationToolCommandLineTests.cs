@@ -64,6 +64,7 @@ namespace Enterprise.Tests
         [InlineData("Missing mandatory parameters", "--connectionString=x")]
         [InlineData("Unknown parameter: --exportAll", "--exportAll")]
         [InlineData("No value for command line parameter --configFile found", "--export", "--configFile", "-l=3")]
+        [InlineData("No value for command line parameter --configFile found", "--export", "-l=3", "--connectionString=x", "-o=XML", "--configFile")]
         [InlineData("--targetLanguage parameter must be provided when using --export flag", "--export", "--configFile=c.xml", "--connectionString=x", "-o=XML")]
         public void ParameterErrorsSayWhichAndExitWithOne(string message, params string[] args)
         {

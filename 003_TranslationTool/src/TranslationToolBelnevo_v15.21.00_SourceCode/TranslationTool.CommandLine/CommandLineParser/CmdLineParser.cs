@@ -83,6 +83,14 @@ namespace TranslationTool.CommandLine.CommandLineParser
                     throw new CommandLineParamException(1, string.Format("Unknown parameter: {0}", param));
                 }
             }
+
+            // Make sure we have value for the final parameter (if in case it has to have one)
+            if ((lastParam != null) && (lastParam.MustHaveValue == CmdLineParam.ParamValue.Required) &&
+                string.IsNullOrWhiteSpace(lastParam.Value))
+            {
+                throw new CommandLineParamException(1,
+                    string.Format("No value for command line parameter {0} found", switchKey));
+            }
         }
 
         #endregion

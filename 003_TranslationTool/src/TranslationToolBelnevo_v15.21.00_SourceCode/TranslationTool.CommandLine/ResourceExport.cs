@@ -177,6 +177,10 @@ namespace TranslationTool.CommandLine
 
                 foreach (MenuResource menuResource in info[Kernel32.ResourceTypes.RT_MENU])
                 {
+                    if (!(menuResource.Menu is MenuTemplate))
+                    {
+                        continue;
+                    }
                     foreach (MenuTemplateItem menuItem in (menuResource.Menu as MenuTemplate).MenuItems)
                     {
                         AddMenu(items, menuResource.Name.ToString(), menuItem);

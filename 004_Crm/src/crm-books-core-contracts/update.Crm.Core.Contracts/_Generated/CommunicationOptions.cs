@@ -12,7 +12,7 @@ namespace update.Crm.Core.Contracts
 		protected CommunicationOptions()
 		{
 			StatNoFrom = -1;
-			StatNoTo = 1;
+			StatNoTo = -1;
 		}
 
 		/// <remarks />

@@ -70,7 +70,7 @@ namespace update.Crm.Core.Contracts
 		public override string ToString()
 		{
 			if (this.Cells != null)
-				return No.ToString() + ". " + this.Cells.Select(c => c.ToString()).Aggregate((c, n) => c + ", " + n);
+				return No.ToString() + ". " + string.Join(", ", this.Cells.Select(c => c.ToString()));
 
 			if (No > 0)
 				return No.ToString() + ".";

@@ -162,6 +162,20 @@ namespace Enterprise.Tests
             Assert.Equal(Priority.Normal, deserializer.Deserialize<Order>("{\"priority\":1}").Priority);
         }
 
+        public class Stamp
+        {
+            public readonly string Kind = "fixed";
+            public string Text { get; set; }
+        }
+
+        [Fact]
+        public void ReadOnlyFieldsAreSkippedWhenRead()
+        {
+            Stamp read = new JsonDeserializer().Deserialize<Stamp>("{\"kind\":\"fixed\",\"text\":\"a\"}");
+
+            Assert.Equal("a", read.Text);
+        }
+
         [Fact]
         public void BrokenJsonIsRefused()
         {

@@ -245,7 +245,7 @@ namespace update.Lib.Web.Json.Serialization
 
 			public Type Type { get { return FieldInfo.FieldType; } }
 
-			public bool HasSetter { get { return true; } }
+			public bool HasSetter { get { return Setter != null; } }
 
 			private ByRefSetPropertyAction Setter { get; set; }
 			private GetPropertyAction Getter { get; set; }

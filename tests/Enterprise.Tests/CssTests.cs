@@ -113,6 +113,12 @@ a[target] p { quotes: ""\201C"" ""\201D""; z-index: 10 }
         }
 
         [Fact]
+        public void IdentifiersThatBeginWithTrueOrFalseStayIdentifiers()
+        {
+            Assert.Equal(".trueblue{font-family:falsetto;}", Write(Parse(".trueblue { font-family: falsetto; }")));
+        }
+
+        [Fact]
         public void ExpressionsAndColourFunctionsEvaluateOnNumbersAndColours()
         {
             Assert.Equal("a{a:2.5px;b:1em;c:#f0f;d:#258;e:#404040;f:#081018;g:#888;"

@@ -536,10 +536,10 @@ namespace update.Lib.Web.Css {
                 }
                 input = _reader.Read();
             }
-            if (_value.StartsWith("true")) {
+            if (_value.IsEqualTo("true")) {
                 return EnqueueToken(firstInput.Position, LexerTokenType.True).EnterState(States.Main);
             }
-            if (_value.StartsWith("false")) {
+            if (_value.IsEqualTo("false")) {
                 return EnqueueToken(firstInput.Position, LexerTokenType.False).EnterState(States.Main);
             }
             if (lastChar == '(') {

@@ -33,7 +33,7 @@ namespace Enterprise.Tests
             Assert.Contains(@"{\cf2 <}{\cf9\b root} {\cf13 a='\cf6 x\{y\}\cf13'}{\cf2 >}\par", text);
             Assert.Contains(@"    {\cf2 <}{\cf9\b child}{\cf2 >}c:\\temp{\cf2 </}{\cf9\b child}{\cf2 >}\par", text);
             Assert.Contains(@"    {\cf15 <!--note-->}\par", text);
-            Assert.EndsWith(@"{\cf2 </}{\cf9\b root}{\cf2 >}" + "\r\n", text);
+            Assert.EndsWith(@"{\cf2 </}{\cf9\b root}{\cf2 >}}" + "\r\n", text);
         }
 
         [Fact]

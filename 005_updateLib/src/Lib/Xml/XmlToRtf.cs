@@ -20,9 +20,6 @@ namespace update.Lib.Xml
                         raw.Write("{\\cf10 ");
                         raw.Write(node.OuterXml);
                         raw.Write("}\\par\n");
-                        raw.Write("{\\cf12 ");
-                        raw.Write(node.OuterXml);
-                        raw.Write("}\\par\n");
                     }
                 }
 
@@ -77,7 +74,7 @@ namespace update.Lib.Xml
 
             WriteNode(writer, node, 0);
 
-            writer.Write("\r\n");
+            writer.Write("}\r\n");
         }
 
         protected virtual void WriteIndent(TextWriter writer, int indentationLevel)

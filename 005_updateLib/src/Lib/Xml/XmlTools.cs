@@ -281,6 +281,8 @@ namespace update.Lib.Xml
                 if (!key.StartsWith("@"))
                     continue;
 
+                key = key.Substring(1);
+
                 object value = pair.Value;
 
                 if (value == null)
@@ -295,7 +297,7 @@ namespace update.Lib.Xml
                     key = key.Substring(colonPos + 1);
                 }
 
-                writer.WriteAttributeString(key.Substring(1), ns, ToXmlString(value));
+                writer.WriteAttributeString(key, ns, ToXmlString(value));
             }
 
             // Write elements

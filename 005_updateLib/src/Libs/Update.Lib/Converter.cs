@@ -682,7 +682,7 @@ namespace update.Lib
     [NotNull]
     public static ITypeConverter CreateXmlTypeConverter()
     {
-      var numberFormatInfo = (NumberFormatInfo)NumberFormatInfo.CurrentInfo.Clone();
+      var numberFormatInfo = (NumberFormatInfo)CultureInfo.InvariantCulture.NumberFormat.Clone();
       numberFormatInfo.NumberDecimalSeparator = ".";
       numberFormatInfo.PercentDecimalSeparator = numberFormatInfo.NumberDecimalSeparator;
       numberFormatInfo.CurrencyDecimalSeparator = numberFormatInfo.PercentDecimalSeparator;
@@ -728,7 +728,7 @@ namespace update.Lib
     [NotNull]
     public static ITypeConverter CreateInvariantTypeConverter()
     {
-      var numberFormatInfo = (NumberFormatInfo)NumberFormatInfo.CurrentInfo.Clone();
+      var numberFormatInfo = (NumberFormatInfo)CultureInfo.InvariantCulture.NumberFormat.Clone();
       numberFormatInfo.NumberDecimalSeparator = ".";
       numberFormatInfo.PercentDecimalSeparator = numberFormatInfo.NumberDecimalSeparator;
       numberFormatInfo.CurrencyDecimalSeparator = numberFormatInfo.PercentDecimalSeparator;

@@ -64,7 +64,9 @@ namespace update.Lib.Cryptography
 				using( var cs = new CryptoStream( ms, decryptor, CryptoStreamMode.Read ) )
 				{
 					var plainTextBytes = new byte[encryptedTextBytes.Length];
-					int decryptedByteCount = cs.Read(plainTextBytes, 0, plainTextBytes.Length);
+					int decryptedByteCount = 0, read;
+					while( ( read = cs.Read( plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount ) ) > 0 )
+						decryptedByteCount += read;
 					return Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
 				}
 			}

@@ -81,6 +81,17 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void StyleSheetsThatImportEachOtherAreImportedOnce()
+        {
+            File.WriteAllText(Path.Combine(_folder, "a.css"), "@import url(b.css);\n.a { x: 1; }\n");
+            File.WriteAllText(Path.Combine(_folder, "b.css"), "@import url(a.css);\n.b { x: 2; }\n");
+            var styleSheet = Parse("@import url(a.css);");
+            new CssCompiler(styleSheet) { ImportUrlResolver = context => Path.Combine(_folder, context.Url) }.Compile();
+
+            Assert.Equal(".b{x:2;}.a{x:1;}", Write(styleSheet));
+        }
+
+        [Fact]
         public void ParsedCssIsWrittenBackUnchangedInMeaning()
         {
             const string css = @"/* site */

@@ -12,6 +12,7 @@ namespace update.Lib.Web.Css
         private readonly StyleSheet _styleSheet;
         private StyleSheet _temporaryStylesheet;
         private int _keptImports;
+        private readonly HashSet<string> _importStack = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         public Func<CssUrlResolverContext, string> UrlResolver { get; set; }
 
@@ -52,6 +53,9 @@ namespace update.Lib.Web.Css
 
             if (!File.Exists(url))
                 return true;
+            var fullPath = Path.GetFullPath(url);
+            if (!_importStack.Add(fullPath))
+                return true;
             var styleSheet = parser.ReadStyleSheet(url);
 
             if (styleSheet.Rules != null)
@@ -67,6 +71,7 @@ namespace update.Lib.Web.Css
                     _temporaryStylesheet.Rules.Insert(_keptImports++, import); // @import rules stand before all others
                 }
             }
+            _importStack.Remove(fullPath);
             Add(styleSheet);
             return true;
         }

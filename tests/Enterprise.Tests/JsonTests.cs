@@ -148,6 +148,15 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ATypeNameInTheTextIsNotLoadedWhenReadAsObject()
+        {
+            dynamic read = new JsonDeserializer().Deserialize<object>("{\"__type\":\"" + typeof(Line).AssemblyQualifiedName + "\",\"item\":\"Pen\"}");
+
+            Assert.IsType<JsonObject>((object)read);
+            Assert.Equal("Pen", read.item);
+        }
+
+        [Fact]
         public void UnknownMembersAreSkippedAndEnumsReadFromAnyCaseOrNumber()
         {
             var deserializer = new JsonDeserializer();

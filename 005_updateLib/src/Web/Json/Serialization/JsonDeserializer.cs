@@ -252,12 +252,12 @@ namespace update.Lib.Web.Json.Serialization
             return typeSurrogate.FinalizeInstance(instance);
         }
 
-        [NotNull]
+        [CanBeNull]
         private static Type ResolveType([NotNull] Type type, string typeName)
         {
             if (typeof(object) == type)
             {
-                return Type.GetType(typeName, true);
+                return null;
             }
 
             var typeSelector = (GetTypeSurrogate(type) as ITypeSelector);

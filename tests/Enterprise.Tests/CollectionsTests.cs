@@ -117,5 +117,22 @@ namespace Enterprise.Tests
             Assert.True(back.ContainsKey("due date"));
             Assert.Null(back["due date"]);
         }
+
+        [Fact]
+        public void DictionaryObjectReadsBackDoublesWrittenWithAnExponentOrAsNaN()
+        {
+            var data = new DictionaryObject(null, "Values") { { "small", 1E-300 }, { "large", 1E+300 }, { "none", double.NaN } };
+            var xml = new StringWriter();
+            using (XmlWriter writer = XmlWriter.Create(xml))
+            {
+                data.WriteXml(writer);
+            }
+
+            DictionaryObject back = DictionaryObject.CreateFromReader(XmlReader.Create(new StringReader(xml.ToString())), null, null);
+
+            Assert.Equal(1E-300, back["small"]);
+            Assert.Equal(1E+300, back["large"]);
+            Assert.Equal(double.NaN, back["none"]);
+        }
     }
 }

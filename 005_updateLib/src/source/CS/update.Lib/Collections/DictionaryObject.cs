@@ -155,7 +155,7 @@ namespace update.Lib.Collections
 				throw new SerializationException("Value read is not a dictionary.");
 			}
 
-			_underlying = dict;
+			_underlying = dict ?? new Dictionary<string, object>();
 		}
 
 		public static DictionaryObject CreateFromReader(XmlReader reader, string defaultNamespace, Func<string, string> stringProcessor)
@@ -227,7 +227,11 @@ namespace update.Lib.Collections
 					switch (type)
 					{
 						case "number":
-							value = decimal.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
+							var numberText = reader.ReadString();
+							decimal numberValue;
+							value = decimal.TryParse(numberText, NumberStyles.Number, CultureInfo.InvariantCulture, out numberValue)
+								? (object)numberValue
+								: XmlConvert.ToDouble(numberText);
 							break;
 						case "string":
 							value = reader.ReadString();

@@ -37,6 +37,18 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void PriorityQueueKeepsItemsOfEqualPriorityInTheirOrder()
+        {
+            var queue = new PriorityQueue<string>(StringComparer.OrdinalIgnoreCase);
+            queue.Enqueue("b");
+            queue.Enqueue("a");
+            queue.Enqueue("A");
+
+            Assert.Equal(3, queue.Count);
+            Assert.Equal(new[] { "a", "A", "b" }, new[] { queue.Dequeue(), queue.Dequeue(), queue.Dequeue() });
+        }
+
+        [Fact]
         public void IndexedSetKeepsLowAndHighIndexesAndClonesDeeply()
         {
             var set = new IndexedSet<Item>(4);

@@ -11,21 +11,24 @@ namespace update.Lib.Collections
 	[SuppressMessage("Microsoft.Naming", "CA1711:IdentifiersShouldNotHaveIncorrectSuffix")]
 	public class PriorityQueue<T> : ICollection, IEnumerable<T>
 	{
-		private readonly SortedSet<T> _items = new SortedSet<T>();
+		private readonly List<T> _items = new List<T>();
+		private readonly IComparer<T> _comparer = Comparer<T>.Default;
 
 		public PriorityQueue()
 		{
-			_items = new SortedSet<T>();
+			_items = new List<T>();
 		}
 
 		public PriorityQueue(IComparer<T> comparer)
 		{
-			_items = new SortedSet<T>(comparer);
+			_items = new List<T>();
+			_comparer = comparer ?? Comparer<T>.Default;
 		}
 
 		public void Enqueue(T item)
 		{
-			_items.Add(item);
+			int index = _items.FindLastIndex(x => _comparer.Compare(x, item) <= 0) + 1;
+			_items.Insert(index, item);
 		}
 
 		public T Dequeue()

@@ -29,6 +29,12 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void IsoDatesWithATimeZoneOffsetAreRead()
+        {
+            Assert.Equal(new DateTimeOffset(2024, 3, 7, 14, 5, 9, TimeSpan.FromHours(1)).LocalDateTime, DateTools.FromDisplayDate("2024-03-07T14:05:09+01:00", German));
+        }
+
+        [Fact]
         public void TypeConverterConvertsStringsToNumbersDatesAndTimesAndBack()
         {
             var converter = new TypeConverter { DateTimeFormat = German, NumberFormatInfo = TypeConverter.CreateNumberFormatInfo(".", ",", 2) };

@@ -28,7 +28,7 @@ namespace update.Lib {
 		/// <summary>
 		/// Checks if a datetime is ISO 8601 format expression
 		/// </summary>
-		private static readonly Regex _isoDateExpression = new Regex (@"^(\d{4})\-(0[1-9]|1[0-2])\-([12]\d|0[1-9]|3[01])(T([01]\d|2[0-3]):([0-5]\d):([0-5]\d)?(\.(\d{3}))??([zZ]|([\+-])([01]\d|2[0-3])-([0-5]\d)?)?)?$", RegexOptions.Compiled | RegexOptions.Singleline);
+		private static readonly Regex _isoDateExpression = new Regex (@"^(\d{4})\-(0[1-9]|1[0-2])\-([12]\d|0[1-9]|3[01])(T([01]\d|2[0-3]):([0-5]\d):([0-5]\d)?(\.(\d{3}))??([zZ]|([\+-])([01]\d|2[0-3]):([0-5]\d)?)?)?$", RegexOptions.Compiled | RegexOptions.Singleline);
 		private static readonly Regex _digitsAndWildcards = new Regex(@"^[0-9\?\*]+$", RegexOptions.Compiled | RegexOptions.Singleline);
 
 		/// <summary>

@@ -280,7 +280,7 @@ namespace update.Lib.Parse
             }
 
             return (ch == LiteralEndCharacter && literalStartCharacter == LiteralStartCharacter)
-                   || (ch == AlternateLiteralEndCharacter && literalStartCharacter == AlternateLiteralEndCharacter);
+                   || (ch == AlternateLiteralEndCharacter && literalStartCharacter == AlternateLiteralStartCharacter);
         }
 
         protected virtual bool IsDelimiter(char ch)
@@ -473,7 +473,14 @@ namespace update.Lib.Parse
             {
                 if (_peekTokens.Count <= 0)
                 {
-                    _peekTokens.Enqueue(ReadToken());
+                    Token token = ReadToken();
+                    Token[] subTokens = _peekTokens.ToArray();
+                    _peekTokens.Clear();
+                    _peekTokens.Enqueue(token);
+                    foreach (Token subToken in subTokens)
+                    {
+                        _peekTokens.Enqueue(subToken);
+                    }
                 }
 
                 return _peekTokens.Peek();

@@ -63,7 +63,7 @@ public static class ObjectExtensions
 
     if (type == typeof(string))
     {
-      return (T)obj;
+      return (T)(object)obj.ToString();
     }
 
     var underlyingType = Nullable.GetUnderlyingType(type);
@@ -85,7 +85,7 @@ public static class ObjectExtensions
 
     if (type == typeof(string))
     {
-      return obj;
+      return obj.ToString();
     }
 
     var underlyingType = Nullable.GetUnderlyingType(type);
@@ -109,12 +109,12 @@ public static class ObjectExtensions
 
     if (type == typeof(string))
     {
-      return obj;
+      return obj.ToString();
     }
 
     var underlyingType = Nullable.GetUnderlyingType(type);
 
-    return underlyingType != null ? To(obj, new object(), underlyingType) : To(obj, Activator.CreateInstance(type), type);
+    return underlyingType != null ? To(obj, (object)null, underlyingType) : To(obj, Activator.CreateInstance(type), type);
   }
 
   private static T To<T>(object obj, T defaultValue, Type type)
@@ -130,7 +130,7 @@ public static class ObjectExtensions
       if (obj is long)
         return (T)Enum.Parse(type, obj.ToString());
 
-      if (Enum.IsDefined(type, obj))
+      if (Enum.IsDefined(type, Enum.ToObject(type, obj)))
         return (T)Enum.Parse(type, obj.ToString());
 
       return defaultValue;

@@ -39,5 +39,13 @@ namespace Enterprise.Tests
             Assert.Equal(pairs, split);
             Assert.Equal(new Dictionary<string, string> { { "flag", "" }, { "q", "a=b" } }, csv.SplitKeyValues("flag&q=a=b&flag"));
         }
+
+        [Fact]
+        public void KeyValueLiteralsWithTheSameStartAndEndKeepSeparators()
+        {
+            var csv = new Csv(",") { LiteralStart = "\"", LiteralEnd = "\"" };
+
+            Assert.Equal(new Dictionary<string, string> { { "q", "\"a,b\"" }, { "c", "" } }, csv.SplitKeyValues("q=\"a,b\",c"));
+        }
     }
 }

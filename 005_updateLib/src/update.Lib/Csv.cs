@@ -169,7 +169,7 @@ namespace update.Lib
                     }
                     currentPos = currentPos + _separator.Length;
                 }
-                else if (LiteralEnd != null &&
+                else if (LiteralEnd != null && (LiteralEnd != LiteralStart || posInLiteral > 0) &&
                          string.Compare(keysAndValues, currentPos, LiteralEnd, 0, LiteralEnd.Length) == 0)
                 {
                     if (LiteralEnd != LiteralStart && posInLiteral <= 0) // not in literal

@@ -18,7 +18,8 @@ namespace update.Lib.Extensions
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
 
 			foreach (string key in collection.AllKeys)
-				dictionary[key] = collection[key];
+				if (key != null)
+					dictionary[key] = collection[key];
 
 			return dictionary;
 		}

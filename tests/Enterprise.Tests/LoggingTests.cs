@@ -53,6 +53,20 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void LogWriterLogsWhatIsLeftWhenDisposed()
+        {
+            var lines = new List<object>();
+            var channel = new LogChannel(new DelegateLogWriter(lines.Add), PlainFormatter());
+            channel.Open(null);
+            Log.Current = new DefaultLog(channel);
+
+            using (var writer = new LogWriter(new StringWriter(), new LogFacility("Orders"), LogLevel.Info))
+                writer.Write("not flushed");
+
+            Assert.Equal(new object[] { "Orders              ;Info   ;not flushed" }, lines);
+        }
+
+        [Fact]
         public void ChannelOpenedFromXmlFiltersAndFallsBackWhenItsWriterFails()
         {
             var fallback = new List<object>();

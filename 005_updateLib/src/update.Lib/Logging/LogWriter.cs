@@ -137,6 +137,7 @@ namespace update.Lib.Logging
             _baseWriter.Close();
             if (_logWriter.GetStringBuilder().Length > 0) {
                 Log.Current.Write(Facility, LogLevel, _logWriter.ToString());
+                _logWriter.GetStringBuilder().Length = 0;
             }
         }
 
@@ -169,6 +170,7 @@ namespace update.Lib.Logging
 
         protected override void Dispose(bool disposing) {
             if (disposing) {
+                Close();
                 if (_logWriter != null) {
                     _logWriter.Dispose();
                 }

@@ -316,7 +316,7 @@ namespace update.Lib.Jobs
                 IJobSchedule schedule;
                 lock (_lock)
                 {
-                    schedule = _schedule;
+                    schedule = Schedule;
                     DateTime expired = DateTime.Now - ExpireCompletedJobsAfter;
                     _completed.RemoveAll(j => j.DateEnded < expired);
                 }

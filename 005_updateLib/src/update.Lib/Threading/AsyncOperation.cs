@@ -156,7 +156,10 @@ namespace update.Lib.Threading
             }
 
             IsAborted = true;
-            _cancellationTokenSource.Cancel();
+            if (_cancellationTokenSource != null)
+            {
+                _cancellationTokenSource.Cancel();
+            }
 
             Action abortHandler;
             lock (this)
@@ -172,7 +175,7 @@ namespace update.Lib.Threading
 
         public void Dispose()
         {
-            if (_task != null)
+            if (_task != null && _task.IsCompleted)
             {
                 _task.Dispose();
             }

@@ -130,6 +130,13 @@ a[target] p { quotes: ""\201C"" ""\201D""; z-index: 10 }
         }
 
         [Fact]
+        public void NestedRulesJoinEachOfTheirParentsSelectors()
+        {
+            Assert.Equal("a,b{color:red;}a i,b i{x:1;}a:hover,b:hover{x:2;}a p u,b p u{x:3;}",
+                Compile("a, b { color: red; i { x: 1; } &:hover { x: 2; } p { u { x: 3; } } }"));
+        }
+
+        [Fact]
         public void ExpressionsAndColourFunctionsEvaluateOnNumbersAndColours()
         {
             Assert.Equal("a{a:2.5px;b:1em;c:#f0f;d:#258;e:#404040;f:#081018;g:#888;"

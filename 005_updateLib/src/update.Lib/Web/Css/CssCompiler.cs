@@ -149,23 +149,29 @@ namespace update.Lib.Web.Css
                     firstChildSelector.ParentLinkType = ParentSelectorLinkType.Descendant;
 
                 var parents = child.Parents().Reverse().ToList();
-                Selector firstParentSelector = null;
+                var parentSelectors = new List<Selector> { null };
                 foreach (var parent in parents)
                 {
                     var parentRule = parent as Rule;
                     if (parentRule == null) continue;
                     if (parentRule.Selectors == null) continue;
-                    var parentSelector = parentRule.Selectors[0];
-
-                    if (firstParentSelector == null) firstParentSelector = parentSelector.CloneChain();
-                    else
+                    var combined = new List<Selector>();
+                    foreach (var prefix in parentSelectors)
+                    foreach (var parentSelector in parentRule.Selectors)
                     {
-                        var lastSelector = firstParentSelector.Last();
-                        lastSelector.Next = parentSelector.CloneChain();
+                        var chain = parentSelector.CloneChain();
+                        if (prefix != null)
+                        {
+                            chain = prefix.CloneChain();
+                            chain.Last().Next = parentSelector.CloneChain();
+                        }
+                        combined.Add(chain);
                     }
+                    parentSelectors = combined;
                 }
 
                 var childSelectors = new List<Selector>();
+                foreach (var firstParentSelector in parentSelectors)
                 foreach (var childSelector in child.Selectors)
                 {
                     var hasParentSelector = childSelector.Chain().Any(s => s.ParentLinkType == ParentSelectorLinkType.Parent);

@@ -238,7 +238,7 @@ namespace update.Lib.Web.Css
           {
             target.Append(value, i - startIndex, startIndex);
           }
-          target.AppendFormat(@"\{0}", currentChar);
+          target.AppendFormat(CultureInfo.InvariantCulture, @"\{0:x}", (int)currentChar);
           startIndex = 0;
           wasEscaped = true;
         }

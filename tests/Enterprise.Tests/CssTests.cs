@@ -137,6 +137,12 @@ a[target] p { quotes: ""\201C"" ""\201D""; z-index: 10 }
         }
 
         [Fact]
+        public void ColourDividedBelowOneIsClippedToWhite()
+        {
+            Assert.Equal("a{w:#fff;}", Compile("a { w: (#808080 / 0.5); }"));
+        }
+
+        [Fact]
         public void ExpressionsAndColourFunctionsEvaluateOnNumbersAndColours()
         {
             Assert.Equal("a{a:2.5px;b:1em;c:#f0f;d:#258;e:#404040;f:#081018;g:#888;"

@@ -92,7 +92,7 @@ namespace update.Lib.Drawing
             r = c1.R / v;
             g = c1.G / v;
             b = c1.B / v;
-            return Color.FromArgb(c1.A, (int)r, (int)g, (int)b);
+            return Color.FromArgb(c1.A, Clip(Math.Truncate(r)), Clip(Math.Truncate(g)), Clip(Math.Truncate(b)));
         }
 
         public static Color Mod(this Color c1, double v)

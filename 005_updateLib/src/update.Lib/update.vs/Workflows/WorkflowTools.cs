@@ -339,7 +339,7 @@ namespace update.Lib.Workflows
 
                 if (autoAddScript && !value.StartsWith("javascript:"))
                 {
-                    value = "javascript:" + VisualBasicToJavascript(value);
+                    return "javascript:" + VisualBasicToJavascript(value);
                 }
             }
 

@@ -35,6 +35,15 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void MillisecondsAreFormattedWithoutASeparatorAndParsedAfterIt()
+        {
+            var noMillisecondsSeparator = DateTimeFormat.Create("%D.%M.%Y", ':', false, ' ', '\0');
+
+            Assert.Equal("14:05:09123", TimeTools.FormatTime(14, 5, 9, 123, noMillisecondsSeparator));
+            Assert.Equal(new TimeSpan(0, 14, 5, 9, 250), TimeTools.FromDisplayTime("14:05:9.250", German));
+        }
+
+        [Fact]
         public void TypeConverterConvertsStringsToNumbersDatesAndTimesAndBack()
         {
             var converter = new TypeConverter { DateTimeFormat = German, NumberFormatInfo = TypeConverter.CreateNumberFormatInfo(".", ",", 2) };

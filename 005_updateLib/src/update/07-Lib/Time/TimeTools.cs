@@ -259,7 +259,8 @@ namespace update.Lib
                        : string.Format(CultureInfo.InvariantCulture, "{0:D2}{5}{1:D2}{5}{2:D2}{6}{3:D3}{4}",
                                        hour, minute, second, millisecond,
                                        dateTimeFormat.IsAmPm ? hasMeridiem ? " pm" : " am" : string.Empty,
-                                       dateTimeFormat.TimeSeparatorChar, dateTimeFormat.MillisecondsSeparatorChar);
+                                       dateTimeFormat.TimeSeparatorChar,
+                                       dateTimeFormat.MillisecondsSeparatorChar == 0 ? string.Empty : dateTimeFormat.MillisecondsSeparatorChar.ToString());
         }
 
         #endregion
@@ -392,7 +393,7 @@ namespace update.Lib
                 if (index >= 0)
                 {
                     tempSeconds = seconds.Substring(0, index);
-                    temp = seconds.Substring(2 + offset);
+                    temp = seconds.Substring(index + offset);
                 }
                 else
                 {

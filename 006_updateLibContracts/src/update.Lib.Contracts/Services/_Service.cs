@@ -38,6 +38,7 @@ namespace update.Lib.Contracts.Services
         public object Clone()
         {
             return new Service {
+                                   Id = Id, 
                                    OwnedBy = OwnedBy, 
                                    Scope = Scope, 
                                    Instance = Instance, 

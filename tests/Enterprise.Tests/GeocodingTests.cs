@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -82,6 +83,29 @@ namespace Enterprise.Tests
 
             Assert.Equal(new[] { "1|3|48.1374|11.5755", "2|3|48.2085|16.3731", "3|0||" },
                 locations.Cast<XmlNode>().Select(Row).ToArray());
+        }
+
+        [Fact]
+        public void CoordinatesHaveADecimalPointUnderAGermanCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                XmlNode location = FindLocation("true", Key).SelectSingleNode("/FindLocationResponse/locations/location");
+                Assert.Equal("1|3|48.1374|11.5755", Row(location));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void ABatchThatTheServiceRefusesScoresEveryAddressZero()
+        {
+            Assert.Equal(new[] { "1|0||", "2|0||", "3|0||" },
+                FindLocation("true", "wrong-key").SelectNodes("//location").Cast<XmlNode>().Select(Row).ToArray());
         }
 
         [Fact]

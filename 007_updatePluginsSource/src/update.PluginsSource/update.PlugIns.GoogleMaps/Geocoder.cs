@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -193,10 +194,10 @@ namespace update.PlugIns.Geocoding.Azure
 
             // Parse results and send them to ToXml method
             var batchResults = new List<GeocodingAddress>();
-            foreach (var item in data["batchItems"])
+            foreach (var item in data["batchItems"] ?? new JArray(jsonRequests.Select(a => new JObject())))
             {
-                var feature = item["features"];
-                if (feature.Count() > 0)
+                var feature = (item as JObject)?["features"];
+                if (feature != null && feature.Count() > 0)
                 {
                     var coordinates = feature[0]["geometry"]["coordinates"].ToObject<List<double>>();
                     var address = feature[0]["properties"]["address"];
@@ -287,10 +288,10 @@ namespace update.PlugIns.Geocoding.Azure
                 locationNode.SetAttribute("score", result != null ? "3" : "0");
                 locationNode.SetAttribute("confidence", result != null ? "3" : "0");
                 var latNode = resultXml.CreateElement("latitude");
-                latNode.InnerText = result != null ? result.Latitude.ToString() : string.Empty;
+                latNode.InnerText = result != null ? result.Latitude.ToString(CultureInfo.InvariantCulture) : string.Empty;
                 locationNode.AppendChild(latNode);
                 var longNode = resultXml.CreateElement("longitude");
-                longNode.InnerText = result != null ? result.Longitude.ToString() : string.Empty;
+                longNode.InnerText = result != null ? result.Longitude.ToString(CultureInfo.InvariantCulture) : string.Empty;
                 locationNode.AppendChild(longNode);
                 resultLocationNode.AppendChild(locationNode);
             }

@@ -122,7 +122,7 @@ namespace update.PlugIns.MailSender
                     var notify = new List<string>();
                     if (request.NotifySuccess) notify.Add("SUCCESS");
                     if (request.NotifyFailure) notify.Add("FAILURE");
-                    message.Headers.Add("Disposition-Notification-To", string.Join(",", notify));
+                    message.Headers.Add("Disposition-Notification-To", request.SenderAddress);
                 }
 
                 if (request.Attachments.Any() || request.IsMime)

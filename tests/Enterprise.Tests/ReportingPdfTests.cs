@@ -84,6 +84,22 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ITextXmlGetsThePageCountAndDateInTheBodyAndAnIndentedSupplementBarcode()
+        {
+            byte[] pdf = CreateReport(
+                "<itext><paragraph>Seiten: <pagecount/> Datum: <datetime font='Helvetica' format='yyyy-MM-dd'/></paragraph>\n" +
+                "<barcode type='barcodeeansupp'>\n  <ean type='barcodeean' codetype='ean13'>4006381333931</ean>\n" +
+                "  <supp type='barcodeean' codetype='supp5'>54321</supp>\n</barcode>\n" +
+                "<newpage/><paragraph>Seite zwei</paragraph></itext>", null);
+
+            var reader = new PdfReader(pdf);
+            Assert.Equal(2, reader.NumberOfPages);
+            string page = PageText(reader, 1);
+            Assert.Contains("(2)Tj", page);
+            Assert.Contains("(" + DateTime.Now.ToString("yyyy-MM-dd") + ")Tj", page);
+        }
+
+        [Fact]
         public void ReportNameIsAnXsltFromTheResourcesWithTheParametersAsArguments()
         {
             File.WriteAllText(Path.Combine(_resources, "offer.xslt"),

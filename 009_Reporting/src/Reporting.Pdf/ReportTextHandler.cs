@@ -211,7 +211,7 @@ namespace update.PlugIns.Reporting.Pdf {
                 return null;
             }
             string fontFamily = attributes["font"].ToString();
-            int size = Convert.ToInt32(attributes["size"].ToString());
+            int size = Convert.ToInt32(attributes["size"]);
             if (size == 0) {
                 size = 10;
             }
@@ -322,6 +322,7 @@ namespace update.PlugIns.Reporting.Pdf {
                     ProcessEndElementHeaderFooter(localName);
                     break;
                 default:
+                    _startWithBarcode = false;
                     base.EndElement(uri, lname, name);
                     break;
             }
@@ -456,7 +457,6 @@ namespace update.PlugIns.Reporting.Pdf {
             var fnt = CreateFont(attributes);
 
             if (node == NodePageCount) {
-                if (_isHeaderTag || _isFooterTag) {
                     if (_pageEventHandler.TemplatePageCount == null) {
                         _pageEventHandler.TemplatePageCount = _writer.DirectContent.CreateTemplate(100, 100);
                     }
@@ -474,7 +474,6 @@ namespace update.PlugIns.Reporting.Pdf {
                         CurrentChunk = new Chunk(img, 0, 0);
                     }
                     return;
-                }
             }
 
             if (node != NodePageNo) {

@@ -99,6 +99,14 @@ namespace Enterprise.Tests
             Assert.Contains("(" + DateTime.Now.ToString("yyyy-MM-dd") + ")Tj", page);
         }
 
+        [Theory]
+        [InlineData("<!-- Angebot 42 --><itext><paragraph>Angebot 42</paragraph></itext>")]
+        [InlineData("<?xml version='1.0'?>\n<!-- Angebot 42 -->\n<itext><paragraph>Angebot 42</paragraph></itext>")]
+        public void ITextXmlMayStartWithACommentOrADeclaration(string xml)
+        {
+            Assert.Contains("(Angebot 42)Tj", PageText(new PdfReader(CreateReport(xml, null)), 1));
+        }
+
         [Fact]
         public void ReportNameIsAnXsltFromTheResourcesWithTheParametersAsArguments()
         {

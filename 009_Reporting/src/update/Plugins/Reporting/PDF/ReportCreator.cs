@@ -131,6 +131,16 @@ namespace update.PlugIns.Reporting.Pdf
         private string _asianFontsResourcePrefix = "update.PlugIns.Reporting.Pdf.AsianFonts";
 
         /// <summary>
+        /// Guards the one-time registration of the asian fonts.
+        /// </summary>
+        private static readonly object _asianFontsLock = new object();
+
+        /// <summary>
+        /// Have the asian fonts been added to the resource search?
+        /// </summary>
+        private static bool _asianFontsLoaded;
+
+        /// <summary>
         /// Creates the report.
         /// </summary>
         /// <param name="inputXmlReader">The XML to transform.</param>
@@ -203,11 +213,18 @@ namespace update.PlugIns.Reporting.Pdf
 
                 if (Options.EnableAsianFont)
                 {                
-                    var asianFontsDLL = LoadAsianFontsAssembly("iTextAsian.dll");
-                    var asianFontsCMapDLL = LoadAsianFontsAssembly("iTextAsianCmaps.dll");
+                    lock (_asianFontsLock)
+                    {
+                        if (!_asianFontsLoaded)
+                        {
+                            var asianFontsDLL = LoadAsianFontsAssembly("iTextAsian.dll");
+                            var asianFontsCMapDLL = LoadAsianFontsAssembly("iTextAsianCmaps.dll");
 
-                    BaseFont.AddToResourceSearch(asianFontsDLL);
-                    BaseFont.AddToResourceSearch(asianFontsCMapDLL);
+                            BaseFont.AddToResourceSearch(asianFontsDLL);
+                            BaseFont.AddToResourceSearch(asianFontsCMapDLL);
+                            _asianFontsLoaded = true;
+                        }
+                    }
                 }
 
                 if (File.Exists(_fontFile))
@@ -686,7 +703,7 @@ namespace update.PlugIns.Reporting.Pdf
                     {
                         xmlInput.Append(xmlReader.ReadOuterXml());
                     } 
-                    while (xmlReader.Read());
+                    while (!xmlReader.EOF);
                 }
             }            
             return xmlInput;

@@ -288,6 +288,11 @@ namespace TranslationTool
                     errorDescription = "Specified file name is empty";
                     return false;
                 }
+                if (!File.Exists(path))
+                {
+                    errorDescription = $"File: {path} does not exist";
+                    return false;
+                }
 
                 // Check that the specified directory actually exists by creating it if neccessary
                 var directoryPath = Path.GetDirectoryName(path);

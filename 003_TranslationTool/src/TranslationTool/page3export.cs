@@ -501,19 +501,16 @@ using System.Reflection.Emit;
                     Dictionary<int, string> tmpConfigurations = page2.Configurations;
                     if (Configurations != null)
                     {
-                        bool isDifferent = false;
+                        bool isDifferent = _configurations.Items.Count != tmpConfigurations.Count;
                         foreach (var item in tmpConfigurations)
                         {
-                            foreach (var key in Configurations)
+                            if (!_configurations.Items.Contains(item.Value + " (" + item.Key + ")"))
                             {
-                                if (key.Key == item.Key)
-                                {
-                                    isDifferent = true;
-                                }
+                                isDifferent = true;
                             }
                         }
 
-                        if (!isDifferent)
+                        if (isDifferent)
                         {
                             _configurations.Items.Clear();
                             foreach (var item in tmpConfigurations)

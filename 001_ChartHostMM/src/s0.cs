@@ -1753,7 +1753,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool GetSeriesName2(CDalviNia* self, ChartSeriesID* id, NativeString* name)
+	internal unsafe static bool GetChartSeriesName(CDalviNia* self, ChartSeriesID* id, NativeString* name)
 	{
 		GCRootChartControl* control = (GCRootChartControl*)((byte*)self + 36);
 		if (GetChartControlTarget(control) == null)
@@ -1868,7 +1868,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static void DestroyUIntVector(NativeUIntVector* self)
 	{
-		ResetContainerCe(self);
+		TidyUIntVector(self);
 	}
 
 	internal unsafe static void PushBackUIntVector(NativeUIntVector* self, uint* _Val)
@@ -1963,7 +1963,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static void DestroyDataSeries(NativeDataSeries* self)
 	{
-		ResetContainerBz(self);
+		TidyDataSeries(self);
 	}
 
 	internal unsafe static void PushBackDataSeries(NativeDataSeries* self, double* _Val)
@@ -2011,7 +2011,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void ResetContainerCe(NativeUIntVector* self)
+	internal unsafe static void TidyUIntVector(NativeUIntVector* self)
 	{
 		if (*(int*)self != 0)
 		{
@@ -2023,7 +2023,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void ResetContainerBz(NativeDataSeries* self)
+	internal unsafe static void TidyDataSeries(NativeDataSeries* self)
 	{
 		if (*(int*)self != 0)
 		{
@@ -2062,7 +2062,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static uint GetGrowthCountBz(NativeDataSeries* self, uint _Count)
+	internal unsafe static uint GetDataSeriesGrowthCount(NativeDataSeries* self, uint _Count)
 	{
 		uint num = (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 3);
 		uint num2 = num >> 1;
@@ -2321,14 +2321,14 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void ReleaseCaArray(NativeAxisData* self)
+	internal unsafe static void DestroyAxisData(NativeAxisData* self)
 	{
 		TidyAxisData(self);
 	}
 
 	internal unsafe static void DestroyAxisSeries(NativeAxisSeries* self)
 	{
-		ResetContainerCb(self);
+		TidyAxisSeries(self);
 	}
 
 	internal unsafe static void PushBackAxisSeries(NativeAxisSeries* self, int* _Val)
@@ -2469,7 +2469,7 @@ internal unsafe partial class Module1
 		ResetString(_Right, false, 0u);
 	}
 
-	internal unsafe static void ResetContainerCb(NativeAxisSeries* self)
+	internal unsafe static void TidyAxisSeries(NativeAxisSeries* self)
 	{
 		if (*(int*)self != 0)
 		{
@@ -2481,7 +2481,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static uint GetGrowthCountCa(NativeAxisData* self, uint _Count)
+	internal unsafe static uint GetAxisDataGrowthCount(NativeAxisData* self, uint _Count)
 	{
 		uint num = (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 24);
 		uint num2 = num >> 1;
@@ -2508,7 +2508,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static uint GetGrowthCountCb(NativeAxisSeries* self, uint _Count)
+	internal unsafe static uint GetAxisSeriesGrowthCount(NativeAxisSeries* self, uint _Count)
 	{
 		uint num = (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 2);
 		uint num2 = num >> 1;
@@ -2535,7 +2535,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static uint GetGrowthCountCc(NativeTemplateText* self, uint _Count)
+	internal unsafe static uint GetTemplateTextGrowthCount(NativeTemplateText* self, uint _Count)
 	{
 		uint num = (uint)(*(int*)((byte*)self + 8) - *(int*)self);
 		uint num2 = num >> 1;
@@ -3128,17 +3128,17 @@ internal unsafe partial class Module1
 		return (PageSettings)gCHandle.Target;
 	}
 
-	internal unsafe static void ReleaseDmNode(NativeNodeHolderA* self)
+	internal unsafe static void ReleaseNodeHolderA(NativeNodeHolderA* self)
 	{
 		delete((void*)(*(int*)self));
 	}
 
-	internal unsafe static void ReleaseDnNode(NativeNodeHolderB* self)
+	internal unsafe static void ReleaseNodeHolderB(NativeNodeHolderB* self)
 	{
 		delete((void*)(*(int*)self));
 	}
 
-	internal unsafe static void ReleaseDpNode(NativeNodeHolderC* self)
+	internal unsafe static void ReleaseNodeHolderC(NativeNodeHolderC* self)
 	{
 		delete((void*)(*(int*)self));
 	}
@@ -3171,14 +3171,14 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal unsafe static void DestroyDdTree(NativeTreeA* self, NativeTreeNodeA* _Rootnode)
+	internal unsafe static void DestroyTreeA(NativeTreeA* self, NativeTreeNodeA* _Rootnode)
 	{
 		NativeTreeNodeA* ptr = _Rootnode;
 		if (*((sbyte*)_Rootnode + 13) == 0)
 		{
 			do
 			{
-				DestroyDdTree(self, (NativeTreeNodeA*)(*(int*)((byte*)ptr + 8)));
+				DestroyTreeA(self, (NativeTreeNodeA*)(*(int*)((byte*)ptr + 8)));
 				ptr = (NativeTreeNodeA*)(*(int*)ptr);
 				delete(_Rootnode);
 				_Rootnode = ptr;
@@ -3187,14 +3187,14 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void DestroyDfTree(NativeTreeB* self, NativeTreeNodeB* _Rootnode)
+	internal unsafe static void DestroyTreeB(NativeTreeB* self, NativeTreeNodeB* _Rootnode)
 	{
 		NativeTreeNodeB* ptr = _Rootnode;
 		if (*((sbyte*)_Rootnode + 13) == 0)
 		{
 			do
 			{
-				DestroyDfTree(self, (NativeTreeNodeB*)(*(int*)((byte*)ptr + 8)));
+				DestroyTreeB(self, (NativeTreeNodeB*)(*(int*)((byte*)ptr + 8)));
 				ptr = (NativeTreeNodeB*)(*(int*)ptr);
 				delete(_Rootnode);
 				_Rootnode = ptr;
@@ -3203,14 +3203,14 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void DestroyDhTree(NativeTreeC* self, NativeTreeNodeC* _Rootnode)
+	internal unsafe static void DestroyTreeC(NativeTreeC* self, NativeTreeNodeC* _Rootnode)
 	{
 		NativeTreeNodeC* ptr = _Rootnode;
 		if (*((sbyte*)_Rootnode + 13) == 0)
 		{
 			do
 			{
-				DestroyDhTree(self, (NativeTreeNodeC*)(*(int*)((byte*)ptr + 8)));
+				DestroyTreeC(self, (NativeTreeNodeC*)(*(int*)((byte*)ptr + 8)));
 				ptr = (NativeTreeNodeC*)(*(int*)ptr);
 				delete(_Rootnode);
 				_Rootnode = ptr;
@@ -3339,17 +3339,17 @@ internal unsafe partial class Module1
 		return (NativeTreeNodeC*)ptr;
 	}
 
-	internal unsafe static void ReleaseDqNode(NativeNodeAllocatorA* self, NativeTreeNodeA* _Pnode)
+	internal unsafe static void ReleaseNodeA(NativeNodeAllocatorA* self, NativeTreeNodeA* _Pnode)
 	{
 		delete(_Pnode);
 	}
 
-	internal unsafe static void ReleaseDrNode(NativeNodeAllocatorB* self, NativeTreeNodeB* _Pnode)
+	internal unsafe static void ReleaseNodeB(NativeNodeAllocatorB* self, NativeTreeNodeB* _Pnode)
 	{
 		delete(_Pnode);
 	}
 
-	internal unsafe static void ReleaseDsNode(NativeNodeAllocatorC* self, NativeTreeNodeC* _Pnode)
+	internal unsafe static void ReleaseNodeC(NativeNodeAllocatorC* self, NativeTreeNodeC* _Pnode)
 	{
 		delete(_Pnode);
 	}

@@ -21,7 +21,7 @@ namespace std
 		[SpecialName]
 		public static unsafe void Destroy(NativeDataSeries* target)
 		{
-			Module1.ResetContainerBz(target);
+			Module1.TidyDataSeries(target);
 		}
 	}
 }

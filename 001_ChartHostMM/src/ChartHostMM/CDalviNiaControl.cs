@@ -237,7 +237,7 @@ namespace DalviNia
         unsafe ComponentArt.Charting.DataPointLabelKind GetDataPointLabelKind(
             enDataPointLabelKind.DataPointLabelKind *which)
         {
-            switch ((int)(*(int*)which))
+            switch (*(int*)which)
             {
                 case 1:
                     {
@@ -256,7 +256,7 @@ namespace DalviNia
 
         unsafe ComponentArt.Charting.LabelPositionKind GetLabelPositionKind(enLabelPositionKind.LabelPositionKind * which)
         {
-            switch (((int)(*(int*)which)) - 1)
+            switch (*(int*)which - 1)
             {
                 case 0:
                     {
@@ -307,7 +307,7 @@ namespace DalviNia
 
         unsafe ComponentArt.Charting.LabelStyleKind GetLabelStyleKind(enLabelStyleKind.LabelStyleKind* which)
         {
-            switch ((int)(*(int*)which))
+            switch (*(int*)which)
             {
                 case 1:
                     {

@@ -281,7 +281,7 @@ namespace update.miratra
             }
             catch (WebException ex)
             {
-                if (((HttpWebResponse)ex.Response) != null)
+                if (ex.Response != null)
                 {
                     result = (int)((HttpWebResponse)ex.Response).StatusCode;
                     Log(ex.Message, LogMessageSeverity.Error);

@@ -82,16 +82,16 @@ namespace update.PlugIns.Geocoding.Azure
             if (!string.IsNullOrEmpty(address.Query))
             {
                 var query = new List<string>();
-                var m = address.Query.Split('&');
-                foreach (var m2 in m)
+                var pairs = address.Query.Split('&');
+                foreach (var pair in pairs)
                 {
-                    var ma = m2.Split('=');
-                    if (ma.Length == 2)
+                    var nameAndValue = pair.Split('=');
+                    if (nameAndValue.Length == 2)
                     {
-                        var ma2 = HttpUtility.UrlDecode(ma[1].Trim());
-                        if (!string.IsNullOrWhiteSpace(ma2))
+                        var value = HttpUtility.UrlDecode(nameAndValue[1].Trim());
+                        if (!string.IsNullOrWhiteSpace(value))
                         {
-                            query.Add(ma2);
+                            query.Add(value);
                         }
                     }
                 }
@@ -159,8 +159,7 @@ namespace update.PlugIns.Geocoding.Azure
                 addressResults.Add(result);
             }
 
-            var xmlResult = ToXml(addressResults, request, false);
-            return xmlResult;
+            return ToXml(addressResults, request, false);
         }
 
         private async Task<XmlDocument> ExecuteBatch(XmlDocument request)
@@ -214,8 +213,7 @@ namespace update.PlugIns.Geocoding.Azure
                 }
             }
 
-            var xmlResult = ToXml(batchResults, request, true);
-            return xmlResult;
+            return ToXml(batchResults, request, true);
         }
 
         private string ExtractLicenseKey(XmlDocument xmlDocument)

@@ -119,9 +119,6 @@ namespace update.PlugIns.MailSender
                 // Add delivery and read notifications
                 if (request.NotifySuccess || request.NotifyFailure)
                 {
-                    var notify = new List<string>();
-                    if (request.NotifySuccess) notify.Add("SUCCESS");
-                    if (request.NotifyFailure) notify.Add("FAILURE");
                     message.Headers.Add("Disposition-Notification-To", request.SenderAddress);
                 }
 

@@ -215,11 +215,11 @@ namespace update.PlugIns.Reporting.Pdf {
             if (size == 0) {
                 size = 10;
             }
-            string encoding = string.IsNullOrEmpty(((string)attributes["encoding"])) ? BaseFont.CP1252 : attributes["encoding"].ToString();
-            bool embedded = string.IsNullOrEmpty(((string)attributes["embedded"])) || Convert.ToBoolean(attributes["embedded"]);
-            string style = ((string)attributes[FontStyleAttribute]);
+            string encoding = string.IsNullOrEmpty(attributes["encoding"]) ? BaseFont.CP1252 : attributes["encoding"].ToString();
+            bool embedded = string.IsNullOrEmpty(attributes["embedded"]) || Convert.ToBoolean(attributes["embedded"]);
+            string style = attributes[FontStyleAttribute];
 
-            string colorName = ((string)attributes["color"]);
+            string colorName = attributes["color"];
             var baseColor = BaseColor.Black;
             if (!string.IsNullOrEmpty(colorName)) {
                 if (colorName.IndexOf('#') != -1) {
@@ -231,8 +231,7 @@ namespace update.PlugIns.Reporting.Pdf {
             }
             var fontStyle = ParseFontStyle(style ?? string.Empty);
 
-            var font = new Font(BaseFont.CreateFont(fontFamily, encoding, embedded), size, fontStyle, baseColor);
-            return font;
+            return new Font(BaseFont.CreateFont(fontFamily, encoding, embedded), size, fontStyle, baseColor);
         }
 
         static int ParseFontStyle(string style) {
@@ -244,16 +243,16 @@ namespace update.PlugIns.Reporting.Pdf {
             foreach (var s in st) {
                 switch (s.ToLower(CultureInfo.CurrentCulture).Trim()) {
                     case "bold":
-                        n |= 1;
+                        n |= Font.BOLD;
                         break;
                     case "italic":
-                        n |= 2;
+                        n |= Font.ITALIC;
                         break;
                     case "underline":
-                        n |= 4;
+                        n |= Font.UNDERLINE;
                         break;
                     case "strikethru":
-                        n |= 8;
+                        n |= Font.STRIKETHRU;
                         break;
                     default:
                         n = 0;
@@ -484,7 +483,6 @@ namespace update.PlugIns.Reporting.Pdf {
             int rotation = attributes["rotation"] == null ? 0 : Convert.ToInt32(attributes["rotation"]);
             if (_isHeaderTag) {
                 _pageEventHandler.HeaderInsertPageNumber = true;
-                _pageEventHandler.HeaderInsertPageNumber = true;
                 _pageEventHandler.HeaderPageNumberFont = fnt ?? new Font(baseFontAndSize.Font, baseFontAndSize.Size);
                 _pageEventHandler.HeaderPageNumberPosX = xPos;
                 _pageEventHandler.HeaderPageNumberPosY = yPos;
@@ -492,7 +490,6 @@ namespace update.PlugIns.Reporting.Pdf {
                 _pageEventHandler.HeaderPageNumberRotation = rotation;
             }
             else if (_isFooterTag) {
-                _pageEventHandler.FooterInsertPageNumber = true;
                 _pageEventHandler.FooterInsertPageNumber = true;
                 _pageEventHandler.FooterPageNumberFont = fnt ?? new Font(baseFontAndSize.Font, baseFontAndSize.Size);
                 _pageEventHandler.FooterPageNumberPosX = xPos;
@@ -517,11 +514,11 @@ namespace update.PlugIns.Reporting.Pdf {
             var rotation = attributes["rotation"] == null ? 0 : Convert.ToInt32(attributes["rotation"]);
             var alignment = ParseAlignment(attributes["align"] == null ? String.Empty : attributes["align"].ToString());
 
-            if (positionX == 0 && alignment == 2) {
+            if (positionX == 0 && alignment == Element.ALIGN_RIGHT) {
                 positionX = pdfDocument.Right - pdfDocument.RightMargin;
             }
 
-            if (positionX == 0 && alignment == 1) {
+            if (positionX == 0 && alignment == Element.ALIGN_CENTER) {
                 positionX = (pdfDocument.Right - pdfDocument.Left) / 2;
             }
 
@@ -555,10 +552,10 @@ namespace update.PlugIns.Reporting.Pdf {
             var rotation = attributes["rotation"] == null ? 0 : Convert.ToInt32(attributes["rotation"]);
             var alignment = ParseAlignment(attributes["align"] == null ? String.Empty : attributes["align"].ToString());
 
-            if (positionX == 0 && alignment == 2) {
+            if (positionX == 0 && alignment == Element.ALIGN_RIGHT) {
                 positionX = pdfDocument.Right - pdfDocument.RightMargin;
             }
-            if (positionX == 0 && alignment == 1) {
+            if (positionX == 0 && alignment == Element.ALIGN_CENTER) {
                 positionX = (pdfDocument.Right - pdfDocument.Left) / 2;
             }
 
@@ -568,11 +565,9 @@ namespace update.PlugIns.Reporting.Pdf {
         }
 
         private static Font GetFontWithStyle(BaseFontAndSize baseFontAndSize, INullValueDictionary<string, string> attributes) {
-            var style = attributes[FontStyleAttribute] as string;
+            var style = attributes[FontStyleAttribute];
             int fontStyle = ParseFontStyle(string.IsNullOrWhiteSpace(style) ? string.Empty : style);
-            var font = new Font(baseFontAndSize.Font, baseFontAndSize.Size, fontStyle);
-
-            return font;
+            return new Font(baseFontAndSize.Font, baseFontAndSize.Size, fontStyle);
         }
 
         private BaseFontAndSize GetBaseFontAndSize(INullValueDictionary<string, string> attributes) {
@@ -583,9 +578,9 @@ namespace update.PlugIns.Reporting.Pdf {
                 size = 10;
             }
             if (!string.IsNullOrEmpty(fontFamily)) {
-                var encoding = string.IsNullOrEmpty(((string)attributes["encoding"])) ? BaseFont.CP1252 : attributes["encoding"].ToString();
+                var encoding = string.IsNullOrEmpty(attributes["encoding"]) ? BaseFont.CP1252 : attributes["encoding"].ToString();
 
-                bool embedded = string.IsNullOrEmpty(((string)attributes["embedded"])) || Convert.ToBoolean(attributes["embedded"]);
+                bool embedded = string.IsNullOrEmpty(attributes["embedded"]) || Convert.ToBoolean(attributes["embedded"]);
 
                 baseFont = BaseFont.CreateFont(fontFamily, encoding, embedded);
             }
@@ -672,12 +667,12 @@ namespace update.PlugIns.Reporting.Pdf {
         }
 
         void ProcessStartElementHeaderFooterImage(INullValueDictionary<string, string> attributes) {
-            var imageUrl = ((string)attributes["url"]);
+            var imageUrl = attributes["url"];
             if (string.IsNullOrEmpty(imageUrl)) {
                 return;
             }
-            var imageWidth = ((string)attributes["width"]) == null ? 0 : Convert.ToSingle(attributes["width"]);
-            var imageHeight = ((string)attributes["height"]) == null ? 0 : Convert.ToSingle(attributes["height"]);
+            var imageWidth = attributes["width"] == null ? 0 : Convert.ToSingle(attributes["width"]);
+            var imageHeight = attributes["height"] == null ? 0 : Convert.ToSingle(attributes["height"]);
 
             var image = ITextImage.GetInstance(imageUrl);
             if (imageWidth > 0) {

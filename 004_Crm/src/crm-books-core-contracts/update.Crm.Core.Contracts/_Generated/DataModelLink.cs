@@ -110,7 +110,7 @@ namespace update.Crm.Core.Contracts
 					// informationsbereichsfeld linking to special value
 					this.TargetInfoAreaId = null;
 					this.TargetFieldId = -1;
-					this.TargetValue = SetSpecialLinkField(targetFieldId, sourceInfoAreaId);
+					this.TargetValue = GetSpecialLinkValue(targetFieldId, sourceInfoAreaId);
 				}
 			}
 			else
@@ -122,13 +122,13 @@ namespace update.Crm.Core.Contracts
 				this.TargetInfoAreaId = targetInfoAreaId;
 				this.TargetFieldId = targetFieldId;
 				this.SourceFieldId = -1;
-				this.SourceValue = SetSpecialLinkField(sourceFieldId, targetInfoAreaId);
+				this.SourceValue = GetSpecialLinkValue(sourceFieldId, targetInfoAreaId);
 			}
 
 			this.Length = length;
 		}
 
-		private static string SetSpecialLinkField(int fieldId, string linkedInfoAreaId)
+		private static string GetSpecialLinkValue(int fieldId, string linkedInfoAreaId)
 		{
 			switch (fieldId)
 			{

@@ -268,7 +268,7 @@ namespace update.Lib
             var waitSeparator = false;
             var currentPos = 0;
             var posInLiteral = 0;
-            var value = new List<string>();
+            var result = new List<string>();
             var currentValueBuilder = new StringBuilder(Math.Max(512, values.Length));
             var ignoreUnbalancedLiterals = LiteralEnd == null || LiteralEnd == LiteralStart;
 
@@ -314,7 +314,7 @@ namespace update.Lib
                     }
                     else
                     {
-                        value.Add(TrimWhiteSpaces ? currentValueBuilder.ToString().Trim() : currentValueBuilder.ToString());
+                        result.Add(TrimWhiteSpaces ? currentValueBuilder.ToString().Trim() : currentValueBuilder.ToString());
 
                         currentValueBuilder.Length = 0;
                     }
@@ -382,8 +382,8 @@ namespace update.Lib
                     isEscaped = false;
                 }
             } // while(){}
-            value.Add(TrimWhiteSpaces ? currentValueBuilder.ToString().Trim() : currentValueBuilder.ToString());
-            return value.ToArray();
+            result.Add(TrimWhiteSpaces ? currentValueBuilder.ToString().Trim() : currentValueBuilder.ToString());
+            return result.ToArray();
         }
 
         public string[] SplitValuesSimple(string values)

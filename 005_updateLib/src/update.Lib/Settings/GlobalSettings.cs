@@ -88,20 +88,20 @@ namespace update.Lib.Settings
 
         private static void InitializeWebSecuritySettings(GlobalSettings globalSettings, IXmlSettingsProvider settings)
         {
-            var disableHstsSettingsProvider = new DefaultWebSecuritySettingsProvider();
+            var webSecuritySettingsProvider = new DefaultWebSecuritySettingsProvider();
             var hstsSetting = (XmlElement)settings.GetWebSecuritySettingsSection(@"DisableHSTS");
             if (hstsSetting != null)
             {
-                disableHstsSettingsProvider.DisableHsts = string.Compare(hstsSetting.InnerText, @"TRUE", true, CultureInfo.InvariantCulture) == 0;
+                webSecuritySettingsProvider.DisableHsts = string.Compare(hstsSetting.InnerText, @"TRUE", true, CultureInfo.InvariantCulture) == 0;
             }
 
             var cookieSameSiteFlagSetting = (XmlElement)settings.GetWebSecuritySettingsSection(@"DisableCookieSameSiteFlag");
             if (cookieSameSiteFlagSetting != null)
             {
-                disableHstsSettingsProvider.DisableCookieSameSiteFlag = string.Compare(cookieSameSiteFlagSetting.InnerText, @"TRUE", true, CultureInfo.InvariantCulture) == 0;
+                webSecuritySettingsProvider.DisableCookieSameSiteFlag = string.Compare(cookieSameSiteFlagSetting.InnerText, @"TRUE", true, CultureInfo.InvariantCulture) == 0;
             }
 
-            globalSettings.WebSecuritySettingsProvider = disableHstsSettingsProvider;
+            globalSettings.WebSecuritySettingsProvider = webSecuritySettingsProvider;
         }
 
         private static void InitializeExceptionSettings(GlobalSettings globalSettings, IXmlSettingsProvider settings)

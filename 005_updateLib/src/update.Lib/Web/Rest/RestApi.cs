@@ -133,9 +133,9 @@ namespace update.Lib.Web.Rest
         {
             var content = BuildHttpContent(request);
             var headers = request.Headers ?? Headers;
-            var response = BuildHttpRequest(url, method, headers, content);
-            var result = _client.SendAsync(response).Result;
-            return BuildRestResponse(result);
+            var httpRequest = BuildHttpRequest(url, method, headers, content);
+            var httpResponse = _client.SendAsync(httpRequest).Result;
+            return BuildRestResponse(httpResponse);
         }
 
         private string BuildUrl(string path, object queryObject = null)

@@ -39,13 +39,13 @@ namespace update.Lib.Workflows
         {
             var document = XDocument.Load(reader);
 
-            var episenter = document.Root;
-            if (episenter == null)
+            var root = document.Root;
+            if (root == null)
             {
                 return;
             }
 
-            Write(episenter, writer);
+            Write(root, writer);
         }
 
         private static void Write(XElement element, IJsonWriter writer)
@@ -126,9 +126,9 @@ namespace update.Lib.Workflows
 
                 foreach (var attribute in attributes)
                 {
-                    var name1 = stripPrefix(attribute.Name.LocalName);
+                    var propertyName = stripPrefix(attribute.Name.LocalName);
 
-                    writer.WritePropertyName(name1);
+                    writer.WritePropertyName(propertyName);
 
                     WriteValue(attribute, writer);
                 }
@@ -140,11 +140,11 @@ namespace update.Lib.Workflows
                     writer.WritePropertyName("variables");
                     writer.WriteObjectStart();
 
-                    foreach (var child1 in variablesNode.Elements(variablesNode.Name.Namespace + "Variable"))
+                    foreach (var variable in variablesNode.Elements(variablesNode.Name.Namespace + "Variable"))
                     {
-                        var nameAttribute = child1.Attribute("Name");
-                        var valueAttribute = child1.Attribute("Value");
-                        var variableDefaultValue = child1.Attribute("Default");
+                        var nameAttribute = variable.Attribute("Name");
+                        var valueAttribute = variable.Attribute("Value");
+                        var variableDefaultValue = variable.Attribute("Default");
 
                         Assumes.NotNull(nameAttribute);
 
@@ -172,14 +172,14 @@ namespace update.Lib.Workflows
 
                 foreach (var node in nodes)
                 {
-                    var name1 = stripPrefix(node.Name.LocalName);
+                    var propertyName = stripPrefix(node.Name.LocalName);
 
-                    if (name1 == "Variables")
+                    if (propertyName == "Variables")
                     {
                         continue;
                     }
 
-                    writer.WritePropertyName(name1);
+                    writer.WritePropertyName(propertyName);
 
                     WriteValue(node, writer);
                 }

@@ -31,15 +31,15 @@ namespace update.Lib
         throw new ArgumentNullException("translation");
       }
 
-      LocalizedString string2 = GetString(id);
-      if (string2 == null)
+      LocalizedString localizedString = GetString(id);
+      if (localizedString == null)
       {
-        string2 = new LocalizedString { Id = id };
+        localizedString = new LocalizedString { Id = id };
 
-        AddString(string2);
+        AddString(localizedString);
       }
 
-      string2.AddString(language, translation);
+      localizedString.AddString(language, translation);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ namespace update.Lib
     {
       switch (code)
       {
-        case LanguageCode.CroAtian:
+        case LanguageCode.Croatian:
         case LanguageCode.Czech:
         case LanguageCode.Lithuanian:
         case LanguageCode.Latvian:

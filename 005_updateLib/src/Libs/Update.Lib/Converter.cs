@@ -12,7 +12,7 @@ namespace update.Lib
   [Export(typeof(ITypeConverter))]
   public class TypeConverter : ITypeConverter, ITypeConverterNonCLS
   {
-    private static readonly ITypeConverter _invariantypeConverter = CreateInvariantTypeConverter();
+    private static readonly ITypeConverter _invariantTypeConverter = CreateInvariantTypeConverter();
     /// <summary> <see cref="ITypeConverter"/> converter for XML.
     /// </summary>
     public static ITypeConverter XmlTypeConverter 
@@ -23,7 +23,7 @@ namespace update.Lib
     /// </summary>
     public static ITypeConverter InvariantTypeConverter 
     {  
-      get{ return _invariantypeConverter; }    
+      get{ return _invariantTypeConverter; }    
     }
     /// <summary> Initializes a new instance of the <see cref="TypeConverter"/> class.
     /// </summary>

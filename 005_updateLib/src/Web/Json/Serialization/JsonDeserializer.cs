@@ -50,7 +50,7 @@ namespace update.Lib.Web.Json.Serialization
 
             if (typeof(IJsonDeserializable).IsAssignableFrom(type))
             {
-                return DeserializeDeserialzable(reader, type);
+                return DeserializeDeserializable(reader, type);
             }
 
             if (TryGetTypeDeserializer(type, out IJsonTypeDeserializer typeDeserializer))
@@ -81,7 +81,7 @@ namespace update.Lib.Web.Json.Serialization
 
                 if (surrogate == null && isJsonObject)
                 {
-                    return DeserializeDeserialzable(reader, typeof(JsonObject));
+                    return DeserializeDeserializable(reader, typeof(JsonObject));
                 }
             }
 
@@ -198,7 +198,7 @@ namespace update.Lib.Web.Json.Serialization
             return typeSurrogate.FinalizeInstance(dictionary);
         }
 
-        private static object DeserializeDeserialzable(IJsonReader reader, Type type)
+        private static object DeserializeDeserializable(IJsonReader reader, Type type)
         {
             var typeSurrogate = GetTypeSurrogate(type);
             var instance = (IJsonDeserializable)typeSurrogate.CreateInstance();
@@ -217,7 +217,7 @@ namespace update.Lib.Web.Json.Serialization
 
             if (typeof(IJsonDeserializable).IsAssignableFrom(type))
             {
-                return DeserializeDeserialzable(reader, type);
+                return DeserializeDeserializable(reader, type);
             }
 
             var list = instance as IList;

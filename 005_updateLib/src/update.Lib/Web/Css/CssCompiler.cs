@@ -347,7 +347,7 @@ namespace update.Lib.Web.Css
                         var items = list.Items;
                         list = new IdentifierList();
                         for (int i = 0; i < items.Count; i++)
-                            list.Items.Add(ToIdendifier(Compile(items[i])));
+                            list.Items.Add(ToIdentifier(Compile(items[i])));
 
                         yield return list;
                         yield break;
@@ -379,7 +379,7 @@ namespace update.Lib.Web.Css
             }
         }
 
-        private static Identifier ToIdendifier(IEnumerable<Identifier> sequence)
+        private static Identifier ToIdentifier(IEnumerable<Identifier> sequence)
         {
             var identifiers = sequence.GetEnumerator();
             if(!identifiers.MoveNext()) {
@@ -416,7 +416,7 @@ namespace update.Lib.Web.Css
                 {
                     _styleSheet.Variables = new List<VariableRule>(variables ?? new List<VariableRule>());
                     for (var i = 0; i < found.Arguments.Count && i < declaration.Values.Count; i++)
-                        _styleSheet.Variables.Add(new VariableRule { Name = found.Arguments[i].Value, Value = ToIdendifier(Compile(declaration.Values[i])) });
+                        _styleSheet.Variables.Add(new VariableRule { Name = found.Arguments[i].Value, Value = ToIdentifier(Compile(declaration.Values[i])) });
                 }
                 found = new MixInRule { Declarations = found.Declarations };
                 Compile((RuleBase)found);
@@ -469,8 +469,7 @@ namespace update.Lib.Web.Css
 
         private IEnumerable<Identifier> Compile(VariableRule variableRule)
         {
-            var identifiers = Compile(variableRule.Value);
-            return identifiers;
+            return Compile(variableRule.Value);
         }
 
         private IEnumerable<Identifier> Compile(ExpressionIdentifier expression)
@@ -497,34 +496,34 @@ namespace update.Lib.Web.Css
 
         private static Identifier Evaluate(Identifier leftValue, string @operator, Identifier rightValue)
         {
-            var lefNumber = leftValue as NumberIdentifier;
+            var leftNumber = leftValue as NumberIdentifier;
             var rightNumber = rightValue as NumberIdentifier;
-            var lefColor = leftValue as ColorIdentifier;
+            var leftColor = leftValue as ColorIdentifier;
             var rightColor = rightValue as ColorIdentifier;
 
-            if (lefNumber != null && rightNumber != null)
+            if (leftNumber != null && rightNumber != null)
             {
-                if (lefNumber.Unit != null && 
+                if (leftNumber.Unit != null && 
                     rightNumber.Unit != null &&
-                    string.CompareOrdinal(lefNumber.Unit, rightNumber.Unit) != 0)
+                    string.CompareOrdinal(leftNumber.Unit, rightNumber.Unit) != 0)
                 {
-                    throw new CssException(string.Format(CultureInfo.InvariantCulture, "Failed to evaluate expression on numbers. Units '{0}' and '{1}' do not match!", lefNumber.Unit, rightNumber.Unit));
+                    throw new CssException(string.Format(CultureInfo.InvariantCulture, "Failed to evaluate expression on numbers. Units '{0}' and '{1}' do not match!", leftNumber.Unit, rightNumber.Unit));
                 }
 
-                var lv = CssConverter.ToDouble(lefNumber.Value);
+                var lv = CssConverter.ToDouble(leftNumber.Value);
                 var rv = CssConverter.ToDouble(rightNumber.Value);
                 var result = CssArithmetic.Evaluate(lv, @operator, rv);
 
                 return new NumberIdentifier
                 {
                     Value = CssConverter.ToString(result),
-                    Unit = lefNumber.Unit ?? rightNumber.Unit
+                    Unit = leftNumber.Unit ?? rightNumber.Unit
                 };
             }
 
-            if (lefColor != null && rightColor != null)
+            if (leftColor != null && rightColor != null)
             {
-                var lv = CssConverter.ToColor(lefColor.Value);
+                var lv = CssConverter.ToColor(leftColor.Value);
                 var rv = CssConverter.ToColor(rightColor.Value);
                 var result = CssArithmetic.Evaluate(lv, @operator, rv);
 
@@ -534,12 +533,12 @@ namespace update.Lib.Web.Css
                 };
             }
 
-            if (lefColor != null && rightNumber != null)
+            if (leftColor != null && rightNumber != null)
             {
                 if (rightNumber.Unit != null)
                     throw new CssException("Failed to evaluate expression on number and color. Units are not supported!");
 
-                var lv = CssConverter.ToColor(lefColor.Value);
+                var lv = CssConverter.ToColor(leftColor.Value);
                 var rv = CssConverter.ToDouble(rightNumber.Value);
                 var result = CssArithmetic.Evaluate(lv, @operator, rv);
 

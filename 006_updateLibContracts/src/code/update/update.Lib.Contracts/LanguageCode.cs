@@ -65,7 +65,7 @@ namespace update.Lib.Contracts {
         [SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", MessageId = "alb"),
          SuppressMessage("update.FxCop.NamingRules", "NC1010:ConstantsNaming")] alb = 28,
         // The names that update.Lib's LanguageTools uses; the last three have no code above.
-        CroAtian = cro,
+        Croatian = cro,
         Czech = cze,
         Polish = pol,
         Romanian = ron,

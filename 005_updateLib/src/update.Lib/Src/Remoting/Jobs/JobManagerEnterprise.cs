@@ -110,7 +110,7 @@ namespace update.Lib.Jobs
                 return;
             }
 
-            var result = ExecuteJobRemotelly(queuedJob.JobDescription);
+            var result = ExecuteJobRemotely(queuedJob.JobDescription);
 
             queuedJob.Result = result;
         }
@@ -125,7 +125,7 @@ namespace update.Lib.Jobs
         /// </summary>
         /// <param name="jobDescription">The job description.</param>
         /// <returns>The result returned by the remote process.</returns>
-        private object ExecuteJobRemotelly(JobDescription jobDescription)
+        private object ExecuteJobRemotely(JobDescription jobDescription)
         {
             var serializer = new NetDataContractSerializer();
             string base64 = null;

@@ -20,7 +20,7 @@ namespace update.Lib.Cryptography
 			byte[]	plainTextBytes = Encoding.UTF8.GetBytes( plaintext );
 			byte[]	keyBytes;
 			using( var pdb = new PasswordDeriveBytes( passphrase, saltValueBytes, hashAlgorithm, passwordIterations ) )
-				keyBytes = pdb.GetBytes( keySize / 8 );
+				keyBytes = pdb.GetBytes( keySize / BitsPerByte );
 
 			ICryptoTransform encryptor;
 			using( var symmetricKey = new RijndaelManaged { Mode = CipherMode.CBC } )
@@ -51,7 +51,7 @@ namespace update.Lib.Cryptography
 
 			byte[]	keyBytes;
 			using( var pdb = new PasswordDeriveBytes( passphrase, saltValueBytes, hashAlgorithm, passwordIterations ) )
-				keyBytes = pdb.GetBytes( keySize / 8 );
+				keyBytes = pdb.GetBytes( keySize / BitsPerByte );
 
 			ICryptoTransform decryptor;
 			using( var symmetricKey = new RijndaelManaged { Mode = CipherMode.CBC } )

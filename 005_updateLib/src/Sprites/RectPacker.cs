@@ -205,18 +205,16 @@ namespace update.Lib.Web.Css.Sprites
 		{
 			AssertPackValid(pack);
 
-			int r = pack;
-
-			if (_packs[r].Id == -1)
+			if (_packs[pack].Id == -1)
 				return;
 
-			array.Add(_packs[r]);
+			array.Add(_packs[pack]);
 
-			if (_packs[r].Children[0] != -1)
-				AddPacksToList(_packs[r].Children[0], array);
+			if (_packs[pack].Children[0] != -1)
+				AddPacksToList(_packs[pack].Children[0], array);
 
-			if (_packs[r].Children[1] != -1)
-				AddPacksToList(_packs[r].Children[1], array);
+			if (_packs[pack].Children[1] != -1)
+				AddPacksToList(_packs[pack].Children[1], array);
 		}
 
 		[Conditional("DEBUG")]

@@ -27,7 +27,7 @@ namespace update.Lib.Web.Css
                 return;
 
             _temporaryStylesheet = new StyleSheet { Rules = new List<Rule>() };
-            foreach (var rule in (IEnumerable<Rule>)_styleSheet.Rules)
+            foreach (var rule in _styleSheet.Rules)
             {
                 if (!(rule is ImportRule import))
                     continue;
@@ -60,7 +60,7 @@ namespace update.Lib.Web.Css
 
             if (styleSheet.Rules != null)
             {
-                foreach (var rule in (IEnumerable<Rule>)styleSheet.Rules)
+                foreach (var rule in styleSheet.Rules)
                 {
                     if (!(rule is ImportRule import))
                         continue;
@@ -94,7 +94,7 @@ namespace update.Lib.Web.Css
             {
                 if (_temporaryStylesheet.Rules == null)
                     _temporaryStylesheet.Rules = new List<Rule>();
-                _temporaryStylesheet.Rules.AddRange((IEnumerable<Rule>)styleSheet.Rules.Where(r => !(r is ImportRule)));
+                _temporaryStylesheet.Rules.AddRange(styleSheet.Rules.Where(r => !(r is ImportRule)));
             }
         }
 

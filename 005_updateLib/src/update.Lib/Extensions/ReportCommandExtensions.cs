@@ -44,7 +44,7 @@ namespace update.Lib.Extensions
 			IReportArgument arg;
 			if (command.Report.Arguments.TryGetValue(name, out arg))
 			{
-				value = (T)(object)arg.DefaultValue;
+				value = (T)arg.DefaultValue;
 				return true;
 			}
 

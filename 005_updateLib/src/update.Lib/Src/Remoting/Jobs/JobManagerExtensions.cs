@@ -17,9 +17,7 @@ namespace update.Lib.Jobs
         [NotNull]
         public static IQueuedJob Enqueue(this IJobManager jobManager, [NotNull]IJob job, string externalKey = null)
         {
-            IJobManager internalJobManager = jobManager;
-
-            return internalJobManager.Enqueue(new InProcJobDescription
+            return jobManager.Enqueue(new InProcJobDescription
             {
                 ExternalKey = externalKey,
                 Job = job

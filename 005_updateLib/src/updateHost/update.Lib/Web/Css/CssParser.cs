@@ -278,12 +278,11 @@ namespace update.Lib.Web.Css {
             lexer.NextToken();
             Identifier right = ReadExpression(lexer)!;
 
-            var e = new ExpressionIdentifier {
+            return new ExpressionIdentifier {
                 LeftValue = left,
                 Operator = op,
                 RightValue = right
             };
-            return e;
             Identifier DoInOpenCloseParenthesis() {
                 lexer.NextToken();
                 var left = ReadExpression(lexer)!;

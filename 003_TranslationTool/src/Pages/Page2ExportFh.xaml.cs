@@ -307,11 +307,11 @@ namespace TranslationTool
                     if (parentDir != null)
                     {
                         // get db directory
-                        string path2 = Path.Combine(parentDir.ToString(), "db");
+                        string dbDirectory = Path.Combine(parentDir.ToString(), "db");
 
-                        if (Directory.Exists(path2))
+                        if (Directory.Exists(dbDirectory))
                         {
-                            finalLogPath = Path.Combine(path2, "TranslationTool.log");
+                            finalLogPath = Path.Combine(dbDirectory, "TranslationTool.log");
                         }
                     }
                 }

@@ -251,15 +251,15 @@ namespace TranslationTool
 				Dictionary<int,string> configurations=pg2.Configurations;
                 if (Configurations != null)
                 {
-                    bool found = this._configurations.Items.Count != configurations.Count;
-                    foreach (KeyValuePair<int,string> item1 in configurations)
+                    bool isDifferent = this._configurations.Items.Count != configurations.Count;
+                    foreach (KeyValuePair<int,string> item in configurations)
                     {
-                        if (!this._configurations.Items.Contains(item1.Value + " (" + item1.Key.ToString() + ")"))
+                        if (!this._configurations.Items.Contains(item.Value + " (" + item.Key.ToString() + ")"))
                         {
-                            found = true;
+                            isDifferent = true;
                         }
                     }
-                    if (found)
+                    if (isDifferent)
                     {
                         this._configurations.Items.Clear();
                         foreach (KeyValuePair<int, string> item in configurations)
@@ -515,18 +515,18 @@ namespace TranslationTool
 			if (this.TextsWithTranslations)
 			{	this._baseLang.IsEnabled=false;
 			}
-			Page1Export pg11=this.GetPage<Page1Export>();
-			if (pg11.CatalogsTable || pg11.DesignerTexts)
+			Page1Export pg1=this.GetPage<Page1Export>();
+			if (pg1.CatalogsTable || pg1.DesignerTexts)
 			{	this._databaseIndependent.IsEnabled=true;
 			}
 			else
 			{	this._databaseIndependent.IsEnabled=false;
 				this._databaseIndependent.IsChecked=false;
 			}
-            this._usedTexts.IsEnabled = pg11.TextTable;
-            this._excludeFieldHelp.IsEnabled = pg11.TextTable;
-            this._fieldHelpInUsage.IsEnabled = pg11.TextTable;
-            this._excludeLockedCatalogs.IsEnabled = pg11.CatalogsTable;
+            this._usedTexts.IsEnabled = pg1.TextTable;
+            this._excludeFieldHelp.IsEnabled = pg1.TextTable;
+            this._fieldHelpInUsage.IsEnabled = pg1.TextTable;
+            this._excludeLockedCatalogs.IsEnabled = pg1.CatalogsTable;
         }
 	}
 }

@@ -132,7 +132,7 @@ namespace TranslationTool
             Page3Import.Texts allTransForLang = new Page3Import.Texts(); //translations for generating a glossary file
             Page3Import.Texts allTransForSourceLang = new Page3Import.Texts();
             //export log in the TranslationTool directory or in the db directory
-            string path2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TranslationTool.log");
+            string logPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TranslationTool.log");
             try
             {
                 var parentFolder = Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory);
@@ -144,7 +144,7 @@ namespace TranslationTool
                         var dbFolder = System.IO.Path.Combine(parentParentFolder.ToString(), "db");
                         if (Directory.Exists(dbFolder))
                         {
-                            path2 = Path.Combine(dbFolder, "TranslationTool.log");
+                            logPath = Path.Combine(dbFolder, "TranslationTool.log");
                         }
                     }
                 }
@@ -155,7 +155,7 @@ namespace TranslationTool
             StreamWriter sw = null;
             try
             {
-                sw = new StreamWriter(path2, true);
+                sw = new StreamWriter(logPath, true);
             }
             catch (Exception ex)
             {

@@ -1154,7 +1154,7 @@ namespace TranslationTool
 			var page2 = this.GetPage<Page2Import>();
 			var page3 = this.GetPage<Page3Import>();
 
-			bool foundMessage1 = false, foundMessage2 = false, foundMessage3 = false;
+			bool messageTextGroupName = false, messageTextId = false, messagePortalCustom = false;
 			int language;
 
 			if (page3.TargetLangId != 0)
@@ -1267,7 +1267,7 @@ namespace TranslationTool
 												{
 													reader.Close();
 													skippedDesignerTexts.Add(text);
-													foundMessage1 = true;
+													messageTextGroupName = true;
 												}
 											}
 										}
@@ -1275,7 +1275,7 @@ namespace TranslationTool
 										{
 											reader.Close();
 											skippedDesignerTexts.Add(text);
-											foundMessage1 = true;
+											messageTextGroupName = true;
 										}
 									}
 									else
@@ -1336,7 +1336,7 @@ namespace TranslationTool
 											{
 												reader.Close();
 												skippedDesignerTexts.Add(text);
-												foundMessage2 = true;
+												messageTextId = true;
 											}
 										}
 									}
@@ -1442,7 +1442,7 @@ namespace TranslationTool
 												{
 													reader.Close();
 													skippedDesignerTexts.Add(text);
-													foundMessage1 = true;
+													messageTextGroupName = true;
 												}
 											}
 										}
@@ -1450,7 +1450,7 @@ namespace TranslationTool
 										{
 											reader.Close();
 											skippedDesignerTexts.Add(text);
-											foundMessage1 = true;
+											messageTextGroupName = true;
 										}
 									}
 									else
@@ -1506,7 +1506,7 @@ namespace TranslationTool
 												{
 													reader.Close();
 													skippedDesignerTexts.Add(text);
-													foundMessage3 = true;
+													messagePortalCustom = true;
 												}
 											}
 										}
@@ -1532,15 +1532,15 @@ namespace TranslationTool
 							_textBlock.Text = string.Empty;
 						}
 					}
-					if (foundMessage2)
+					if (messageTextId)
 					{
 						messages.Add("TextId is not present in the target database");
 					}
-					if (foundMessage1)
+					if (messageTextGroupName)
 					{
 						messages.Add("TextGroupName is not present in the target database");
 					}
-					if (foundMessage3)
+					if (messagePortalCustom)
 					{
 						messages.Add("Text(s) do(es) not exist in the PORTAL_TEXT_CUSTOM target database");
 					}

@@ -232,7 +232,7 @@ namespace TranslationTool
             {
                 bool isFileClosed = false;
                 string error = String.Empty;
-                string error1 = String.Empty;
+                string importError = String.Empty;
                 _commentsLengthExeeded = false;
                 try
                 {
@@ -260,11 +260,11 @@ namespace TranslationTool
 
                         if (startPage.Mss)
                         {
-                            ImportDataToMssDatabase(fieldHelps, ref error1, sb);
+                            ImportDataToMssDatabase(fieldHelps, ref importError, sb);
                         }
                         else
                         {
-                            ImportDataToOracleDatabase(fieldHelps, ref error1, sb);
+                            ImportDataToOracleDatabase(fieldHelps, ref importError, sb);
                         }
                         _cancelImport.IsEnabled = false;
 
@@ -277,7 +277,7 @@ namespace TranslationTool
                         }
                         
                         if (error == String.Empty 
-                            && error1 == String.Empty 
+                            && importError == String.Empty 
                             && skippedRows.Count == 0
                             && !_commentsLengthExeeded)
                         {
@@ -286,7 +286,7 @@ namespace TranslationTool
                         }
                         else
                         {
-                            if (error1 != String.Empty || skippedRows.Count > 0)
+                            if (importError != String.Empty || skippedRows.Count > 0)
                             {
                                 MessageBox.Show(String.Format("Not all data could be imported to 'Field Help' table. \nPlease check the log file for more information.\n{0}", logFile), "Please check the log file", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                                 sb.AppendLine("*****Not all data could be imported to 'Field Help' table.*****");

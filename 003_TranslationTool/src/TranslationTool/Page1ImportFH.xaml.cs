@@ -257,8 +257,8 @@ namespace TranslationTool
                 // Check the file name for invalid characters
                 var invalidFileNameChars = Regex.Escape(new string(Path.GetInvalidFileNameChars()));
                 var badFileNameChars = string.Format("[{0}]+", invalidFileNameChars);
-                var goodPath = new Regex(badFileNameChars);
-                if (goodPath.IsMatch(Path.GetFileNameWithoutExtension(path)))
+                var containsABadFileNameCharacter = new Regex(badFileNameChars);
+                if (containsABadFileNameCharacter.IsMatch(Path.GetFileNameWithoutExtension(path)))
                 {
                     errorDescription = @"Specified path contains incorrect charackters";
                     return false;

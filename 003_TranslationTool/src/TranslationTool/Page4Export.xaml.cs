@@ -122,9 +122,9 @@ namespace TranslationTool
 
             List<TextTable> texts = null; List<CatalogTable> catalogs = null; List<Designer> designer = null;
             _addLangIds = new List<string>();
-            string logInfo = string.Empty;
+            string addLangNrsText = string.Empty;
             string langId = GetLangIdAndAddLangIds();
-            for (int i = 0; i < _addLangNrs.Count; i++) { logInfo = logInfo + _addLangNrs[i] + "; "; } //for the export log we save the languages ERP numbers
+            for (int i = 0; i < _addLangNrs.Count; i++) { addLangNrsText = addLangNrsText + _addLangNrs[i] + "; "; } //for the export log we save the languages ERP numbers
 
             bool glossaryFileExport = false; //true, if a glossary file is exported
             string pathToInstallFolder = Path.GetFullPath(_pathToFile); //get the full path to the export file
@@ -238,7 +238,7 @@ namespace TranslationTool
                 if (_format == "CSV (Excel)")
                 {
                     stringBuilder.AppendLine("Additional language(s):");
-                    stringBuilder.AppendLine(logInfo);
+                    stringBuilder.AppendLine(addLangNrsText);
                     if (_designer)
                     {
                         designer = GetDesignerForCsv(langId, stringBuilder); //get Designer texts
@@ -259,7 +259,7 @@ namespace TranslationTool
                 }
                 else
                 {
-                    stringBuilder.AppendLine(string.Format("Additional language: {0}", logInfo));
+                    stringBuilder.AppendLine(string.Format("Additional language: {0}", addLangNrsText));
                     stringBuilder.AppendLine("Source Language: " + page3.SelectedSourceLanguageForXml);
                     stringBuilder.AppendLine("Passolo Source Language: " + page3.SourceLangPassolo);
                     stringBuilder.AppendLine("Passolo Destination Language: " + page3.DestinationLangPassolo);
@@ -1654,11 +1654,11 @@ namespace TranslationTool
             var textsIds = GetTextsIds(); //get all existing texts identifications
             var baseTexts = GetTextsForBaseLangXml(usedTexts); //get the base Lang texts
             var textForLangId = GetTextsForSourceLangXml(baseTexts, textsIds, usedTexts); //get the texts of the source language
-            var tFL = GetTextsIdsForLangXml(baseTexts, textsIds, usedTexts); //get the text id of all texts for the selected language and for the additional languages
-            GetTextsUsedForFieldHelp(tFL);
-            var exportTextsWithoutTrans = GetTextsWithoutTransForLangXml(tFL, textForLangId, emptyTexts, _languageNr); //get the texts without translation
+            var textsForLang = GetTextsIdsForLangXml(baseTexts, textsIds, usedTexts); //get the text id of all texts for the selected language and for the additional languages
+            GetTextsUsedForFieldHelp(textsForLang);
+            var exportTextsWithoutTrans = GetTextsWithoutTransForLangXml(textsForLang, textForLangId, emptyTexts, _languageNr); //get the texts without translation
             GetTextsUsedForFieldHelp(exportTextsWithoutTrans);
-            var exportTexts = tFL;
+            var exportTexts = textsForLang;
             var page3 = this.GetPage<Page3Export>();
             if (!page3.TextsWithTranslations)
             {
@@ -2733,12 +2733,12 @@ namespace TranslationTool
                     }
                     if (addLangNrs.Count != 0)
                     {
-                        var langNr = 15;
+                        var column = 15;
                         design.TextInAddLang = new Dictionary<int, string>();
                         foreach (var addLangNr in addLangNrs)
                         {
-                            design.TextInAddLang.Add(Convert.ToInt32(addLangNr), reader[langNr].ToString());
-                            langNr++;
+                            design.TextInAddLang.Add(Convert.ToInt32(addLangNr), reader[column].ToString());
+                            column++;
                         }
                     }
                     {
@@ -3625,7 +3625,7 @@ namespace TranslationTool
                     {
                         if (itemSourceLangTexts.TextId == itemLanguageTexts.TextId)
                         {
-                            var add = false;
+                            var alreadyListed = false;
                             itemSourceLangTexts.LangText = itemSourceLangTexts.LangText.Replace("&", "&amp;");
                             itemSourceLangTexts.DefaultText = itemSourceLangTexts.DefaultText.Replace("&", "&amp;");
                             itemLanguageTexts.LangText = itemLanguageTexts.LangText.Replace("&", "&amp;");
@@ -3651,10 +3651,10 @@ namespace TranslationTool
                             {
                                 if (designerLines[i] == designerText)
                                 {
-                                    add = true;
+                                    alreadyListed = true;
                                 }
                             }
-                            if (!add)
+                            if (!alreadyListed)
                             {
                                 designerLines.Add(designerText);
                             }
@@ -3718,16 +3718,16 @@ namespace TranslationTool
             var page3 = this.GetPage<Page3Export>();
             if (page1.DesignerTexts)
             {
-                var ramPortal = true;
+                var onlyStandardConfigurations = true;
                 foreach (var configuration in page3.Configurations)
                 {
                     if (configuration.Key >= 100)
                     {
-                        ramPortal = false;
+                        onlyStandardConfigurations = false;
                     }
                 }
                 var message = "WARNING!!!\nNo translations will be imported for the selected configuration(s)";
-                if (ramPortal)
+                if (onlyStandardConfigurations)
                 {
                     _textBlock.Text = message;
                 }

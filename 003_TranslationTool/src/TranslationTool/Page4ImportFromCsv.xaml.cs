@@ -124,7 +124,7 @@ namespace TranslationTool
             var tt = TranslatedTexts;
             var skippedDesignerList = new List<Designer>();
             var skippedDesignerMsgList = new List<string>();
-            var undoImportScript = string.Empty;
+            var skippedTexts = string.Empty;
 
             if (!CreateLog())
             {
@@ -145,11 +145,11 @@ namespace TranslationTool
                     WriteSkippedCatalogsToLog(skippedCatalogsList);
                     if (ImportToMss)
                     {                        
-                        ImportToMssDatabase(ref undoImportScript, ref skippedCatalogsList);
+                        ImportToMssDatabase(ref skippedTexts, ref skippedCatalogsList);
                     }
                     else
                     {
-                        ImportToOraDatabase(ref undoImportScript, ref skippedCatalogsList);
+                        ImportToOraDatabase(ref skippedTexts, ref skippedCatalogsList);
                     }
 
                     if (tt.Catalogs != null && tt.Catalogs.Count != 0 && ImportCatalogs && isCatalogFile)
@@ -164,7 +164,7 @@ namespace TranslationTool
                     WriteSkippedDesignerTextsToLog(skippedDesignerList, skippedDesignerMsgList);
                 }
 
-                if (undoImportScript != string.Empty || (tt.SkippedCatalogs != null && tt.SkippedCatalogs.Count != 0 && ImportCatalogs)
+                if (skippedTexts != string.Empty || (tt.SkippedCatalogs != null && tt.SkippedCatalogs.Count != 0 && ImportCatalogs)
                     || (skippedDesignerList.Count != 0 && ImportDesigner))
                 {
                     MessageBox.Show(string.Format("Not all texts could be imported. \nPlease check the log file for more information.\n{0}", PathToLogFile), "Please check the log file",

@@ -475,7 +475,7 @@ namespace TranslationTool.CommandLine.CommandLineParser
             CmdLineParam createGeneratedXml = knownParams.FirstOrDefault((a) => a.HasName("--createGeneratedXml") && a.Exists);
             CmdLineParam createGeneratedAllXml = knownParams.FirstOrDefault((a) => a.HasName("--createGeneratedAllXml") && a.Exists);
             CmdLineParam missingIds = knownParams.FirstOrDefault((a) => a.HasName("--missingIds") && a.Exists);
-            CmdLineParam versionCheckXMLs = knownParams.FirstOrDefault((a) => a.HasName("-xmlConvert") && a.Exists);
+            CmdLineParam xmlConvertParam = knownParams.FirstOrDefault((a) => a.HasName("-xmlConvert") && a.Exists);
 
             // when help is displayed, we will not check for other params...
             if (helpParam == null)
@@ -485,7 +485,7 @@ namespace TranslationTool.CommandLine.CommandLineParser
                     && importParam == null && resourceImport == null
                     && initDbParam == null && fixResourceDll == null
                     && createGeneratedXml == null && createGeneratedAllXml == null && missingIds == null
-                    && versionCheckXMLs == null)
+                    && xmlConvertParam == null)
                 {
                     // mandatory parameter is missing - we must throw exception - let the app know to display help
                     throw new CommandLineParamException(1,

@@ -89,7 +89,7 @@ namespace TranslationTool
 			}
 
 
-			var designerTexts = new List<Designer>();
+			var skippedDesignerTexts = new List<Designer>();
 			var messages = new List<string>();
 			StreamWriter writer = null;
 			try
@@ -264,7 +264,7 @@ namespace TranslationTool
 
 				_progressBar.Maximum = (allTexts.AllTexts == null ? 0 : allTexts.AllTexts.Count) + (allTexts.AllCatalogs == null ? 0 : allTexts.AllCatalogs.Count) +
 										(allTexts.AllDesignerTexts == null ? 0 : allTexts.AllDesignerTexts.Count) +
-										(allTexts.SkippedCatalogs == null ? 0 : allTexts.SkippedCatalogs.Count) + designerTexts.Count;
+										(allTexts.SkippedCatalogs == null ? 0 : allTexts.SkippedCatalogs.Count) + skippedDesignerTexts.Count;
 
 				if (page1.TextTable || page1.CatalogsTable)
 				{
@@ -309,8 +309,8 @@ namespace TranslationTool
 				if (page1.DesignerTexts)
 				{
 					logInfo.AppendLine("Importing texts to designer database");
-					ImportToDatabase(allTexts.AllDesignerTexts, ref designerTexts, ref messages, logInfo);
-					if (designerTexts.Count != 0)
+					ImportToDatabase(allTexts.AllDesignerTexts, ref skippedDesignerTexts, ref messages, logInfo);
+					if (skippedDesignerTexts.Count != 0)
 					{
 						logInfo.AppendLine("The following text(s) were skipped during importing to designer database");
 						logInfo.AppendLine("TextId, CustomConfigName, CustomConfigId, ConfigName, ConfigId, TextGroupName");
@@ -319,7 +319,7 @@ namespace TranslationTool
 						{
 							logInfo.AppendLine(message);
 						}
-						foreach (Designer text in designerTexts)
+						foreach (Designer text in skippedDesignerTexts)
 						{
 							_progressBar.Value++;
 							Dispatcher.Invoke(
@@ -333,7 +333,7 @@ namespace TranslationTool
 					}
 				}
 				if (skippedTexts != string.Empty || (allTexts.SkippedCatalogs != null && allTexts.SkippedCatalogs.Count != 0 && page1.CatalogsTable)
-					|| (designerTexts.Count != 0 && page1.DesignerTexts) ||
+					|| (skippedDesignerTexts.Count != 0 && page1.DesignerTexts) ||
 					(!string.IsNullOrEmpty(allTexts.TextLangName) && (page1.TextTable || page1.CatalogsTable)))
 				{
 					System.Windows.MessageBox.Show(string.Format("Not all texts could be imported. \nPlease check the log file for more information.\n{0}", logFile),

@@ -146,9 +146,9 @@ namespace TranslationTool
                     return false;
                 }
 
-                var paht = new DirectoryInfo(path);
+                var directory = new DirectoryInfo(path);
 
-                if (!paht.Root.Exists)
+                if (!directory.Root.Exists)
                 {
                     errorDescription = "The root of the specified path is incorrect";
                     return false;

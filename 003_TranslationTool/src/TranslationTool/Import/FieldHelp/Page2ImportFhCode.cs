@@ -230,14 +230,14 @@ namespace TranslationTool
 
             if (SelectedLanguage != -1 && StationNr > 0)
             {
-                bool isFileClosed = false;
+                bool isOpen = false;
                 string error = String.Empty;
                 string importError = String.Empty;
                 _commentsLengthExeeded = false;
                 try
                 {
-                    isFileClosed = Page2ExportFh.CheckFileOpen(pathToFile, ref error);
-                    if (!isFileClosed)
+                    isOpen = Page2ExportFh.CheckFileOpen(pathToFile, ref error);
+                    if (!isOpen)
                     {
                         //import log
                         sb.AppendLine("*****" + DateTime.Now + "*****");
@@ -327,7 +327,7 @@ namespace TranslationTool
                 catch (Page4Export.CancelException ce)
                 {
                     SetControlsForException(ce.Message);
-                    if (!isFileClosed)
+                    if (!isOpen)
                     {
                             sb.AppendLine(ce.Message);
                             sb.AppendLine(ce.StackTrace);

@@ -36,13 +36,13 @@ namespace TranslationTool.CommandLine {
 						foreach(DialogTemplateControlBase ls in dialog.Template.Controls) {
 							if(ls is DialogExTemplateControl) {
 								DialogExTemplateControl c = ls as DialogExTemplateControl;
-								if((ls as DialogExTemplateControl).Id.ToString()== "-1") {
+								if(c.Id.ToString()== "-1") {
 									c.Id = ++id;
 									hit = true;
 								}
 							} else {
 								DialogTemplateControl c = ls as DialogTemplateControl;
-								if((ls as DialogTemplateControl).Id.ToString() == "-1") {
+								if(c.Id.ToString() == "-1") {
 									c.Id = (short)++id;
 									hit = true;
 								}

@@ -439,7 +439,7 @@ namespace TranslationTool
                     OracleDataReader reader = command.ExecuteReader(); //execute sql query
                     while (reader.Read())
                     {
-                        textsIds.Add(new TextTable { Id04 = (long)(decimal)reader.GetDecimal(0) });
+                        textsIds.Add(new TextTable { Id04 = (long)reader.GetDecimal(0) });
                         _progressBar.Value++;
                         Dispatcher.Invoke(updatePbDelegate,
                             DispatcherPriority.Background,
@@ -568,7 +568,7 @@ namespace TranslationTool
                     OracleDataReader reader = command.ExecuteReader(); //execute sql query
                     while (reader.Read())
                     {
-                        var textInBaseLang = new TextTable { Id04 = (long)(decimal)reader.GetDecimal(0), Id042 = (long)(decimal)reader.GetDecimal(1) };
+                        var textInBaseLang = new TextTable { Id04 = (long)reader.GetDecimal(0), Id042 = (long)reader.GetDecimal(1) };
                         if (!reader["Text"].ToString().Equals(""))
                         {
                             textInBaseLang.Text = reader["Text"].ToString(); //Text
@@ -726,7 +726,7 @@ namespace TranslationTool
                     OracleDataReader reader = command.ExecuteReader(); //execute sql query
                     while (reader.Read())
                     {
-                        var text = new TextTable { Id04 = (long)(decimal)reader.GetDecimal(0), Id042 = (long)(decimal)reader.GetDecimal(1) };
+                        var text = new TextTable { Id04 = (long)reader.GetDecimal(0), Id042 = (long)reader.GetDecimal(1) };
                         if (!reader["Text"].ToString().Equals(""))
                         {
                             text.Text = reader["Text"].ToString(); //Text
@@ -917,7 +917,7 @@ namespace TranslationTool
                         OracleDataReader reader = command.ExecuteReader(); //execute sql query
                         while (reader.Read())
                         {
-                            var text = new TextTable { Id04 = (long)(decimal)reader.GetDecimal(0), LanguageNr = (int)(decimal)reader.GetDecimal(3) };
+                            var text = new TextTable { Id04 = (long)reader.GetDecimal(0), LanguageNr = (int)reader.GetDecimal(3) };
                             if (!reader["Text"].ToString().Equals(""))
                             {
                                 text.Text = reader["Text"].ToString(); //Text
@@ -1148,7 +1148,7 @@ namespace TranslationTool
                     OracleDataReader reader = command.ExecuteReader(); //execute sql query
                     while (reader.Read())
                     {
-                        var textInBaseLang = new TextTable { Id04 = (long)(decimal)reader.GetDecimal(0), Id042 = (long)(decimal)reader.GetDecimal(1) };
+                        var textInBaseLang = new TextTable { Id04 = (long)reader.GetDecimal(0), Id042 = (long)reader.GetDecimal(1) };
                         if (!reader["Text"].ToString().Equals(""))
                         {
                             textInBaseLang.Text = reader["Text"].ToString(); //Text
@@ -1325,8 +1325,8 @@ namespace TranslationTool
                         OracleDataReader reader = command.ExecuteReader();
                         if (reader.Read())
                         {
-                            text.Id04 = (long)(decimal)reader.GetDecimal(0);
-                            text.Id042 = (long)(decimal)reader.GetDecimal(1);
+                            text.Id04 = (long)reader.GetDecimal(0);
+                            text.Id042 = (long)reader.GetDecimal(1);
                             if (!reader["Text"].ToString().Equals(""))
                             {
                                 text.Text = (string)reader["Text"]; //Text
@@ -1352,7 +1352,7 @@ namespace TranslationTool
                             long textId042 = 0;
                             while (reader.Read())
                             {
-                                textId042 = (long)(decimal)reader.GetDecimal(0);
+                                textId042 = (long)reader.GetDecimal(0);
                             }
                             text.Id04 = textsIds[i].Id04;
                             text.Id042 = textId042;
@@ -1503,7 +1503,7 @@ namespace TranslationTool
                         OracleDataReader reader = command.ExecuteReader(); //execute sql query
                         if (reader.Read())
                         {
-                            textIdInLang.Add(new TextTable { Id04 = (long)(decimal)reader.GetDecimal(0), DataModelInfo = textsIds[i].DataModelInfo });
+                            textIdInLang.Add(new TextTable { Id04 = (long)reader.GetDecimal(0), DataModelInfo = textsIds[i].DataModelInfo });
                         }
                         reader.Close();
                         _progressBar.Value++;
@@ -2074,13 +2074,13 @@ namespace TranslationTool
                         {
                             var catalogInLang = new CatalogTable
                             {
-                                CatNo = (int)(decimal)reader.GetDecimal(0),
+                                CatNo = (int)reader.GetDecimal(0),
                                 Text = reader.GetString(1),
-                                Code = (int)(decimal)reader.GetDecimal(2),
+                                Code = (int)reader.GetDecimal(2),
                                 ExtKey = reader.GetString(3),
-                                ParentCode = (int)(decimal)reader.GetDecimal(4), 
-                                TenantNr = (int)(decimal)reader.GetDecimal(5),
-                                LanguageNr = (int)(decimal)reader.GetDecimal(6)
+                                ParentCode = (int)reader.GetDecimal(4), 
+                                TenantNr = (int)reader.GetDecimal(5),
+                                LanguageNr = (int)reader.GetDecimal(6)
                             };
                             catalogsAddLangs.Add(catalogInLang);
                             _progressBar.Value++;

@@ -1811,7 +1811,7 @@ namespace TranslationTool
 				catalogs = new List<CatalogTable>();
 				foreach (var catalog in catalogsTable)
 				{
-					if (skippedCatalogs.Where(sc => (object)sc == (object)catalog).FirstOrDefault() == null)
+					if (skippedCatalogs.Where(sc => sc == catalog).FirstOrDefault() == null)
 					{
 						catalogs.Add(catalog);
 					}

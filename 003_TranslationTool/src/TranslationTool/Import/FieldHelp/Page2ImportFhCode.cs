@@ -613,7 +613,7 @@ namespace TranslationTool
                     try
                     {
                         command.ExecuteNonQuery();
-                        if(data.CommentLength > 2500)
+                        if(data.CommentLength > MaxCommentLength)
                         {
                             _commentsLengthExeeded = true;
                             if (!data.IsCreated)
@@ -1062,7 +1062,7 @@ namespace TranslationTool
             try
             {
                 command.ExecuteNonQuery();
-                if(data.CommentLength > 2500)
+                if(data.CommentLength > MaxCommentLength)
                 {
                     _commentsLengthExeeded = true;
                     logInfo.AppendLine(String.Format("Text of comment too long for infoArea: {0}, field: {1}", data.Ib, data.FieldNr));
@@ -1393,7 +1393,7 @@ namespace TranslationTool
                         command.Parameters.Add(parameter2);
                         command.ExecuteNonQuery();
                         transaction.Commit();
-                        if (data.Comment.Length > 2500)
+                        if (data.Comment.Length > MaxCommentLength)
                         {
                             _commentsLengthExeeded = true;
                             if (!data.IsCreated)
@@ -1965,7 +1965,7 @@ namespace TranslationTool
                 command.Parameters.Add(parameter);
                 command.ExecuteNonQuery();
                 transaction.Commit();
-                if(data.Comment.Length > 2500)
+                if(data.Comment.Length > MaxCommentLength)
                 {
                     _commentsLengthExeeded = true;
                     logInfo.AppendLine(String.Format("Text of comment too long for infoArea: {0}, field: {1}", data.Ib, data.FieldNr));

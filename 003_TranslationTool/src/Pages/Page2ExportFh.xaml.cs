@@ -41,6 +41,41 @@ namespace TranslationTool
             _textBlock.Text = string.Empty;
         }
 
+        private void EnableControlsAfterExport()
+        {
+            _buttonExport.IsEnabled = true;
+            _languages.IsEnabled = true;
+            _itemsChangedAfter.IsEnabled = true;
+
+            if (ItemsChangedAfter)
+            {
+                _selectedDate.IsEnabled = true;
+                _hour.IsEnabled = true;
+                _minute.IsEnabled = true;
+                _up.IsEnabled = true;
+                _down.IsEnabled = true;
+                _checkUpdatesForLanguage.IsEnabled = true;
+
+                if (CheckUpdatesForLanguage)
+                {
+                    _updatesForLanguage.IsEnabled = true;
+                }
+
+                if (TextsChangedAfter)
+                {
+                    _textsChangedAfter.IsEnabled = true;
+                }
+            }
+
+            _replacePlaceholder.IsEnabled = true;
+            _exportXmlNames.IsEnabled = true;
+
+            if (_grayButtonDeleg != null)
+            {
+                _grayButtonDeleg(true);
+            }
+        }
+
         public void SetGrayButtonDeleg(GrayButtonDeleg grayButtonDeleg)
         {
             _grayButtonDeleg = grayButtonDeleg;
@@ -426,37 +461,7 @@ namespace TranslationTool
 
                     logInfo.AppendLine();
 
-                    _buttonExport.IsEnabled = true;
-                    _languages.IsEnabled = true;
-                    _itemsChangedAfter.IsEnabled = true;
-
-                    if (ItemsChangedAfter)
-                    {
-                        _selectedDate.IsEnabled = true;
-                        _hour.IsEnabled = true;
-                        _minute.IsEnabled = true;
-                        _up.IsEnabled = true;
-                        _down.IsEnabled = true;
-                        _checkUpdatesForLanguage.IsEnabled = true;
-
-                        if (CheckUpdatesForLanguage)
-                        {
-                            _updatesForLanguage.IsEnabled = true;
-                        }
-
-                        if (TextsChangedAfter)
-                        {
-                            _textsChangedAfter.IsEnabled = true;
-                        }
-                    }
-
-                    _replacePlaceholder.IsEnabled = true;
-                    _exportXmlNames.IsEnabled = true;
-
-                    if (_grayButtonDeleg != null)
-                    {
-                        _grayButtonDeleg(true);
-                    }
+                    EnableControlsAfterExport();
                 }
                 else
                 {
@@ -481,30 +486,7 @@ namespace TranslationTool
                 SetControlsForException(ex.Message);
                 logInfo.AppendLine(ex.Message);
                 logInfo.AppendLine(ex.StackTrace);
-
-                _buttonExport.IsEnabled = true;
-                _languages.IsEnabled = true;
-                _itemsChangedAfter.IsEnabled = true;
-
-                if (ItemsChangedAfter)
-                {
-                    _selectedDate.IsEnabled = true;
-                    _hour.IsEnabled = true;
-                    _minute.IsEnabled = true;
-                    _up.IsEnabled = true;
-                    _down.IsEnabled = true;
-                    _checkUpdatesForLanguage.IsEnabled = true;
-                    _updatesForLanguage.IsEnabled = CheckUpdatesForLanguage;
-                    _textsChangedAfter.IsEnabled = TextsChangedAfter;
-                }
-
-                _replacePlaceholder.IsEnabled = true;
-                _exportXmlNames.IsEnabled = true;
-
-                if (_grayButtonDeleg != null)
-                {
-                    _grayButtonDeleg(true);
-                }
+                EnableControlsAfterExport();
             }
             finally
             {

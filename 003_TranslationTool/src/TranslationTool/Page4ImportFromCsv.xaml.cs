@@ -603,7 +603,7 @@ namespace TranslationTool
                                     if (catalog.ExtKey != String.Empty)
                                     {
                                         updateQuery = string.Format("UPDATE {0}_KA SET Text=N'{1}' WHERE KatNr = {2} AND SpracheNr = {3} AND MandNr = {4} AND ExtKey = '{5}'",
-                                                               TablePrefix, catalog.Text, catalog.CatNo, catalog.LanguageNr, catalog.TenantNr, EscapeSql(catalog.ExtKey));
+                                                               TablePrefix, catalog.Text, catalog.CatNo, catalog.LanguageNr, catalog.TenantNr, Database.EscapeSqlText(catalog.ExtKey));
                                         Database.ExecuteQuery(command, updateQuery, catalog, skippedCatalogs, LogInfo);
                                         catalog.Type = "U";
                                     }
@@ -1013,7 +1013,7 @@ namespace TranslationTool
 
         private void ImportDesignerTextsIndependent(SqlCommand command, Designer text, long langId, ref List<Designer> skippedDesignerTexts, ref bool messageTextGroupName)
         {
-            var query = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", EscapeSql(text.ConfigName));
+            var query = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", Database.EscapeSqlText(text.ConfigName));
             command.CommandText = query;
             var reader = command.ExecuteReader();
             if (reader.Read())
@@ -1023,12 +1023,12 @@ namespace TranslationTool
                 if (text.VerticalId > -1)
                 {
                     query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND configid = {1} AND verticalid = {2}",
-                                          EscapeSql(text.TextGroupName), customConfigId, text.VerticalId);
+                                          Database.EscapeSqlText(text.TextGroupName), customConfigId, text.VerticalId);
                 }
                 else
                 {
                     query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND configid = {1}", 
-                                          EscapeSql(text.TextGroupName), customConfigId);
+                                          Database.EscapeSqlText(text.TextGroupName), customConfigId);
                 }
                 command.CommandText = query;
                 reader = command.ExecuteReader();
@@ -1132,7 +1132,7 @@ namespace TranslationTool
         private void ImportDesignerCustomTexts(SqlCommand command, Designer text, long langId, ref List<Designer> skippedDesignerTexts, 
                                                ref bool messageTextGroupName, ref bool messagePortalCustom)
         {
-            var query = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", EscapeSql(text.CustomConfigName));
+            var query = string.Format("SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", Database.EscapeSqlText(text.CustomConfigName));
             command.CommandText = query;
             var reader = command.ExecuteReader();
             if (reader.Read())
@@ -1161,11 +1161,11 @@ namespace TranslationTool
             if (text.VerticalId > -1)
             {
                 query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND verticalid = {1}",
-                                      EscapeSql(text.TextGroupName), text.VerticalId);
+                                      Database.EscapeSqlText(text.TextGroupName), text.VerticalId);
             }
             else
             {
-                query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}'", EscapeSql(text.TextGroupName));
+                query = string.Format("SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}'", Database.EscapeSqlText(text.TextGroupName));
             }
 
             command.CommandText = query;
@@ -1278,11 +1278,6 @@ namespace TranslationTool
                 }
             }
             return langId;
-        }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         #region Events

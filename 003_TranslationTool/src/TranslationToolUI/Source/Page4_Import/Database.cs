@@ -292,7 +292,7 @@ namespace TranslationTool
             return false;
         }
 
-        static string EscapeSqlText(string value)
+        internal static string EscapeSqlText(string value)
         {
             return value?.Replace("'", "''");
         }

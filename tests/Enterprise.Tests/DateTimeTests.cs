@@ -63,6 +63,9 @@ namespace Enterprise.Tests
             Assert.Equal(1234.5, converter.ToDouble("1.234,50.-", 0, TypeConverterNumberValueType.Amount));
             Assert.Equal(12.5, converter.ToDouble("12,5%", 0, TypeConverterNumberValueType.Percent));
             Assert.True(converter.ToBoolean("1", false));
+
+            var noSeparators = new TypeConverter { NumberFormatInfo = TypeConverter.CreateNumberFormatInfo("\0", "\0", 2) };
+            Assert.Equal("1234567", noSeparators.ToString(1234567, TypeConverterNumberValueType.Number));
         }
 
         [Fact]

@@ -769,7 +769,7 @@ namespace update.Lib
       if (decimalSeparator == null) throw new ArgumentNullException("decimalSeparator");
 
       if (groupSeparator == "\0") groupSeparator = string.Empty;
-      if (decimalSeparator == "\0") decimalSeparator = string.Empty;
+      if (decimalSeparator == string.Empty) decimalSeparator = "\0"; // NumberFormatInfo refuses an empty decimal separator
 
       var numberFormatInfo = (NumberFormatInfo) NumberFormatInfo.CurrentInfo.Clone();
       numberFormatInfo.CurrencyDecimalSeparator = decimalSeparator;

@@ -1186,8 +1186,10 @@ namespace TranslationTool
 							{
 								if (page1.DatabaseIndependent)
 								{
-									string query = string.Format(
-									"SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", text.ConfigName);
+									command.Parameters.Clear();
+									command.Parameters.AddWithValue("@configName", text.ConfigName);
+									command.Parameters.AddWithValue("@textGroupName", text.TextGroupName);
+									string query = "SELECT configid FROM PORTAL_CONFIG WHERE name = @configName";
 									command.CommandText = query;
 									SqlDataReader reader = command.ExecuteReader();
 									if (reader.Read())
@@ -1198,12 +1200,12 @@ namespace TranslationTool
 										if (text.VerticalId > -1)
 										{
 											query = string.Format(
-											"SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND configid = {1} AND verticalid = {2}", text.TextGroupName, configid, text.VerticalId);
+											"SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = @textGroupName AND configid = {0} AND verticalid = {1}", configid, text.VerticalId);
 										}
 										else
 										{
 											query = string.Format(
-											"SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND configid = {1}", text.TextGroupName, configid);
+											"SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = @textGroupName AND configid = {0}", configid);
 										}
 										command.CommandText = query;
 										reader = command.ExecuteReader();
@@ -1345,8 +1347,10 @@ namespace TranslationTool
 							}
 							else
 							{
-								string query = string.Format(
-									"SELECT configid FROM PORTAL_CONFIG WHERE name = '{0}'", text.CustomConfigName);
+								command.Parameters.Clear();
+								command.Parameters.AddWithValue("@configName", text.CustomConfigName);
+								command.Parameters.AddWithValue("@textGroupName", text.TextGroupName);
+								string query = "SELECT configid FROM PORTAL_CONFIG WHERE name = @configName";
 								command.CommandText = query;
 								SqlDataReader reader = command.ExecuteReader();
 								if (reader.Read())
@@ -1358,14 +1362,12 @@ namespace TranslationTool
 										if (text.VerticalId > -1)
 										{
 											query = string.Format(
-											"SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}' AND verticalid = {1}",
-											text.TextGroupName, text.VerticalId);
+											"SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = @textGroupName AND verticalid = {0}",
+											text.VerticalId);
 										}
 										else
 										{
-											query = string.Format(
-											"SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = '{0}'",
-											text.TextGroupName);
+											query = "SELECT textgroupid FROM PORTAL_TEXTGROUP WHERE name = @textGroupName";
 										}
 										command.CommandText = query;
 										reader = command.ExecuteReader();

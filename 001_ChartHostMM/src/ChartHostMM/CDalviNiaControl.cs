@@ -349,7 +349,7 @@ namespace DalviNia
             {
                 case enReverseSideStyle.ReverseSideStyle.REVERSESIDESTYLE_RIGHTTOLEFT:
                     {
-                        return ComponentArt.Charting.ReverseSideStyle.LeftToRight;
+                        return ComponentArt.Charting.ReverseSideStyle.RightToLeft;
                     }
                 case enReverseSideStyle.ReverseSideStyle.REVERSESIDESTYLE_LEFTTORIGHT:
                     {
